@@ -1,0 +1,728 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.IO.Ports;
+using System.Management;
+using System.Text;
+using System.Windows.Forms;
+using EnterpriseDT.Net.Ftp;
+
+namespace OfflineHost
+{
+	/// <summary>
+	/// Summary description for formMain.
+	/// </summary>
+	public partial class formMain : System.Windows.Forms.Form, MsHtmHstInterop.IDocHostUIHandler
+	{
+		/// <summary>
+		/// Runs one transfer in the direction given by Put: Put copies to the machine's flash path,
+		/// otherwise from it. Items is a bit set: 1 is the project, 16 the drivers, 256 the
+		/// firmware and 4096 system.dat. Each step runs only while oBool is still true, so the
+		/// first failure skips every later step. Returns true only when all requested steps ran and
+		/// the list refresh did not throw.
+		/// </summary>
+		private bool FlashTransfer(TransferData transferData)
+		{
+			bool oSucceeded = false;
+			bool oBool = true;
+
+			try {
+				RemoteMachineInfo machineInfo;
+			
+				string localProjectName;
+				string remoteIP;
+				string remotePath;
+				
+				string compressedProjectPath;
+				string remoteProjectPath;
+				
+				machineInfo = (RemoteMachineInfo)transferData.RemoteItem.Tag;
+				localProjectName = transferData.LocalProjectName;
+				remoteIP = transferData.RemoteItem.SubItems[1].Text;
+				remotePath = transferData.RemoteItem.Text;
+
+				// When fetching, the local project file is named after the machine's IP with the
+				// .lrp extension. GetProjectAlreadyExists may replace this name.
+				compressedProjectPath = Path.Combine(m_ProjectPath, remoteIP + ".lrp");
+				remoteProjectPath = Path.Combine(transferData.RemoteItem.Text, "Project");
+
+				if (oBool)
+				{
+					if (!Directory.Exists(remotePath))
+					{
+						MessageBoxShow(string.Format(Helper.GetString(5336), remotePath), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						oBool = false;
+					}
+				}
+
+				// check if project with same name exists
+				if (oBool && !transferData.Put && (transferData.Items & 1u) != 0)
+				{
+					RenameOverwriteProjectResult result = GetProjectAlreadyExists(compressedProjectPath);
+					switch (result.dialogResult)
+					{
+						case Types.TriState.tsFalse:
+						case Types.TriState.tsError:
+							oBool = false;
+							break;
+						case Types.TriState.tsTrue:
+							compressedProjectPath = result.projectPath;
+							break;
+					}
+				}
+
+				// if project is open close it
+				if (oBool && !transferData.Put && (transferData.Items & 1u) != 0 &&
+					m_CurrentProject.ProjectOpen && m_CurrentProject.Local &&
+					m_CurrentProject.ProjectName == Path.GetFileNameWithoutExtension(compressedProjectPath))
+				{
+					// This runs on a worker thread when invoked from a transfer, so CloseProject
+					// must be marshalled to the UI thread. The Invoke result is boxed and has to
+					// be converted back to bool.
+					if (this.InvokeRequired)
+						oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
+							    new object[3] {0, true, true}));
+					else
+						oBool = CloseProject(0, true, true);
+				}
+
+				// if system.dat is open close it 
+				if (oBool && !transferData.Put && (transferData.Items & 4096u) != 0 && 
+					m_CurrentProject.ProjectOpen && m_CurrentProject.Local)
+					{
+						// The marshalled call passes 2 as the first argument, while the direct
+						// call on the UI thread passes 0.
+						if (this.InvokeRequired)
+							oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
+								new object[3] { 2, true, true }));
+						else					
+							oBool = CloseProject(0, true, true);	
+				}
+
+				// check if enough disk space
+				if (oBool && !transferData.Put)
+				{
+					long projectTotalSize = 0;
+					// Every name in PROJECT_FILENAMES must exist on flash, because FileInfo.Length
+					// throws for a missing file. The outer catch then turns that into a failed
+					// transfer.
+					foreach (string fileName in Define.PROJECT_FILENAMES)
+					{
+						FileInfo fi = new FileInfo(Path.Combine(remoteProjectPath, fileName));
+						projectTotalSize += Convert.ToInt64(fi.Length);
+					}
+					// Sizes are compared in whole kilobytes. For example, 5,000,000 bytes becomes
+					// 4882 kb.
+					projectTotalSize /= 1024; // kb
+
+					// get free disk space on local machine
+					long storageFreeSpace = 0; // kb
+					try
+					{
+						// WMI is queried for the drive letter of m_ProjectPath, for example "C:".
+						// This needs m_ProjectPath to start with a local drive letter.
+						ManagementObject item = new ManagementObject(string.Format("win32_logicaldisk.deviceid=\"{0}:\"", m_ProjectPath[0]));
+						item.Get();
+						storageFreeSpace = Convert.ToInt64(item["FreeSpace"])/1024;
+					}
+					catch (Exception e)
+					{
+						Helper.LogException(e, LogLevel.WARNING, "Unable to get free disk space");
+					}
+					if (projectTotalSize >= storageFreeSpace)
+					{
+						MessageBoxShow(string.Format(Helper.GetString(5328), remoteIP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						// Returns directly, so the status text is never updated to the failure
+						// message.
+						return false;
+					}
+				}
+
+				// check if enough disk space to send system
+				if (oBool && transferData.Put && (transferData.Items & 256u) != 0)
+				{
+					long freeSpace = 0;
+					long sysSize = 0; // kb
+					// The existing nk.bin will be overwritten, so its size counts as space that
+					// will be freed. If there is no nk.bin, the whole new file has to fit.
+					if (File.Exists(Path.Combine(remotePath, "nk.bin")))
+					{
+						FileInfo fi = new FileInfo(Path.Combine(remotePath, "nk.bin"));
+						freeSpace = Convert.ToInt64(fi.Length);
+						freeSpace /= 1024;
+					}
+					sysSize = 0;
+					FileInfo fi2 = new FileInfo(Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName));
+					// get system file size
+					sysSize = Convert.ToInt64(fi2.Length);
+					sysSize /= 1024;
+					// For example, a new image of 20000 kb replacing one of 18000 kb needs 2000
+					// kb, and fails when FreeDiskSpace is 2000 or less.
+					if ((sysSize - freeSpace) >= machineInfo.FreeDiskSpace)
+					{
+						MessageBoxShow(string.Format(Helper.GetString(5324), remotePath, transferData.SystemFileName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						return false;
+					}
+				}
+
+				// copy project
+				if (oBool && (transferData.Items & 1u) != 0)
+				{
+					// A single shared scratch folder is used for every project transfer. The
+					// finally block deletes it whether the transfer succeeds or not.
+					string tempFolder = Path.Combine(FLASHWORKING_DIR, ".ftpworking");
+					try 
+					{
+						if (transferData.Put)
+						{
+							// A project is only sent when nk.bin is already present on the
+							// machine's flash.
+							if (File.Exists(Path.Combine(remotePath, "nk.bin")))
+							{
+								SetStatusText(string.Format(Helper.GetString(5139), localProjectName, remotePath));
+
+								ExtractProjectFilesAsync(transferData.CompressedProjectPath, tempFolder);
+								// copy files to project directory
+								CopyProjectFiles(tempFolder, remoteProjectPath, true);
+							}
+							else
+							{
+								// firmware not exists
+								MessageBoxShow(Helper.GetString(5335), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+								oBool = false;
+							}
+						}
+						else
+						{
+							SetStatusText(string.Format(Helper.GetString(5145), remoteIP, remotePath));
+							// copy project from flash to temp folder
+							CopyProjectFiles(remoteProjectPath, tempFolder, true);
+							try
+							{
+								string projectName;
+
+								projectName = Path.GetFileNameWithoutExtension(compressedProjectPath);
+								string projectFileName = Path.Combine(tempFolder, Define.PROJECT_FILENAMES[0]); // project name sb in first file
+								StringBuilder msg;
+								// set project name to filename
+								string sql = string.Format("UPDATE Project SET Name='{0}';", projectName.Replace("'", "''"));
+								m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(projectFileName, sql, out msg);
+							}
+							catch (Exception e)
+							{
+								Helper.LogException(e, LogLevel.WARNING, "Unable to set project name");								
+							}
+							string compressedProj = CompressProjectFiles(tempFolder);
+							// The third argument allows an existing file to be overwritten; the
+							// user already chose to overwrite or rename above.
+							File.Copy(compressedProj, compressedProjectPath, true);
+						}
+					}
+					catch (Exception e)
+					{
+						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer project");
+						oBool = false;
+					}
+					finally
+					{
+						if (Directory.Exists(tempFolder))
+							Directory.Delete(tempFolder, true);
+					}
+				}
+
+				// copy drivers
+				if (oBool && transferData.Put && (transferData.Items & 16u) != 0)
+				{
+					try
+					{
+						foreach (string driverFile in transferData.Drivers)
+						{
+							SetStatusText(string.Format(Helper.GetString(5140), Path.GetFileNameWithoutExtension(driverFile), remotePath));
+							// Driver paths that no longer exist locally are skipped silently.
+							if (File.Exists(driverFile))
+							{								
+								string remoteDriverDir = Path.Combine(remotePath, "Drivers");
+								string remoteDriverFile = Path.Combine(remoteDriverDir, Path.GetFileName(driverFile));
+								if (!Directory.Exists(remoteDriverDir))
+									Directory.CreateDirectory(remoteDriverDir);
+								FileCopyWithProgress(driverFile, remoteDriverFile);
+							}
+						}
+					}
+					catch (Exception e)
+					{
+						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer driver");
+						oBool = false;
+					}
+				}
+
+				// copy firmware
+				if (oBool && transferData.Put && (transferData.Items & 256u) != 0)
+				{
+					string machineSys = Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName);
+					string remoteSys = Path.Combine(remotePath, "nk.bin");
+					try 
+					{
+						SetStatusText(string.Format(Helper.GetString(5152), transferData.SystemFileName, remotePath));
+
+						FileCopyWithProgress(machineSys, remoteSys);
+					}
+					catch (Exception e)
+					{
+						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer firmware file");
+						oBool = false;
+					}
+				}
+
+				if (oBool && (transferData.Items & 4096u) != 0)
+				{
+					m_DontResetStatusMessage = true;
+
+					try 
+					{
+						SetStatusText(string.Format(Helper.GetString(5152), "system.dat", remotePath));
+
+						string mySysDat;
+						string remoteSysDat;
+						// In this branch mySysDat is always the copy source and remoteSysDat the
+						// destination. On a fetch the two names swap roles, so the file on flash
+						// is copied into the application folder.
+						if (transferData.Put)
+						{
+							mySysDat = Path.Combine(Application.StartupPath, "system.dat");
+							remoteSysDat = Path.Combine(Path.Combine(remotePath, "System"), "system.dat");
+						}
+						else
+						{
+							remoteSysDat = Path.Combine(Application.StartupPath, "system.dat");
+							mySysDat = Path.Combine(Path.Combine(remotePath, "System"), "system.dat");
+						}
+						FileCopyWithProgress(mySysDat, remoteSysDat);
+					}
+					catch (Exception e)
+					{
+						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer firmware file");
+						oBool = false;
+					}
+				}
+
+				m_DontResetStatusMessage = true;
+				try 
+				{
+					// once completed, add project to listview and GetProjectInfo
+					if (oBool)
+					{
+						if (transferData.Put)
+						{
+							// After sending, the machine entry is refreshed from flash. After
+							// fetching, the new file is added to the local project list.
+							GetProjectInfoFromFlash(transferData.RemoteItem);
+						}
+						else
+						{
+							AddProjectToLocalList(compressedProjectPath, true, true);
+						}
+						oSucceeded = true;
+					}
+				}
+				catch (Exception e)
+				{
+					Helper.LogException(e, LogLevel.ERROR, "Unable to transfer");
+					oBool = false;
+				}
+				
+				if (oSucceeded)
+					SetStatusText(Helper.GetString(5142));
+				else
+					SetStatusText(Helper.GetString(5143));
+				
+				m_DontResetStatusMessage = true;
+			} 
+			catch (Exception e)
+			{
+				Helper.LogException(e, LogLevel.WARNING, "FlashTransfer failed");
+			}
+			return oSucceeded;
+		}
+		
+		#region ftpClient events
+		private void ftpClient_TransferStarted(object sender, EventArgs e)
+		{			
+			EnterpriseDT.Net.Ftp.FTPClient f = (EnterpriseDT.Net.Ftp.FTPClient)sender;					
+			ReinitProgressBar();
+			// The number of progress steps is one per buffer-sized chunk plus one for the
+			// remainder. For example, a 10000-byte file with a 4096-byte buffer gives 3 steps.
+			IncreaseProgressCount(Convert.ToInt32(f.CurrentFileSize / f.TransferBufferSize) + 1);
+		}
+
+		private void ftpClient_TransferComplete(object sender, EventArgs e)
+		{			
+			ReinitProgressBar();
+		}
+
+		private void ftpClient_BytesTransferred(object sender, BytesTransferredEventArgs bytesTransferred) 
+		{
+			IncrementProgressBar();
+
+			// Cancel the transfer if the user has clicked the Cancel button
+			if (CancelTransfer)
+			{
+				EnterpriseDT.Net.Ftp.FTPClient f = (EnterpriseDT.Net.Ftp.FTPClient)sender;
+				f.CancelTransfer();
+			}
+		}
+		#endregion ftpClient events
+
+		#region Send Firmware Events
+		/// <summary>
+		/// Checks that a machine is selected and system files are available, then lets the user
+		/// pick a firmware file and target machine. Confirms any version risks and queues a
+		/// firmware send. For older machines it may also fetch network and time settings to send
+		/// along as SQL.
+		/// </summary>
+		private void UpdateSystem()
+		{
+			string sql = "";
+			// validate system selection
+			if (listViewRemoteProjectList.SelectedItems.Count == 0)
+			{
+				MessageBoxShow(Helper.GetString(5307), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				return;
+			}
+			string systemFileFolder = Path.Combine(Application.StartupPath, Path.Combine("System Files", "Bin"));
+			if (!Directory.Exists(systemFileFolder))
+			{
+				MessageBoxShow(Helper.GetString(5334), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				return;
+			}
+			string[] files = Directory.GetFiles(systemFileFolder, "*.bin");
+			if (files.Length == 0)
+			{
+				MessageBoxShow(Helper.GetString(5334), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				return;
+			}
+			RemoteMachineInfo machineInfo = (RemoteMachineInfo)listViewRemoteProjectList.SelectedItems[0].Tag;
+
+			if (machineInfo.Flash)
+			{
+				Helper.VersionInfo info = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
+				// Refreshes the cached version numbers from the nk.bin on flash, but only when
+				// both dotted strings have at least four parts.
+				if (info.formatType != Helper.FormatType.NotFound && info.formatType != Helper.FormatType.UnKnown && info.platformVersion != null && info.firmwareVersion != null)
+				{
+					string[] platformVersions = info.platformVersion.Split(new char[] { '.' });
+					string[] firmwareVersions = info.firmwareVersion.Split(new char[] { '.' });
+
+					if (firmwareVersions.Length >= 4 && platformVersions.Length >= 4)
+					{
+						machineInfo.PlatformVersion1 = Convert.ToInt32(platformVersions[0]);
+						machineInfo.PlatformVersion2 = Convert.ToInt32(platformVersions[1]);
+						machineInfo.PlatformVersion3 = Convert.ToInt32(platformVersions[2]);
+						machineInfo.PlatformVersion4 = Convert.ToInt32(platformVersions[3]);
+
+						machineInfo.FirmwareVersion1 = Convert.ToInt32(firmwareVersions[0]);
+						machineInfo.FirmwareVersion2 = Convert.ToInt32(firmwareVersions[1]);
+						machineInfo.FirmwareVersion3 = Convert.ToInt32(firmwareVersions[2]);
+						machineInfo.FirmwareVersion4 = Convert.ToInt32(firmwareVersions[3]);
+					}
+				}
+			}
+
+			ArrayList availSystFiles; 
+			string currentPlatformVersion; 
+			string currentFirmwareVersion; 
+			Helper.GetFirmwareFilenames(machineInfo, out availSystFiles, out currentPlatformVersion, out currentFirmwareVersion);
+
+			if (availSystFiles.Count == 0)
+			{
+				MessageBoxShow(string.Format(Helper.GetString(5325), machineInfo.MachineName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				return;
+			}
+
+			this.SetStatusText(Helper.GetString(5450));
+
+			formSendFirmware newFrmSendFirmware = new formSendFirmware();
+			// -1 means no machine was preselected. Only machines that are not offline are offered
+			// in the dialog.
+			newFrmSendFirmware.SelectedRemoteMachine = -1;
+			newFrmSendFirmware.UseRemoteStartupUser = m_LastUseRemoteStartupUser;
+			newFrmSendFirmware.Username = m_LastRemoteUsername;
+			newFrmSendFirmware.Password = m_LastRemotePassword;
+			newFrmSendFirmware.SystemFilePath = DEPLOYABLESYSTEM_DIR;
+
+			for (int i = 0; i < listViewRemoteProjectList.Items.Count; i++)
+			{
+				if (listViewRemoteProjectList.Items[i].ImageIndex != (int)RemoteMachineState.OFFLINE) 
+				{
+					int addedIndex = newFrmSendFirmware.RemoteMachineList.Add(listViewRemoteProjectList.Items[i]);
+					if (listViewRemoteProjectList.Items[i].Selected)
+						newFrmSendFirmware.SelectedRemoteMachine = addedIndex;
+				}
+			}
+
+			if (newFrmSendFirmware.RemoteMachineList.Count == 0)
+			{
+				MessageBoxShow(Helper.GetString(5308), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				return;
+			}
+
+			if (newFrmSendFirmware.ShowDialog(this) == DialogResult.OK &&
+				newFrmSendFirmware.SelectedSystemFileName.Length > 0)
+			{
+				// SelectedRemoteMachine indexes RemoteMachineList, not the list view.
+				ListViewItem item = (ListViewItem)newFrmSendFirmware.RemoteMachineList[newFrmSendFirmware.SelectedRemoteMachine];
+				
+				machineInfo = (RemoteMachineInfo)item.Tag;
+
+				m_LastUseRemoteStartupUser = newFrmSendFirmware.UseRemoteStartupUser;
+				m_LastRemoteUsername = newFrmSendFirmware.Username;
+				m_LastRemotePassword = newFrmSendFirmware.Password;
+
+				machineInfo.UseRemoteStartupUser = newFrmSendFirmware.UseRemoteStartupUser;
+				machineInfo.RemoteUsername = newFrmSendFirmware.Username;
+				machineInfo.RemotePassword = newFrmSendFirmware.Password;
+
+				// Determine if there probably is a platform version mismatch.
+				// This is used for 1.5.0 to 1.6.0+ upgrades.  If the version can't be figured out then let the OS do the version mismatch checking.
+				// If it's a .bin file, then we can't really tell what the platform version was exactly, so let the OS do the version mismatch checking.
+				if (machineInfo.Flash)
+				{
+					// This reads nk.bin of the list view's current selection, not of the machine
+					// picked in the dialog.
+					Helper.VersionInfo selMachFileVersionInfo = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
+					Helper.VersionInfo locFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
+					if (selMachFileVersionInfo.IsValid && locFileVersionInfo.IsValid)
+					{
+						string[] selMachPlatformVersions = selMachFileVersionInfo.platformVersion.Split(new char[] { '.' });
+						string[] locFilePlatformVersions = locFileVersionInfo.platformVersion.Split(new char[] { '.' });
+						// 1st 3 values are what count.  Desc values are any build specifics that don't cause upgrade downtime.
+						if ((selMachPlatformVersions.Length >= 3 && locFilePlatformVersions.Length >= 3) &&
+							(Convert.ToInt32(selMachPlatformVersions[0]) != Convert.ToInt32(locFilePlatformVersions[0]) ||		// major version
+							 Convert.ToInt32(selMachPlatformVersions[1]) != Convert.ToInt32(locFilePlatformVersions[1]) ||		// minor version
+							 Convert.ToInt32(selMachPlatformVersions[2]) != Convert.ToInt32(locFilePlatformVersions[2])))		// build version
+						{
+							if (MessageBox.Show(
+								string.Format(Helper.GetString(5491), 
+											  newFrmSendFirmware.SelectedSystemFileName,
+											  locFileVersionInfo.platformVersion,
+											  selMachFileVersionInfo.platformVersion),
+								"Interact Xpress Manager", 
+								MessageBoxButtons.YesNo, 
+								MessageBoxIcon.Question, 
+								MessageBoxDefaultButton.Button2
+							   ) == DialogResult.No)
+							{
+								this.SetStatusText(Helper.GetString(5230));
+								return;
+							}
+						}
+					
+						// If we are upgrading from 1.5.0, show the following message.
+						if (Helper.CompareVersions(selMachFileVersionInfo.firmwareVersion, "1.6.0") <= 0 &&
+							MessageBox.Show(
+								Helper.GetString(5494), 
+								"Interact Xpress Manager", 
+								MessageBoxButtons.YesNo, 
+								MessageBoxIcon.Question, 
+								MessageBoxDefaultButton.Button2
+							   ) == DialogResult.No)
+						{
+							this.SetStatusText(Helper.GetString(5230));
+							return;
+						}
+					}
+				}
+				else
+				{
+					// XpressWebGetNetworkSettings and XpressWebGetTimeDateSettings are only supported on firmware versions 1.6.0 or higher.
+					if (Helper.CompareVersions(machineInfo.FirmwareVersion1, machineInfo.FirmwareVersion2, machineInfo.FirmwareVersion3, 1, 6, 0) <= 0)
+					{
+						Helper.VersionInfo sentFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
+						if (sentFileVersionInfo.IsValid && Helper.CompareVersions(sentFileVersionInfo.firmwareVersion, "1.6.0") > 0)
+						{
+							string sess_Id = "";
+							if (Helper.XpressWebGetSessionID(machineInfo.ipAddress.ToString(), ref sess_Id) == Helper.XpressWebStatus.Succeeded)
+							{
+								if (!machineInfo.UseRemoteStartupUser)
+								{
+									if (Helper.XpressWebLogin(machineInfo.ipAddress.ToString(), ref sess_Id, machineInfo.RemoteUsername, machineInfo.RemotePassword) != Helper.XpressWebStatus.Succeeded)
+									{
+										MessageBox.Show(Helper.GetString(5314));
+										this.SetStatusText(Helper.GetString(5230));
+										return;
+									}
+								}
+								if (sess_Id.Length > 0)
+								{
+									Helper.XpressWebStatus retcode = Helper.XpressWebGetNetworkSettings(machineInfo.ipAddress.ToString(), ref sess_Id, ref sql);
+									if (retcode == Helper.XpressWebStatus.AccessDenied)
+									{
+										MessageBox.Show(Helper.GetString(5314));
+										this.SetStatusText(Helper.GetString(5230));
+										return;
+									}
+									else if (retcode != Helper.XpressWebStatus.Succeeded)
+									{
+										MessageBox.Show(Helper.GetString(5493));
+										this.SetStatusText(Helper.GetString(5230));
+										return;
+									}
+
+									string chk_sql = "";
+									retcode = Helper.XpressWebGetTimeDateSettings(machineInfo.ipAddress.ToString(), ref sess_Id, ref chk_sql);
+									if (retcode == Helper.XpressWebStatus.AccessDenied)
+									{
+										MessageBox.Show(Helper.GetString(5314));
+										this.SetStatusText(Helper.GetString(5230));
+										return;
+									}
+									else if (retcode != Helper.XpressWebStatus.Succeeded)
+									{
+										MessageBox.Show(Helper.GetString(5493));
+										this.SetStatusText(Helper.GetString(5230));
+										return;
+									}
+									// The time and date SQL is appended to the network SQL, and
+									// both travel with the transfer in TransferData.SQL.
+									sql += chk_sql;
+								}
+								else
+								{
+									MessageBox.Show(Helper.GetString(5493));
+									this.SetStatusText(Helper.GetString(5230));
+									return;
+								}
+							}
+							else
+							{
+								MessageBox.Show(Helper.GetString(5493));
+								this.SetStatusText(Helper.GetString(5230));
+								return;
+							}
+						}
+						// display msg to confirm they want to upgrade since the taregt machine (must be 1.5.0) will fail without the net settings applied prior.
+						// Get the network configuration data and the time date configuration data from the target machine is what we do normally for 1.6.0 and above. It doesn't appear to 
+						//   be supported for 1.5.0.  So currently we require the users to preserve those settings manually.
+						else if (Helper.CompareVersions(machineInfo.FirmwareVersion1, machineInfo.FirmwareVersion2, 0, 1, 5, 0) == 0 && sentFileVersionInfo.IsValid && Helper.CompareVersions(sentFileVersionInfo.firmwareVersion, "1.6.0") == 0)
+						{
+							if (MessageBox.Show(
+								Helper.GetString(5494),
+								"Interact Xpress Manager", 
+								MessageBoxButtons.YesNo, 
+								MessageBoxIcon.Question, 
+								MessageBoxDefaultButton.Button2
+							   ) == DialogResult.No)
+							{
+								this.SetStatusText(Helper.GetString(5230));
+								return;
+							}
+						}
+					}
+				}
+				
+				TransferData newTransferData = new TransferData();
+				newTransferData.Put = true;
+				// Bit 256 marks this as a firmware transfer for FlashTransfer.
+				newTransferData.Items |= 256u;
+				newTransferData.RemoteItem = item;
+				newTransferData.SystemFileName = newFrmSendFirmware.SelectedSystemFileName;
+				newTransferData.SQL = sql;
+				
+				Transfer(newTransferData, (byte)TransferRequestID.cmdSYS);
+			}
+		}
+		#endregion Send Firmware Events
+
+		#region Restart Events
+		private void RestartMachine()
+		{
+			// validate system selection
+			if (listViewRemoteProjectList.SelectedItems.Count == 0)
+			{
+				MessageBoxShow(Helper.GetString(5307), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				return;
+			}
+
+			ListViewItem item = listViewRemoteProjectList.SelectedItems[0];
+			RemoteMachineInfo machineInfo = (RemoteMachineInfo)item.Tag;
+
+			if (MessageBoxShow(string.Format(Helper.GetString(5237), machineInfo.MachineName), "Interact Xpress Manager", 
+				MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
+			{
+				RestartMachineRequest(item);
+			}
+		}
+
+		private void RestartMachineRequest(ListViewItem item)
+		{
+			RemoteMachineInfo machineInfo = (RemoteMachineInfo)item.Tag;
+
+			try
+			{
+				Resolve((byte)TransferRequestID.cmdRST, item);
+			}
+			catch (Exception e)
+			{
+				Helper.LogException(e, LogLevel.ERROR, "Unable to restart " + machineInfo.MachineName);
+			}
+		}
+
+		private void RestartMachineHandler(ListViewItem item, string ResponseString)
+		{			
+			bool mustGetLogin = false;
+			RemoteMachineInfo machineInfo = (RemoteMachineInfo)item.Tag;
+			// The response is matched by exact string. Any other text, including success, shows no
+			// prompt.
+			if (ResponseString == "<error text=\"login required\" />")
+			{
+				machineInfo.UseRemoteStartupUser = false;
+				mustGetLogin = true;
+			}
+			else if (ResponseString == "<error text=\"startup no edit\" />")
+			{
+				// After these errors the stored startup-user choice is cleared, so the retry uses
+				// the entered login.
+				machineInfo.UseRemoteStartupUser = false;
+				mustGetLogin = true;
+				MessageBoxShow(Helper.GetString(5313), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+			}
+			else if (ResponseString == "<error text=\"invalid login\" />") 
+			{
+				mustGetLogin = true;
+				MessageBoxShow(Helper.GetString(5314), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+			}
+			else if (ResponseString == "<error text=\"no edit\" />") 
+			{
+				mustGetLogin = true;
+				MessageBoxShow(Helper.GetString(5315), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+			}
+			else if (ResponseString == "<error text=\"no remote\" />") 
+			{
+				mustGetLogin = true;
+				MessageBoxShow(Helper.GetString(5153), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+			}
+
+			if (mustGetLogin)
+			{
+				formRemoteLogin frmLogin = new formRemoteLogin();
+				frmLogin.Username = machineInfo.RemoteUsername;
+				frmLogin.Password = machineInfo.RemotePassword;
+
+				if (frmLogin.ShowDialog(this) == DialogResult.OK)
+				{
+					machineInfo.RemoteUsername = frmLogin.Username;
+					machineInfo.RemotePassword = frmLogin.Password;
+					// Each accepted login sends a new restart request. A further error response
+					// prompts again, until the user cancels.
+					RestartMachineRequest(item);
+				}
+			}
+		}
+		#endregion Restart Events
+	}
+}
