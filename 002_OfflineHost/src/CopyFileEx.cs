@@ -34,4 +34,53 @@ namespace OfflineHost
 		/// </summary>
 		All							        = 0x0000000b,
 	}
+
+	/// <summary>
+	/// Copies a file in blocks, reporting each block to a CopyFileCallback that may cancel it.
+	/// </summary>
+	public sealed class FileUtilities
+	{
+		private FileUtilities() {}
+
+		/// <summary>
+		/// Cancel removes the partial copy and throws OperationCanceledException; Stop keeps what
+		/// was written and returns; Quiet goes on without further callbacks.
+		/// </summary>
+		public static void CopyFile(FileInfo source, FileInfo destination, CopyFileOptions options, CopyFileCallback callback, object state)
+		{
+			if ((options & CopyFileOptions.FailIfDestinationExists) != 0 && destination.Exists)
+				throw new IOException(destination.FullName + " already exists");
+
+			bool cancelled = false;
+			using (FileStream input = source.OpenRead())
+			using (FileStream output = new FileStream(destination.FullName, FileMode.Create, FileAccess.Write))
+			{
+				byte[] buffer = new byte[65536];
+				long total = input.Length, done = 0;
+				int read;
+				while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+				{
+					output.Write(buffer, 0, read);
+					done += read;
+					if (callback == null)
+						continue;
+					CopyFileCallbackAction action = callback(source, destination, state, total, done);
+					if (action == CopyFileCallbackAction.Quiet)
+						callback = null;
+					else if (action == CopyFileCallbackAction.Stop)
+						return;
+					else if (action == CopyFileCallbackAction.Cancel)
+					{
+						cancelled = true;
+						break;
+					}
+				}
+			}
+			if (cancelled)
+			{
+				destination.Delete();
+				throw new OperationCanceledException("Copy of " + source.FullName + " cancelled");
+			}
+		}
+	}
 } // namespace OfflineHost

@@ -84,7 +84,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, Define.ExceptionSeverity.Warning, "Unable to attach to comm server.");
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to attach to comm server.");
             }
         }
 
@@ -132,7 +132,7 @@ namespace OfflineHost
         /// </summary>
         private void ShowCommTab()
         {
-            commServer.Load(System.IO.Path.Combine(m_WorkingFolder, Define.PROJECT_FILENAMES[BuildComponents.BC_COMMUNICATIONS]));
+            commServer.Load(System.IO.Path.Combine(m_WorkingFolder, Define.PROJECT_FILENAMES[Define.DEVICECONFIGDB_NAME_INDEX]));
             // The comm server content is loaded before its window is attached to the tab page's
             // handle, and the page is added to the tab control only once.
             commServer.AttachWindow(tbpComm.Handle);
@@ -267,23 +267,23 @@ namespace OfflineHost
                 switch (state)
                 {
                     case "designer":
-                        tbpProject.Text = Helper.GetString(StringResource.PROJECT_SETTINGS_TAB);
+                        tbpProject.Text = Helper.GetString(Define.STRINGID_DESIGNER);
                         break;
                     case "runtime":
-                        tbpProject.Text = Helper.GetString(StringResource.HOST_COMM_TAB);
+                        tbpProject.Text = Helper.GetString(Define.STRINGID_RUNTIME);
                         break;
                     case "offlineWelcome":
                     case "about:blank":
-                        tbpProject.Text = Helper.GetString(StringResource.HOST_TAB_WELCOME);
+                        tbpProject.Text = Helper.GetString(Define.STRINGID_SHELL);
                         break;
                     default:
-                        tbpProject.Text = Helper.GetString(StringResource.PROJECT_TAB);
+                        tbpProject.Text = Helper.GetString(Define.STRINGID_PROJECT);
                         break;
                 }
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, Define.ExceptionSeverity.Warning, "Unable to determine project state");
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to determine project state");
             }
 
 
@@ -300,7 +300,7 @@ namespace OfflineHost
             }
             catch
             {
-                MessageBoxShow(Helper.GetString(StringResource.MS_HELP_MISSING), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -312,7 +312,7 @@ namespace OfflineHost
             }
             catch
             {
-                MessageBoxShow(Helper.GetString(StringResource.MS_HELP_MISSING), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -324,7 +324,7 @@ namespace OfflineHost
             }
             catch
             {
-                MessageBoxShow(Helper.GetString(StringResource.MS_HELP_MISSING), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -336,7 +336,7 @@ namespace OfflineHost
             }
             catch
             {
-                MessageBoxShow(Helper.GetString(StringResource.MS_HELP_MISSING), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -597,6 +597,16 @@ namespace OfflineHost
             public const int GET_SYSTEM_SETTINGS = 6;
         }
 
+        /// <summary>
+        /// Transfer's progress steps for a firmware send, and Resolve's sys.reboot request.
+        /// </summary>
+        private enum TransferRequestID : byte { cmdSYS = ProgressSteps.SEND_SYSTEM, cmdRST = 9 }
+
+        /// <summary>
+        /// SetBrowserDimensions' small, medium and large sizes.
+        /// </summary>
+        private enum EnumBrowserSize { S57, S8, S104 }
+
         private struct ProjectStatusImageIndex
         {
             public const int LOCAL = 0;
@@ -803,6 +813,7 @@ namespace OfflineHost
         public void FreeLibrary()
         {
             FreeCore(m_InterfaceID);
+            m_InterfaceID = 0;
         }
         public Boolean Call_InitCore()
         {

@@ -47,17 +47,17 @@ namespace OfflineHost
                     IncreaseProgressCount(3);
 
                     bool Okay = false;
-                    if (Prompt == (int)CloseProjectPromptMessageBox.SystemConfiguration)
+                    if (Prompt == (int)CloseProjectPrompt.NORMAL)
                     {
                         Okay = (MessageBoxShow(string.Format(Helper.GetString(5317), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK);
                     }
-                    else if (Prompt == (int)CloseProjectPromptMessageBox.InteractXpressManager)
+                    else if (Prompt == (int)CloseProjectPrompt.FOR_ACTION)
                     {
                         Okay = (MessageBoxShow(string.Format(Helper.GetString(5318), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK);
                     }
-                    else if (Prompt == (int)CloseProjectPromptMessageBox.None)
+                    else if (Prompt == (int)CloseProjectPrompt.NONE)
                     {
                         Okay = true;
                     }
@@ -89,7 +89,7 @@ namespace OfflineHost
                                     string Version = "1.5";
                                     try
                                     {
-                                        string DBFile = Path.Combine(ProjectFolderPath, Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Project]);
+                                        string DBFile = Path.Combine(ProjectFolderPath, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
                                         string SQL = "SELECT SystemVersion, UserVersion FROM Project;";
                                         StringBuilder Results;
                                         m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(DBFile, SQL, out Results);
@@ -134,7 +134,7 @@ namespace OfflineHost
                                     }
                                     catch (Exception ex)
                                     {
-                                        Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to obtain system version");
+                                        Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to obtain system version");
                                     }
 
                                     // The same version string is what selects the firmware when
@@ -156,7 +156,7 @@ namespace OfflineHost
                             }
                             catch (Exception ex)
                             {
-                                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to delete " + ProjectFolderPath);
+                                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to delete " + ProjectFolderPath);
                             }
                         }
                         else if (m_CurrentProject.Flash)
@@ -172,7 +172,7 @@ namespace OfflineHost
                                     string ExtractedFolderPath = Path.Combine(m_CurrentProject.MachineName, "Project");
 
                                     // Save project as extracted files
-                                    commServer.SaveAs(Path.Combine(ExtractedFolderPath, Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Authors]));
+                                    commServer.SaveAs(Path.Combine(ExtractedFolderPath, Define.PROJECT_FILENAMES[(int)Define.DEVICECONFIGDB_NAME_INDEX]));
                                     // Detach and close happen only after SaveAs, so edits are
                                     // written before the server window goes away.
                                     commServer.DetachWindow();
@@ -186,7 +186,7 @@ namespace OfflineHost
                             }
                             catch (Exception ex)
                             {
-                                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to delete " + Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName[0].ToString()));
+                                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to delete " + Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName[0].ToString()));
                             }
                         }
 
@@ -242,7 +242,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to close project");
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to close project");
             }
 
             return false;
@@ -256,7 +256,7 @@ namespace OfflineHost
         {
             try
             {
-                if (!CloseProject((int)CloseProjectPromptMessageBox.InteractXpressManager, true, true))
+                if (!CloseProject((int)CloseProjectPrompt.FOR_ACTION, true, true))
                 {
                     return;
                 }
@@ -285,7 +285,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to browse for path");
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to browse for path");
             }
         }
 
@@ -405,7 +405,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)LogExceptionType.Error, "Unable to obtain project path");
+                    Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to obtain project path");
                 }
 
                 IncrementProgressBar();
@@ -446,7 +446,7 @@ namespace OfflineHost
                     }
                     catch (Exception ex)
                     {
-                        Helper.LogException(ex, (int)LogExceptionType.Error, "Unable to populate local projects");
+                        Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to populate local projects");
                     }
                 }
             }
@@ -514,12 +514,12 @@ namespace OfflineHost
                 // becomes the current project's index.
                 if (m_CurrentProject.ProjectOpen && m_CurrentProject.Local && m_CurrentProject.ProjectName == NewProject.Text)
                 {
-                    NewProject.ImageIndex = (int)IconFileEnum.Editing;
+                    NewProject.ImageIndex = ProjectStatusImageIndex.EDITING;
                     m_CurrentProject.Index = NewProject.Index;
                 }
                 else
                 {
-                    NewProject.ImageIndex = (int)IconFileEnum.BuildMetal;
+                    NewProject.ImageIndex = ProjectStatusImageIndex.LOCAL;
                 }
 
                 // Extract zip files to access database...
@@ -593,13 +593,13 @@ namespace OfflineHost
                 ZipEntry zipEntry;
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
                 {
-                    if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Project] || zipEntry.Name == Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Timestamp])
+                    if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX] || zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.USERADMINDB_NAME_INDEX])
                     {
-                        if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Project])
+                        if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])
                         {
                             fileStream = File.Create(TempDBFile);
                         }
-                        else if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Timestamp])
+                        else if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.USERADMINDB_NAME_INDEX])
                         {
                             fileStream = File.Create(TempTimestampFile);
                         }
@@ -627,7 +627,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to extract " + ProjectFile);
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to extract " + ProjectFile);
 
                 // Temp files are removed here only when both exist; otherwise they stay behind.
                 if (File.Exists(TempDBFile) && File.Exists(TempTimestampFile))
@@ -714,7 +714,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to obtain project info");
+                    Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to obtain project info");
                 }
             }
 
@@ -751,7 +751,7 @@ namespace OfflineHost
                 {
                     // Saving on close writes the pending edits back to the archive before it is
                     // copied or renamed.
-                    if (!CloseProject((int)CloseProjectPromptMessageBox.InteractXpressManager, true, true))
+                    if (!CloseProject((int)CloseProjectPrompt.FOR_ACTION, true, true))
                     {
                         return false;
                     }
@@ -796,7 +796,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Error, "Unable to paste project");
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to paste project");
             }
         }
 
@@ -817,7 +817,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)LogExceptionType.Error, "Unable to delete project");
+                    Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to delete project");
                 }
             }
         }
@@ -892,7 +892,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to create template");
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to create template");
             }
         }
         #endregion
@@ -975,7 +975,7 @@ namespace OfflineHost
                         string FolderPath = GetFolderPath(".renameworking", NewProjectName);
                         if (ExtractProjectFilesAsync(NewProject, FolderPath))
                         {
-                            string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Project]);
+                            string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
                             // Single quotes are doubled so a name such as O'Neil stays valid SQL
                             // text.
                             string SQL = string.Format("UPDATE Project SET Name='{0}';", NewProjectName.Replace("'", "''"));
@@ -999,7 +999,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to set project name");
+                    Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to set project name");
                 }
 
                 // The row's Tag must point at the moved file, because later actions open the Tag
@@ -1008,7 +1008,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Error, "Unable to rename project from " + OldProjectName + " to " + NewProjectName);
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to rename project from " + OldProjectName + " to " + NewProjectName);
                 e.CancelEdit = true;
             }
         }
@@ -1035,7 +1035,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to get version");
+                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to get version");
             }
         }
 
@@ -1118,7 +1118,7 @@ namespace OfflineHost
                                 string FolderPath = GetFolderPath(".versionworking", ProjectName);
                                 if (ExtractProjectFilesAsync(ProjectPath, FolderPath))
                                 {
-                                    string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[(int)ProjectFileEnum.Project]);
+                                    string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
                                     string SQL;
                                     if (MajorAllowed)
                                     {
@@ -1154,7 +1154,7 @@ namespace OfflineHost
                     }
                     catch (Exception ex)
                     {
-                        Helper.LogException(ex, (int)LogExceptionType.Warning, "Unable to set version");
+                        Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to set version");
                     }
                 }
             }

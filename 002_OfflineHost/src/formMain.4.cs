@@ -16,7 +16,7 @@ using System.Reflection;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace OfflineHost
 {
@@ -119,7 +119,7 @@ namespace OfflineHost
 					}
 					catch(Exception ex)
 					{
-						Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to create template");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to create template");
 					}
 				}
 			}
@@ -158,7 +158,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to init core");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to init core");
 			}
 			return false;
 		}
@@ -188,7 +188,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to init web server");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to init web server");
 			}
 			return false;
 		}
@@ -271,7 +271,7 @@ namespace OfflineHost
 					}
 
 					//Attempt to close any previous project
-					if(!CloseProject(eCloseProjectRequest.ASK_OPEN_DUPLICATE, true, false))
+					if(!CloseProject(CloseProjectPrompt.FOR_ACTION, true, false))
 					{
 						//Failed
 						return;
@@ -291,7 +291,7 @@ namespace OfflineHost
 						//Do we need to sync?
 						if(Directory.Exists(WorkingDir))
 						{
-							if(File.Exists(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[(int)PrjFiles.ProjectInfo])))
+							if(File.Exists(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])))
 							{
 								//Offer to sync
 								if(File.Exists(Path.Combine(m_ProjectPath, projectName + ".lrp")))
@@ -349,7 +349,7 @@ namespace OfflineHost
 										}
 										catch(Exception ex2)
 										{
-											Helper.LogException(ex2, LogType.ERR_EXCEPTION, "Unable to delete " + WorkingDir);
+											Helper.LogException(ex2, Define.LOG_LEVEL.CRITICAL, "Unable to delete " + WorkingDir);
 										}
 									}
 								}
@@ -362,7 +362,7 @@ namespace OfflineHost
 									}
 									catch(Exception ex2)
 									{
-										Helper.LogException(ex2, LogType.ERR_EXCEPTION, "Unable to delete " + WorkingDir);
+										Helper.LogException(ex2, Define.LOG_LEVEL.CRITICAL, "Unable to delete " + WorkingDir);
 									}
 								}
 							}
@@ -371,7 +371,7 @@ namespace OfflineHost
 					catch(Exception ex)
 					{
 						//Ignore the error
-						Helper.LogException(ex, LogType.ERR_WARNING, "Unable to sync with previous work");
+						Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to sync with previous work");
 					}
 					IncrementProgressBar();
 
@@ -415,7 +415,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to edit local project");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to edit local project");
 			}
 		}
 		#endregion
@@ -486,7 +486,7 @@ namespace OfflineHost
 						}
 						catch(Exception ex)
 						{
-							Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to extract " + humpty.Name);
+							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract " + humpty.Name);
 						}
 						finally
 						{
@@ -504,7 +504,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to extract project " + ProjectFileName);
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract project " + ProjectFileName);
 				MessageBoxShow(string.Format(Helper.GetString(5305), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 			}
 			finally
@@ -581,7 +581,7 @@ namespace OfflineHost
 					if(!File.Exists(Virtual_OfflineSystem_BIN))
 					{
 						MessageBoxShow(Helper.GetString(5321), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						CloseProject(eCloseProjectRequest.CLOSE_OPEN_PROJECT, false, true);
+						CloseProject(CloseProjectPrompt.NONE, false, true);
 						return;
 					}
 				}
@@ -614,7 +614,7 @@ namespace OfflineHost
 						else
 						{
 							//Cancel -> Close Project
-							CloseProject(eCloseProjectRequest.CLOSE_OPEN_PROJECT, false, true);
+							CloseProject(CloseProjectPrompt.NONE, false, true);
 							return;
 						}
 					}
@@ -652,7 +652,7 @@ namespace OfflineHost
 							}
 							else
 							{
-								CloseProject(eCloseProjectRequest.CLOSE_OPEN_PROJECT, false, true);
+								CloseProject(CloseProjectPrompt.NONE, false, true);
 								return;
 							}
 						}
@@ -666,7 +666,7 @@ namespace OfflineHost
 				{
 					//You can't have a numerically lower version than what this xpress supports
 					MessageBoxShow(string.Format(Helper.GetString(5320), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-					CloseProject(eCloseProjectRequest.CLOSE_OPEN_PROJECT, false, true);
+					CloseProject(CloseProjectPrompt.NONE, false, true);
 					return;
 				}
 				//---------- EXTRACT THE FIRMWARE FROM UPGRADE MANAGER ----------
@@ -682,7 +682,7 @@ namespace OfflineHost
 					//This would only happen if the .bin got tampered -> BIN -> reopen Upgrade Manager (when reopen, couldn't find the BIN so it downloaded it again)
 					//Work Around, when it happens, close the project
 					MessageBoxShow(Helper.GetString(5321), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-					CloseProject(eCloseProjectRequest.CLOSE_OPEN_PROJECT, false, true);
+					CloseProject(CloseProjectPrompt.NONE, false, true);
 					return;
 				}
 				// The running core and server are shut down before the new firmware modules are
@@ -770,8 +770,8 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Project Edit Failed ");
-				CloseProject(eCloseProjectRequest.CLOSE_OPEN_PROJECT, false, true);
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Project Edit Failed ");
+				CloseProject(CloseProjectPrompt.NONE, false, true);
 			}
 		}
 		#endregion
@@ -850,7 +850,7 @@ namespace OfflineHost
 						}
 						catch(Exception ex)
 						{
-							Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to extract " + humpty.Name);
+							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract " + humpty.Name);
 						}
 						finally
 						{
@@ -863,7 +863,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to extract firmware " + Virtual_OfflineSystem_BIN);
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract firmware " + Virtual_OfflineSystem_BIN);
 			}
 			finally
 			{
@@ -898,7 +898,7 @@ namespace OfflineHost
 					if(commServer.Attached)
 					{
 						//Write everything back to the file
-						commServer.SaveAs(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[(int)PrjFiles.CommSetup]));
+						commServer.SaveAs(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[(int)Define.DEVICECONFIGDB_NAME_INDEX]));
 						commServer.DetachWindow();
 						commServer.Close();
 					}
@@ -934,7 +934,7 @@ namespace OfflineHost
 						}
 						catch(Exception ex)
 						{
-							Helper.LogException(ex, LogType.ERR_WARNING, "Unable to copy saved project from " + TempName + " to " + ProjectFileName);
+							Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to copy saved project from " + TempName + " to " + ProjectFileName);
 							BackupFileName = Helper.GetProjectAutoname(BackupFileName);
 
 							formUnableToSave dlgUnableToSave = new formUnableToSave();
@@ -964,7 +964,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to store saved project");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to store saved project");
 			}
 			return false;
 		}
@@ -1018,7 +1018,7 @@ namespace OfflineHost
 						}
 						catch(Exception ex)
 						{
-							Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to compress project file " + FileName);
+							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to compress project file " + FileName);
 						}
 						finally
 						{
@@ -1035,7 +1035,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to compress project");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to compress project");
 			}
 			finally
 			{
@@ -1076,7 +1076,7 @@ namespace OfflineHost
 					}
 					catch(Exception ex)
 					{
-						Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to compress driver file " + zipFile);
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to compress driver file " + zipFile);
 						// Any failed driver makes the result false, but the other drivers are
 						// still added.
 						result = false;
@@ -1093,7 +1093,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to compress drivers");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to compress drivers");
 				result = false;
 			}
 			finally
@@ -1138,7 +1138,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to lock project");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to lock project");
 			}
 		}
 		#endregion
@@ -1163,7 +1163,7 @@ namespace OfflineHost
 			}
 			catch(Exception ex)
 			{
-				Helper.LogException(ex, LogType.ERR_EXCEPTION, "Unable to EndSendTo for broadcast");
+				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to EndSendTo for broadcast");
 			}
 		}
 		#endregion

@@ -14,7 +14,7 @@ using System.Xml.XPath;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.GZip;
 using ICSharpCode.SharpZipLib.BZip2;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using MsHtmHstInterop;
 using NetFwTypeLib;
 

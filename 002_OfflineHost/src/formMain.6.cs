@@ -8,7 +8,7 @@ using System.Collections;                       // For CollectionBase
 using System.IO;                                // For Directory() & FileInfo()
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;              // For ICSharpCode.SharpZipLib
-using ICSharpCode.SharpZipLib.Checksums;        // For ICSharpCode.SharpZipLib
+using ICSharpCode.SharpZipLib.Checksum;        // For ICSharpCode.SharpZipLib
 using MsHtmHstInterop;
 
 namespace OfflineHost
@@ -166,7 +166,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, Types.Exceptions.LOG_WARNING, "Unable to GetProjectInfoFromFlash for " + sDB);
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Unable to GetProjectInfoFromFlash for " + sDB);
             }
         }
         private void AddStoredMachine()
@@ -317,7 +317,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, Types.Exceptions.LOG_WARNING, "Unable to edit remote project");
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Unable to edit remote project");
             }
         }
         private void StartRemoteEdit(string Machine)
@@ -520,7 +520,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, Types.Exceptions.LOG_WARNING, "Unable to set editing icon");
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Unable to set editing icon");
             }
         }
         private void ClearEditingIcon()
@@ -566,7 +566,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, Types.Exceptions.LOG_WARNING, "Unable to clear editing icon");
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Unable to clear editing icon");
             }
         }
         private void UpdateProjectUI()
@@ -822,7 +822,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, Types.Exceptions.LOG_ERROR, "Unable to handle local action");
+                Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to handle local action");
             }
         }
         private void toolBarRemote_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
@@ -842,7 +842,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, Types.Exceptions.LOG_ERROR, "Unable to handle remote action");
+                Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to handle remote action");
             }
         }
         #endregion

@@ -12,7 +12,7 @@ using System.Management;
 using MsHtmHstInterop;
 using NetFwTypeLib;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace OfflineHost
 {
@@ -163,7 +163,7 @@ namespace OfflineHost
 					if (System.IO.Directory.Exists(projectFile))
 					{
 						get = (System.IO.File.Exists(System.IO.Path.Combine(projectFile,
-							Define.PROJECT_FILENAMES[(int)Types.ProjectFile.RuntimeDatabase])));
+							Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])));
 					}
 				}
 				syncTime = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
@@ -347,10 +347,10 @@ namespace OfflineHost
 						// the send, since that database holds the Channel table naming each
 						// driver. Each distinct driverName maps to "<name>.dpk" under the
 						// application's COMM Server\CE Drivers folder.
-						if (allFilesBeingTransferred || remoteInfo.ProjectComponents[(int)Types.ProjectFile.InteractConfiguration])
+						if (allFilesBeingTransferred || remoteInfo.ProjectComponents[(int)Define.PROJECTDB_NAME_INDEX])
 						{
 							// find all drivers used by the project
-							string projectDatabasePath = System.IO.Path.Combine(workFolder, Define.PROJECT_FILENAMES[(int)Types.ProjectFile.InteractConfiguration]);
+							string projectDatabasePath = System.IO.Path.Combine(workFolder, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
 							if (System.IO.File.Exists(projectDatabasePath))
 							{
 								// find out what drivers are being used

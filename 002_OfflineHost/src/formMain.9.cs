@@ -128,7 +128,7 @@ namespace OfflineHost
 					}
 					catch (Exception e)
 					{
-						Helper.LogException(e, LogLevel.WARNING, "Unable to get free disk space");
+						Helper.LogException(e, Define.LOG_LEVEL.WARNING, "Unable to get free disk space");
 					}
 					if (projectTotalSize >= storageFreeSpace)
 					{
@@ -211,7 +211,7 @@ namespace OfflineHost
 							}
 							catch (Exception e)
 							{
-								Helper.LogException(e, LogLevel.WARNING, "Unable to set project name");								
+								Helper.LogException(e, Define.LOG_LEVEL.WARNING, "Unable to set project name");								
 							}
 							string compressedProj = CompressProjectFiles(tempFolder);
 							// The third argument allows an existing file to be overwritten; the
@@ -222,7 +222,7 @@ namespace OfflineHost
 					catch (Exception e)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer project");
+						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer project");
 						oBool = false;
 					}
 					finally
@@ -254,7 +254,7 @@ namespace OfflineHost
 					catch (Exception e)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer driver");
+						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer driver");
 						oBool = false;
 					}
 				}
@@ -273,7 +273,7 @@ namespace OfflineHost
 					catch (Exception e)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer firmware file");
+						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						oBool = false;
 					}
 				}
@@ -306,7 +306,7 @@ namespace OfflineHost
 					catch (Exception e)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(e, LogLevel.ERROR, "Unable to transfer firmware file");
+						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						oBool = false;
 					}
 				}
@@ -332,7 +332,7 @@ namespace OfflineHost
 				}
 				catch (Exception e)
 				{
-					Helper.LogException(e, LogLevel.ERROR, "Unable to transfer");
+					Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer");
 					oBool = false;
 				}
 				
@@ -345,7 +345,7 @@ namespace OfflineHost
 			} 
 			catch (Exception e)
 			{
-				Helper.LogException(e, LogLevel.WARNING, "FlashTransfer failed");
+				Helper.LogException(e, Define.LOG_LEVEL.WARNING, "FlashTransfer failed");
 			}
 			return oSucceeded;
 		}
@@ -457,7 +457,7 @@ namespace OfflineHost
 
 			for (int i = 0; i < listViewRemoteProjectList.Items.Count; i++)
 			{
-				if (listViewRemoteProjectList.Items[i].ImageIndex != (int)RemoteMachineState.OFFLINE) 
+				if (listViewRemoteProjectList.Items[i].ImageIndex != ProjectStatusImageIndex.DISCONNECTED) 
 				{
 					int addedIndex = newFrmSendFirmware.RemoteMachineList.Add(listViewRemoteProjectList.Items[i]);
 					if (listViewRemoteProjectList.Items[i].Selected)
@@ -668,7 +668,7 @@ namespace OfflineHost
 			}
 			catch (Exception e)
 			{
-				Helper.LogException(e, LogLevel.ERROR, "Unable to restart " + machineInfo.MachineName);
+				Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to restart " + machineInfo.MachineName);
 			}
 		}
 

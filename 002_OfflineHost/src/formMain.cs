@@ -12,8 +12,6 @@ namespace OfflineHost {
     using MsHtmHstInterop;
     using SHDocVw;
     using NJFLib.Controls;
-    using Types = Common.Types;
-    using Global = Common.Globals;
 
     public partial class formMain : Form, IDocHostUIHandler {
         private const int XPRESS_WPARAM = 8675309;
@@ -205,9 +203,9 @@ namespace OfflineHost {
         private string STORED_MACHINE_FILE = string.Empty;
         private string m_CopyFilename = string.Empty;
         /// <summary>
-        /// Null means no local project is open; code that uses it must check for null first.
+        /// ProjectOpen tells whether a project is open; InitializeApp starts it empty.
         /// </summary>
-        private CurrentProject m_CurrentProject = null;	// ...the project that's currently open (local), if any.
+        private CurrentProject m_CurrentProject;	// ...the project that's currently open (local), if any.
         /// <summary>
         /// Remembered so a later remote login can offer the same credentials again without asking.
         /// </summary>
@@ -224,7 +222,7 @@ namespace OfflineHost {
         /// <summary>
         /// Starts as Unknown, so the choice has not yet been made until something sets it.
         /// </summary>
-        private Types.QuadState m_KillOtherClients = Types.QuadState.Unknown;
+        private Types.QuadState m_KillOtherClients = Types.QuadState.qsUnknown;
         // Browser size variables
         private int m_BrowserWidth;
         private int m_BrowserHeight;

@@ -278,14 +278,14 @@ namespace OfflineHost
 			m_AlreadyActivated = true;
 			
 			// These calls replace the designer's fixed English captions with strings from Helper.
-			buttonOK.Text = Helper.GetString(HS.CaptionOK);
-			buttonCancel.Text = Helper.GetString(HS.CaptionCancel);
-			buttonHelp.Text = Helper.GetString(HS.CaptionHelp);
-			labelProjectName.Text = Helper.GetString(HS.FormModifyVersion_Label0) + Helper.GetString(HS.CaptionColon);
-			labelCurrentVersionName.Text = Helper.GetString(HS.FormModifyVersion_Label1) + Helper.GetString(HS.CaptionColon);
-			labelDateTimeName.Text = Helper.GetString(HS.FormModifyVersion_Label2) + Helper.GetString(HS.CaptionColon);
-			labelNewVersionName.Text = Helper.GetString(HS.FormModifyVersion_Label3) + Helper.GetString(HS.CaptionColon);
-			this.Text = Helper.GetString(HS.FormModifyVersion_IDS_TITLES_APP);
+			buttonOK.Text = Helper.GetString(Define.STRINGID_OK);
+			buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+			buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
+			labelProjectName.Text = Helper.GetString(Define.STRINGID_PROJECT) + Helper.GetString(Define.STRINGID_NAMEVALUESEPARATOR);
+			labelCurrentVersionName.Text = Helper.GetString(Define.STRINGID_CURRENTVERSION) + Helper.GetString(Define.STRINGID_NAMEVALUESEPARATOR);
+			labelDateTimeName.Text = Helper.GetString(Define.STRINGID_MODIFIEDDATETIME) + Helper.GetString(Define.STRINGID_NAMEVALUESEPARATOR);
+			labelNewVersionName.Text = Helper.GetString(Define.STRINGID_NEWVERSION) + Helper.GetString(Define.STRINGID_NAMEVALUESEPARATOR);
+			this.Text = Helper.GetString(Define.STRINGID_MODIFYVERSION);
 
 
 			// Set the initial values
@@ -343,7 +343,7 @@ namespace OfflineHost
 				// directory. Any failure to open it shows a warning instead of propagating.
 				Help.ShowHelp(this, "Help\\Manager\\cs\\modifyversion.html");
 			} catch {
-				MessageBox.Show(this, Helper.GetString(HS.Help_DotChmNotFound), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 		}
 	}
