@@ -69,6 +69,19 @@ namespace FirmwareBinVer
             public string platformVersion;
             public string firmwareVersion;
             public string winCEVersion;
+
+            /// <summary>
+            /// True when the image was read (new or old format) with both its platform and
+            /// firmware versions.
+            /// </summary>
+            public bool IsValid
+            {
+                get
+                {
+                    return (formatType == FormatType.NewFormat || formatType == FormatType.OldFormat) &&
+                           !string.IsNullOrEmpty(platformVersion) && !string.IsNullOrEmpty(firmwareVersion);
+                }
+            }
         }
 
         /// <summary>

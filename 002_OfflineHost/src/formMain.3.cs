@@ -180,13 +180,14 @@ namespace OfflineHost
                                 }
 
                                 // The flash working folder is keyed by the first character of the
-                                // machine name; an empty machine name throws here and is logged by
+                                // machine name after a leading separator (the drive letter on
+                                // Windows); an empty machine name throws here and is logged by
                                 // the catch.
-                                Directory.Delete(Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName[0].ToString()), true);
+                                Directory.Delete(Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName.TrimStart(Path.DirectorySeparatorChar)[0].ToString()), true);
                             }
                             catch (Exception ex)
                             {
-                                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to delete " + Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName[0].ToString()));
+                                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to delete " + Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName.TrimStart(Path.DirectorySeparatorChar)[0].ToString()));
                             }
                         }
 

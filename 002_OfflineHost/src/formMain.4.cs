@@ -675,7 +675,7 @@ namespace OfflineHost
 				if(m_CurrentProject.Local)
 					ableToExtract = ExtractFirmware(VersionToUse, WorkingFolder, ref FirmwareDir);			//LOCAL EDIT
 				else
-					ableToExtract = ExtractFirmware(VersionToUse, Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName[0].ToString()), ref FirmwareDir);		//FLASH EDIT
+					ableToExtract = ExtractFirmware(VersionToUse, Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName.TrimStart(Path.DirectorySeparatorChar)[0].ToString()), ref FirmwareDir);		//FLASH EDIT
 
 				if(!ableToExtract)
 				{

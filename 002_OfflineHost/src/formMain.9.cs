@@ -410,10 +410,10 @@ namespace OfflineHost
 
 			if (machineInfo.Flash)
 			{
-				Helper.VersionInfo info = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
+				FirmwareBinVer.Form1.VersionInfo info = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
 				// Refreshes the cached version numbers from the nk.bin on flash, but only when
 				// both dotted strings have at least four parts.
-				if (info.formatType != Helper.FormatType.NotFound && info.formatType != Helper.FormatType.UnKnown && info.platformVersion != null && info.firmwareVersion != null)
+				if (info.formatType != FirmwareBinVer.Form1.FormatType.NotFound && info.formatType != FirmwareBinVer.Form1.FormatType.UnKnown && info.platformVersion != null && info.firmwareVersion != null)
 				{
 					string[] platformVersions = info.platformVersion.Split(new char[] { '.' });
 					string[] firmwareVersions = info.firmwareVersion.Split(new char[] { '.' });
@@ -494,8 +494,8 @@ namespace OfflineHost
 				{
 					// This reads nk.bin of the list view's current selection, not of the machine
 					// picked in the dialog.
-					Helper.VersionInfo selMachFileVersionInfo = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
-					Helper.VersionInfo locFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
+					FirmwareBinVer.Form1.VersionInfo selMachFileVersionInfo = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
+					FirmwareBinVer.Form1.VersionInfo locFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
 					if (selMachFileVersionInfo.IsValid && locFileVersionInfo.IsValid)
 					{
 						string[] selMachPlatformVersions = selMachFileVersionInfo.platformVersion.Split(new char[] { '.' });
@@ -542,7 +542,7 @@ namespace OfflineHost
 					// XpressWebGetNetworkSettings and XpressWebGetTimeDateSettings are only supported on firmware versions 1.6.0 or higher.
 					if (Helper.CompareVersions(machineInfo.FirmwareVersion1, machineInfo.FirmwareVersion2, machineInfo.FirmwareVersion3, 1, 6, 0) <= 0)
 					{
-						Helper.VersionInfo sentFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
+						FirmwareBinVer.Form1.VersionInfo sentFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
 						if (sentFileVersionInfo.IsValid && Helper.CompareVersions(sentFileVersionInfo.firmwareVersion, "1.6.0") > 0)
 						{
 							string sess_Id = "";
