@@ -465,6 +465,8 @@ namespace OfflineHost
             catch (Exception exc)
             {
                 Helper.LogException(exc, 2, "Manager Initialization Failed!");
+                // The window may close after a failed start-up.
+                m_Initializing = false;
                 // On failure any partly opened state is closed; the arguments are passed as given.
                 CloseProject(0, false, true);
                 return;

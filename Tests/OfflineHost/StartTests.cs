@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using AxSHDocVw;
+using Microsoft.Win32;
+using OfflineHost;
+using Xunit;
+
+namespace Tests.OfflineHost
+{
+	public class StartTests
+	{
+		[Fact]
+		public void StartReachesTheWelcomePageAndExitStoresMachinesAndPlacement()
+		{
+			string machines = Path.Combine(MainWindow.ExeFolder, "Machines.xml");
+			File.WriteAllText(machines, "<Machines></Machines>");
+			Environment.SetEnvironmentVariable("OFFLINE_WEB_PORT", "8123");
+			System.Drawing.Rectangle bounds;
+			try
+			{
+				using (MainWindow window = new MainWindow())
+				{
+					Assert.True(File.Exists(Path.Combine(window.Get<string>("TEMPLATE_DIR"), "Project.dat")));
+					Assert.Equal("http://localhost:8123/Shell.dll?page=offlineWelcome", window.Get<AxWebBrowser>("webBrowser").LocationURL);
+					Assert.Equal("", MainWindow.Log);
+
+					bounds = window.Form.Bounds;
+					window.Call("mnuCloseExit_Click", null, EventArgs.Empty);
+					Assert.True(window.Form.IsDisposed);
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("OFFLINE_WEB_PORT", null);
+			}
+			Assert.StartsWith("<?xml", File.ReadAllText(machines));
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\WindowPlacement"))
+				Assert.Equal(bounds.Width, Convert.ToInt32(key.GetValue("Width")));
+		}
+
+		[Fact]
+		public void AFlashPlayerBelow7StopsStartUpOnTheGetFlashPage()
+		{
+			Environment.SetEnvironmentVariable("FLASH_PLAYER_VERSION", "6,0,79,0");
+			try
+			{
+				using (MainWindow window = new MainWindow())
+				{
+					Assert.Contains("bShowGetFlashPage=True", window.Get<AxWebBrowser>("webBrowser").LocationURL);
+					Assert.Equal(Helper.GetString(Define.STRINGID_STATUS_FLASHPLAYERNOTINSTALLED), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
+					Assert.False(Directory.Exists(window.Get<string>("TEMPLATE_DIR")));
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FLASH_PLAYER_VERSION", null);
+			}
+		}
+
+		[Fact]
+		public void AMissingFirmwarePackageGivesMessage5321()
+		{
+			string package = Path.Combine(MainWindow.ExeFolder, "System Files", "Virtual", "OfflineSystem_1_6_3.bin");
+			File.Move(package, package + ".away");
+			string message = null;
+			try
+			{
+				using (MainWindow.Answer(dialog => { message = MainWindow.MessageText(dialog); dialog.DialogResult = DialogResult.OK; return true; }))
+				using (MainWindow window = new MainWindow(false))
+				{
+					MainWindow.PumpUntil(() => message != null);
+					Assert.Equal(Helper.GetString(Define.STRINGID_FIRMWAREDOESNOTEXIST), message);
+					MainWindow.PumpUntil(() => !window.Get<bool>("m_Initializing"));
+				}
+			}
+			finally
+			{
+				File.Move(package + ".away", package);
+			}
+		}
+	}
+}
