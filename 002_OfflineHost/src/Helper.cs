@@ -662,13 +662,7 @@ namespace OfflineHost
         /// </summary>
         public static XpressWebStatus XpressWebGetNetworkSettings(string ipAddress, ref string sessionId, ref string sql)
         {
-            string body = string.Empty;
-            XpressWebStatus status = XpressWebRequest(ipAddress, "/xpressweb/network?sid=" + Escape(sessionId), ref body);
-            if (status == XpressWebStatus.Succeeded)
-            {
-                sql = body;
-            }
-            return status;
+            return XpressWebGetSql(ipAddress, "/xpressweb/network?sid=" + Escape(sessionId), ref sql);
         }
 
         /// <summary>
@@ -676,8 +670,13 @@ namespace OfflineHost
         /// </summary>
         public static XpressWebStatus XpressWebGetTimeDateSettings(string ipAddress, ref string sessionId, ref string sql)
         {
+            return XpressWebGetSql(ipAddress, "/xpressweb/timedate?sid=" + Escape(sessionId), ref sql);
+        }
+
+        private static XpressWebStatus XpressWebGetSql(string ipAddress, string pathAndQuery, ref string sql)
+        {
             string body = string.Empty;
-            XpressWebStatus status = XpressWebRequest(ipAddress, "/xpressweb/timedate?sid=" + Escape(sessionId), ref body);
+            XpressWebStatus status = XpressWebRequest(ipAddress, pathAndQuery, ref body);
             if (status == XpressWebStatus.Succeeded)
             {
                 sql = body;
