@@ -962,14 +962,6 @@ namespace OfflineHost
             string	sx = ((ListViewItem)x).SubItems[m_column].Text;
             string	sy = ((ListViewItem)y).SubItems[m_column].Text;
 
-    		//switch x and y if reverse sort
-	    	if (!m_sortDirection[m_column]) 
-            {	
- 		        string temp = sx;
-		        sx = sy;
-		        sy = temp;
-            }
-
 			// always sort N/A information to the bottom
 			if (sx == m_unavailable)
 			{
@@ -986,6 +978,14 @@ namespace OfflineHost
 				else
 					return(-1);    // send it to the beginning
 			}
+
+    		//switch x and y if reverse sort
+	    	if (!m_sortDirection[m_column]) 
+            {	
+ 		        string temp = sx;
+		        sx = sy;
+		        sy = temp;
+            }
 
 		    if (m_local)
     		{
