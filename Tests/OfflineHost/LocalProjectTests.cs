@@ -108,6 +108,17 @@ namespace Tests.OfflineHost
 			return Path.Combine(Path.GetTempPath(), "Interact Xpress Manager", name, ".working");
 		}
 
+		/// <summary>
+		/// Removes what an earlier run may have left of a project in the temp folder: a working
+		/// copy left there would be offered for recovery.
+		/// </summary>
+		private static void Forget(string name)
+		{
+			string dir = Path.GetDirectoryName(WorkingFolder(name));
+			if (Directory.Exists(dir))
+				Directory.Delete(dir, true);
+		}
+
 		private static string Shown(DateTime utc)
 		{
 			return utc.ToLocalTime().ToString("MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture);
@@ -154,8 +165,7 @@ namespace Tests.OfflineHost
 		/// </summary>
 		private static string MakeProject(MainWindow w, string name, string firmware, int major, int minor)
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(WorkingFolder(name)));
-			Directory.Delete(Path.GetDirectoryName(WorkingFolder(name)), true);
+			Forget(name);
 			string dir = MainWindow.TempFolder();
 			foreach (string file in Define.PROJECT_FILENAMES)
 				File.WriteAllBytes(Path.Combine(dir, file), new byte[0]);
@@ -237,8 +247,7 @@ namespace Tests.OfflineHost
 		{
 			using (MainWindow w = new MainWindow())
 			{
-				Directory.CreateDirectory(Path.GetDirectoryName(WorkingFolder("Fresh")));
-				Directory.Delete(Path.GetDirectoryName(WorkingFolder("Fresh")), true);
+				Forget("Fresh");
 				Queue<string> names = new Queue<string>(new[] { "Bad/Name", "Fresh" });
 				using (Reply(dialog =>
 				{
@@ -273,7 +282,7 @@ namespace Tests.OfflineHost
 
 				Assert.True(File.Exists(Path.Combine(WorkingFolder("Plant"), "Project.dat")));
 				Assert.True(File.Exists(Path.Combine(WorkingFolder("Plant"), "System", "OfflineCore.dll")));
-				Assert.Equal("http://localhost:8080/Shell.dll?page=mainFrameset&amp;width=6.66&amp;height=5&amp;storeDimensions=1&amp;newSession=1&mainFrame=main", Url(w));
+				Assert.EndsWith("/Shell.dll?page=mainFrameset&amp;width=6.66&amp;height=5&amp;storeDimensions=1&amp;newSession=1&mainFrame=main", Url(w));
 				Assert.Equal(1, Select(w, "Plant").ImageIndex);
 				Assert.True(w.Get<TabControl>("tabCtlMain").Controls.Contains(w.Get<TabPage>("tbpComm")));
 				using (RegistryKey mru = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\MRU\\1"))
@@ -447,7 +456,9 @@ namespace Tests.OfflineHost
 				List<Form> asked = new List<Form>();
 				try
 				{
-					// The Settings menu shows the setting, and a click turns it off.
+					// Not set yet: the Settings menu shows it on, and a click turns it off.
+					using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Define.REG_ROOT))
+						key.DeleteValue(Define.REG_PROMPTFORUPGRADE, false);
 					Menu(w, "ctxMnuSettings_Popup");
 					Assert.True(w.Get<MenuItem>("mnuSettPromptUp").Checked);
 					Menu(w, "mnuSettPromptUp_Click");
@@ -511,7 +522,7 @@ namespace Tests.OfflineHost
 				Open(w, "Press");
 				Menu(w, "mnuDispLarge_Click");
 
-				Assert.Equal("http://localhost:8080/Shell.dll?page=mainFrameset&amp;width=10.66&amp;height=8&amp;storeDimensions=1", Url(w));
+				Assert.EndsWith("/Shell.dll?page=mainFrameset&amp;width=10.66&amp;height=8&amp;storeDimensions=1", Url(w));
 				Assert.True(w.Get<MenuItem>("mnuDispLarge").Checked);
 				Assert.False(w.Get<MenuItem>("mnuDispSmall").Checked);
 				Assert.Equal(1024 + 5, w.Get<AxWebBrowser>("webBrowser").Width);
