@@ -1,7 +1,8 @@
 // Stands in for EnterpriseDT.Net.Ftp (edtFTPnet), which is not available here: only the members
 // OfflineHost calls (formMain.8.cs, formMain.9.cs). The FTP work itself is done by FluentFTP.
 // Commands the program spells out (CWD, SIZE, SITE) are sent as given, backslashes included;
-// STOR and RETR go through FluentFTP, which writes '\' in their paths as '/'.
+// STOR and RETR go through FluentFTP, which writes '\' in their paths as '/'. The login is
+// edtFTPnet's: after PASS only 230 (or 202) logs in; any other reply, 332 among them, refuses it.
 using System;
 using System.IO;
 using System.Net.Sockets;
@@ -106,7 +107,7 @@ namespace EnterpriseDT.Net.Ftp
 		public void Login(string user, string password)
 		{
 			Close();
-			FtpClient client = new FtpClient(m_Host, user, password, m_Port);
+			FtpClient client = new Session(m_Host, user, password, m_Port);
 			client.Config.ConnectTimeout = m_Timeout;
 			client.Config.ReadTimeout = m_Timeout;
 			client.Config.DataConnectionConnectTimeout = m_Timeout;
@@ -198,6 +199,23 @@ namespace EnterpriseDT.Net.Ftp
 			catch (Exception)
 			{
 				m_State = FTPConnectionState.ERROR;
+			}
+		}
+
+		// FluentFTP, but with edtFTPnet's login: a 3xx reply to PASS (332, an account needed) refuses it.
+		private class Session : FtpClient
+		{
+			public Session(string host, string user, string password, int port) : base(host, user, password, port) { }
+
+			protected override void Authenticate(string userName, string password, string account)
+			{
+				m_IsAuthenticated = false;
+				FtpReply reply = Execute("USER " + userName);
+				if (reply.Success && reply.Type == FtpResponseType.PositiveIntermediate)
+					reply = Execute("PASS " + password);
+				if (!reply.Success || reply.Type == FtpResponseType.PositiveIntermediate)
+					throw new FtpAuthenticationException(reply);
+				m_IsAuthenticated = true;
 			}
 		}
 

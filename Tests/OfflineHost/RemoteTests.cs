@@ -1,0 +1,157 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
+using OfflineHost;
+using Xunit;
+
+namespace Tests.OfflineHost
+{
+	public class RemoteTests
+	{
+		private const string Modified = "2024-03-05 14:30:00";
+
+		private static string MachinesFile
+		{
+			get { return Path.Combine(MainWindow.ExeFolder, "Machines.xml"); }
+		}
+
+		private static void StoreMachines(params string[] names)
+		{
+			// As the program writes it: one element a line.
+			File.WriteAllText(MachinesFile, "<Machines>\n" + string.Concat(names.Select(n => "  <Machine Name=\"" + n + "\" CorePort=\"1235\" />\n")) + "</Machines>");
+		}
+
+		/// <summary>
+		/// A project file made of the engine's template databases, named name inside.
+		/// </summary>
+		private static string Project(MainWindow window, string name, string folder)
+		{
+			string work = MainWindow.TempFolder();
+			foreach (string file in Define.PROJECT_FILENAMES)
+				File.Copy(Path.Combine(window.Get<string>("TEMPLATE_DIR"), file), Path.Combine(work, file));
+			HMISystemModModule module = window.Get<HMISystemModModule>("m_TemplateHMISystemModModule");
+			StringBuilder result;
+			module.Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "UPDATE Project SET Name = '" + name + "';", out result);
+			foreach (string db in new[] { "Project.dat", "UserAdmin.dat" })
+				module.Call_DAT_ExecuteSQL(Path.Combine(work, db), "UPDATE System SET ModifiedDate = '" + Modified + "';", out result);
+			string path = Path.Combine(folder, name + ".lrp");
+			using (ZipOutputStream zip = new ZipOutputStream(File.Create(path)))
+				foreach (string file in Define.PROJECT_FILENAMES)
+				{
+					zip.PutNextEntry(new ZipEntry(file));
+					byte[] data = File.ReadAllBytes(Path.Combine(work, file));
+					zip.Write(data, 0, data.Length);
+				}
+			Directory.Delete(work, true);
+			return path;
+		}
+
+		private static ListView Remote(MainWindow window)
+		{
+			return window.Get<ListView>("listViewRemoteProjectList");
+		}
+
+		private static ListViewItem Row(MainWindow window, string machine)
+		{
+			return Remote(window).Items.Cast<ListViewItem>().FirstOrDefault(i => i.Text == machine);
+		}
+
+		private static string[] Texts(ListViewItem row)
+		{
+			return row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray();
+		}
+
+		private static void Toolbar(MainWindow window, string button)
+		{
+			window.Call("toolBarRemote_ButtonClick", null, new ToolBarButtonClickEventArgs(window.Get<ToolBarButton>(button)));
+		}
+
+		/// <summary>
+		/// A field of an open dialog.
+		/// </summary>
+		private static T Field<T>(Form dialog, string name)
+		{
+			return (T)dialog.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(dialog);
+		}
+
+		/// <summary>
+		/// True once the dialog's Activated handler has filled it.
+		/// </summary>
+		private static bool Ready(Form dialog)
+		{
+			return Field<bool>(dialog, "m_AlreadyActivated");
+		}
+
+		private static void Click(Form dialog, string button)
+		{
+			Field<Button>(dialog, button).PerformClick();
+		}
+
+		private static string Shown(DateTime utc)
+		{
+			DateTimeFormatInfo format = new DateTimeFormatInfo();
+			return utc.ToLocalTime().ToString(format.ShortDatePattern + " " + format.ShortTimePattern);
+		}
+
+		[Fact]
+		public void RefreshFillsTheAnsweringPanelsRowAndLeavesASilentStoredMachineUnavailable()
+		{
+			StoreMachines("127.0.0.9");
+			using (Panel panel = new Panel("1.6.3.120"))
+			using (MainWindow window = new MainWindow())
+			{
+				Project(window, "Line 4", panel.PathOf("Project"));
+				Toolbar(window, "toolBarRemoteButtonRefresh");
+				MainWindow.PumpUntil(() => Row(window, "127.0.0.1") != null && Row(window, "127.0.0.1").SubItems[4].Text != Helper.GetString(Define.STRINGID_UNAVAILABLE));
+
+				string unavailable = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+				Assert.Equal(new[] { "127.0.0.1", "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Row(window, "127.0.0.1")));
+				Assert.Equal(2, Row(window, "127.0.0.1").ImageIndex);
+				Assert.Equal(new[] { "127.0.0.9", unavailable, unavailable, unavailable, unavailable }, Texts(Row(window, "127.0.0.9")));
+				Assert.Equal(3, Row(window, "127.0.0.9").ImageIndex);
+			}
+		}
+
+		[Fact]
+		public void AddedMachineIsQueriedAndKeptAcrossRestartsAndRemovingItAsks5306()
+		{
+			StoreMachines();
+			using (Panel panel = new Panel("127.0.0.2", "1.6.3.120"))
+			{
+				using (MainWindow window = new MainWindow())
+				{
+					Project(window, "Line 4", panel.PathOf("Project"));
+					using (MainWindow.Answer(dialog =>
+					{
+						if (!Ready(dialog))
+							return false;
+						Field<Control>(dialog, "ipAddressControl").Text = "127.0.0.2";
+						Field<NumericUpDown>(dialog, "numericUpDownCorePort").Value = 1235;
+						Click(dialog, "buttonOK");
+						return true;
+					}))
+						Toolbar(window, "toolBarRemoteButtonAdd");
+					MainWindow.PumpUntil(() => Row(window, "127.0.0.2") != null && Row(window, "127.0.0.2").SubItems[4].Text == "1.6.3");
+				}
+				Assert.Contains("Name=\"127.0.0.2\" CorePort=\"1235\"", File.ReadAllText(MachinesFile));
+
+				using (MainWindow window = new MainWindow())
+				{
+					MainWindow.PumpUntil(() => Row(window, "127.0.0.2") != null && Row(window, "127.0.0.2").SubItems[4].Text == "1.6.3");
+					Row(window, "127.0.0.2").Selected = true;
+					string message = null;
+					using (MainWindow.Answer(dialog => { message = MainWindow.MessageText(dialog); dialog.DialogResult = DialogResult.OK; return true; }))
+						Toolbar(window, "toolBarRemoteButtonRemove");
+					Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_REMOVEREMOTE), "127.0.0.2"), message);
+					Assert.Null(Row(window, "127.0.0.2"));
+				}
+				Assert.DoesNotContain("127.0.0.2", File.ReadAllText(MachinesFile));
+			}
+		}
+	}
+}
