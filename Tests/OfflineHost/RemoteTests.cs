@@ -29,7 +29,7 @@ namespace Tests.OfflineHost
 		/// <summary>
 		/// A project file made of the engine's template databases, named name inside.
 		/// </summary>
-		private static string Project(MainWindow window, string name, string folder)
+		private static string Project(MainWindow window, string name, string folder, string driver = null)
 		{
 			string work = MainWindow.TempFolder();
 			foreach (string file in Define.PROJECT_FILENAMES)
@@ -37,6 +37,8 @@ namespace Tests.OfflineHost
 			HMISystemModModule module = window.Get<HMISystemModModule>("m_TemplateHMISystemModModule");
 			StringBuilder result;
 			module.Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "UPDATE Project SET Name = '" + name + "';", out result);
+			if (driver != null)
+				module.Call_DAT_ExecuteSQL(Path.Combine(work, "DeviceConfig.dat"), "INSERT INTO Channel (driverName) VALUES ('" + driver + "');", out result);
 			foreach (string db in new[] { "Project.dat", "UserAdmin.dat" })
 				module.Call_DAT_ExecuteSQL(Path.Combine(work, db), "UPDATE System SET ModifiedDate = '" + Modified + "';", out result);
 			string path = Path.Combine(folder, name + ".lrp");
@@ -49,6 +51,19 @@ namespace Tests.OfflineHost
 				}
 			Directory.Delete(work, true);
 			return path;
+		}
+
+		/// <summary>
+		/// The Name in a project file's database.
+		/// </summary>
+		private static string NameInside(MainWindow window, string project)
+		{
+			string work = MainWindow.TempFolder();
+			new FastZip().ExtractZip(project, work, "Project.dat");
+			StringBuilder result;
+			window.Get<HMISystemModModule>("m_TemplateHMISystemModModule").Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "SELECT Name FROM Project;", out result);
+			Directory.Delete(work, true);
+			return System.Xml.Linq.XElement.Parse(result.ToString()).Elements().First().Attribute("Name").Value;
 		}
 
 		private static ListView Remote(MainWindow window)
@@ -64,6 +79,30 @@ namespace Tests.OfflineHost
 		private static string[] Texts(ListViewItem row)
 		{
 			return row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray();
+		}
+
+		/// <summary>
+		/// Refresh, and the panel's row once it shows the panel's firmware.
+		/// </summary>
+		private static ListViewItem Discover(MainWindow window, string machine)
+		{
+			Toolbar(window, "toolBarRemoteButtonRefresh");
+			MainWindow.PumpUntil(() => Row(window, machine) != null && Row(window, machine).SubItems[4].Text != Helper.GetString(Define.STRINGID_UNAVAILABLE));
+			return Row(window, machine);
+		}
+
+		/// <summary>
+		/// The local list refreshed, with name selected.
+		/// </summary>
+		private static void SelectLocal(MainWindow window, string name)
+		{
+			window.Call("toolBarLocal_ButtonClick", null, new ToolBarButtonClickEventArgs(window.Get<ToolBarButton>("toolBarLocalButtonRefresh")));
+			window.Get<ListView>("listViewLocalProjectList").Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+		}
+
+		private static string DriversFolder
+		{
+			get { return Path.Combine(MainWindow.ExeFolder, "COMM Server", "CE Drivers"); }
 		}
 
 		private static void Toolbar(MainWindow window, string button)
@@ -151,6 +190,74 @@ namespace Tests.OfflineHost
 					Assert.Null(Row(window, "127.0.0.2"));
 				}
 				Assert.DoesNotContain("127.0.0.2", File.ReadAllText(MachinesFile));
+			}
+		}
+
+		[Fact]
+		public void SendStoresTheProjectAndItsDriversOnThePanelWhoseRowThenShowsIt()
+		{
+			Directory.CreateDirectory(DriversFolder);
+			File.WriteAllText(Path.Combine(DriversFolder, "Modbus.dpk"), "Modbus driver package");
+			try
+			{
+				using (MainWindow window = new MainWindow())
+				using (Panel panel = new Panel("1.6.3.120"))
+				{
+					Project(window, "Old", panel.PathOf("Project"));
+					string local = Project(window, "Line 4", window.ProjectFolder, "Modbus");
+					Discover(window, "127.0.0.1").Selected = true;
+					SelectLocal(window, "Line 4");
+					using (MainWindow.Answer(dialog =>
+					{
+						if (!Ready(dialog))
+							return false;
+						Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
+						Click(dialog, "buttonOK");
+						return true;
+					}))
+						window.Call("buttonSend_Click", null, EventArgs.Empty);
+					MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[1].Text == "Line 4");
+
+					Assert.Equal(File.ReadAllBytes(local), File.ReadAllBytes(panel.PathOf("Project/Line 4.lrp")));
+					using (ZipFile drivers = new ZipFile(panel.PathOf("Drivers/Drivers.dpk")))
+						Assert.Equal("Modbus.dpk", drivers[0].Name);
+					Assert.Equal(Helper.GetString(Define.STRINGID_TRANSFERCOMPLETE), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
+				}
+			}
+			finally
+			{
+				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
+			}
+		}
+
+		[Fact]
+		public void GetDownloadsIntoTheProjectFolderAndARenamedCopyTakesItsNewNameInside()
+		{
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120"))
+			{
+				string sent = Project(window, "Line 4", panel.PathOf("Project"));
+				Discover(window, "127.0.0.1").Selected = true;
+				ListView local = window.Get<ListView>("listViewLocalProjectList");
+				window.Call("buttonGet_Click", null, EventArgs.Empty);
+				MainWindow.PumpUntil(() => local.Items.Cast<ListViewItem>().Any(i => i.Text == "Line 4") && !window.Get<bool>("TransferringProject"));
+				string got = Path.Combine(window.ProjectFolder, "Line 4.lrp");
+				Assert.Equal("Line 4", NameInside(window, got));
+
+				using (MainWindow.Answer(dialog =>
+				{
+					if (!Ready(dialog))
+						return false;
+					// Rename opens its own dialog, answered on a later tick.
+					dialog.BeginInvoke((MethodInvoker)(() => Click(dialog, dialog is formRenameOverwriteProject ? "buttonRename" : "buttonOK")));
+					return dialog is formRenameProject;
+				}))
+				{
+					window.Call("buttonGet_Click", null, EventArgs.Empty);
+					MainWindow.PumpUntil(() => local.Items.Cast<ListViewItem>().Any(i => i.Text == "Line 4 (2)") && !window.Get<bool>("TransferringProject"));
+				}
+				Assert.Equal("Line 4 (2)", NameInside(window, Path.Combine(window.ProjectFolder, "Line 4 (2).lrp")));
+				Assert.Equal("Line 4", NameInside(window, got));
 			}
 		}
 	}
