@@ -260,5 +260,49 @@ namespace Tests.OfflineHost
 				Assert.Equal("Line 4", NameInside(window, got));
 			}
 		}
+
+		[Fact]
+		public void UpdateDriversListsTheDriverDllsByTheirVersionResourcesAndSendsThemZipped()
+		{
+			Directory.CreateDirectory(DriversFolder);
+			string dll = Path.Combine(DriversFolder, "Modbus.dll");
+			DriverDll.Write(dll, "Modbus Ethernet", "2.3.0.1");
+			try
+			{
+				using (MainWindow window = new MainWindow())
+				using (Panel panel = new Panel("1.6.3.120"))
+				{
+					Project(window, "Line 4", panel.PathOf("Project"));
+					Discover(window, "127.0.0.1").Selected = true;
+					string[] listed = null;
+					using (MainWindow.Answer(dialog =>
+					{
+						if (!Ready(dialog))
+							return false;
+						ListView drivers = Field<ListView>(dialog, "driversListView");
+						listed = Texts(drivers.Items[0]).Take(3).ToArray();
+						drivers.Items[0].Selected = true;
+						Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
+						Click(dialog, "buttonOK");
+						return true;
+					}))
+						Toolbar(window, "toolBarRemoteButtonUpdateDrivers");
+
+					Assert.Equal(new[] { "Modbus Ethernet", "2.3.0.1", "Modbus.dll" }, listed);
+					using (ZipFile package = new ZipFile(panel.PathOf("Drivers/Drivers.dpk")))
+					using (Stream entry = package.GetInputStream(package.GetEntry("Modbus.dll")))
+					using (MemoryStream data = new MemoryStream())
+					{
+						entry.CopyTo(data);
+						Assert.Equal(File.ReadAllBytes(dll), data.ToArray());
+					}
+					Assert.False(File.Exists(Path.Combine(DriversFolder, "Drivers.dpk")));
+				}
+			}
+			finally
+			{
+				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
+			}
+		}
 	}
 }
