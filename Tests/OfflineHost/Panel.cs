@@ -8,8 +8,9 @@ using Tests.FirmwareBinVer;
 namespace Tests.OfflineHost
 {
 	/// <summary>
-	/// The panel stand-in, stubs/panel/panel.py, run on one address with a folder of its own that
-	/// holds a Root/nk.bin of the given firmware version; the lines it prints are kept.
+	/// The panel stand-in, stubs/panel/panel.py, run with the given options (on 127.0.0.1 unless
+	/// they name an --address) and a folder of its own that holds a Root/nk.bin of the given
+	/// firmware version; the lines it prints are kept.
 	/// </summary>
 	public sealed class Panel : IDisposable
 	{
@@ -18,19 +19,16 @@ namespace Tests.OfflineHost
 		private readonly Process m_Process;
 		private readonly List<string> m_Lines = new List<string>();
 
-		public Panel(string firmware, params string[] options) : this("127.0.0.1", firmware, options)
+		public Panel(string firmware, params string[] options)
 		{
-		}
-
-		public Panel(string address, string firmware, params string[] options)
-		{
-			Address = address;
+			int at = Array.IndexOf(options, "--address");
+			Address = at < 0 ? "127.0.0.1" : options[at + 1];
 			Folder = MainWindow.TempFolder();
 			Directory.CreateDirectory(Path.Combine(Folder, "Root"));
 			BinImage.Write(Path.Combine(Folder, "Root"), "nk.bin", "buildinc.dat", Firmware("2.1.0.17", firmware));
 			string script = Path.GetFullPath(Path.Combine(MainWindow.ExeFolder, "../../../../stubs/panel/panel.py"));
 			ProcessStartInfo info = new ProcessStartInfo("/usr/bin/python3",
-				string.Join(" ", new[] { script, "--address", address, "--folder", Folder }.Concat(options).Select(a => "\"" + a + "\"")));
+				string.Join(" ", new[] { script, "--address", Address, "--folder", Folder }.Concat(options).Select(a => "\"" + a + "\"")));
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
 			m_Process = Process.Start(info);

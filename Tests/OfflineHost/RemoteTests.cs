@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using OfflineHost;
+using Tests.FirmwareBinVer;
 using Xunit;
 
 namespace Tests.OfflineHost
@@ -105,6 +106,11 @@ namespace Tests.OfflineHost
 			get { return Path.Combine(MainWindow.ExeFolder, "COMM Server", "CE Drivers"); }
 		}
 
+		private static string BinFolder
+		{
+			get { return Path.Combine(MainWindow.ExeFolder, "System Files", "Bin"); }
+		}
+
 		private static void Toolbar(MainWindow window, string button)
 		{
 			window.Call("toolBarRemote_ButtonClick", null, new ToolBarButtonClickEventArgs(window.Get<ToolBarButton>(button)));
@@ -160,7 +166,7 @@ namespace Tests.OfflineHost
 		public void AddedMachineIsQueriedAndKeptAcrossRestartsAndRemovingItAsks5306()
 		{
 			StoreMachines();
-			using (Panel panel = new Panel("127.0.0.2", "1.6.3.120"))
+			using (Panel panel = new Panel("1.6.3.120", "--address", "127.0.0.2"))
 			{
 				using (MainWindow window = new MainWindow())
 				{
@@ -302,6 +308,48 @@ namespace Tests.OfflineHost
 			finally
 			{
 				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
+			}
+		}
+
+		[Fact]
+		public void UpdateFirmwareOfA160PanelSendsItsWebSettingsAndTheNewerImage()
+		{
+			Directory.CreateDirectory(BinFolder);
+			string image = BinImage.Write(BinFolder, "nk_1_6_3.bin", "buildinc.dat", Panel.Firmware("2.1.0.17", "1.6.3.120"));
+			BinImage.Write(BinFolder, "nk_1_5.bin", "buildinc.dat", BinImage.OldFormat);
+			try
+			{
+				using (MainWindow window = new MainWindow())
+				using (Panel panel = new Panel("1.6.0.100", "--startup", "logon", "--user", "admin:secret"))
+				{
+					Project(window, "Line 4", panel.PathOf("Project"));
+					Assert.Equal("1.6", Discover(window, "127.0.0.1").SubItems[4].Text);
+					Row(window, "127.0.0.1").Selected = true;
+					string[] offered = null;
+					using (MainWindow.Answer(dialog =>
+					{
+						if (!Ready(dialog))
+							return false;
+						offered = Field<ComboBox>(dialog, "comboBoxSystemFileList").Items.Cast<string>().ToArray();
+						Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+						Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
+						Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+						Click(dialog, "buttonOK");
+						return true;
+					}))
+						Toolbar(window, "toolBarRemoteButtonUpdateFirmwareFile");
+					MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[4].Text == "1.6.3");
+
+					Assert.Equal(new[] { "nk_1_6_3.bin (1.6.3.120)" }, offered);
+					Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(panel.PathOf("Root/nk.bin")));
+					string settings = File.ReadAllText(panel.PathOf("System/system.sql"));
+					Assert.Contains("INSERT INTO Settings (Section, Name, Value) VALUES ('Network', 'IPAddress', '127.0.0.1');", settings);
+					Assert.Contains("INSERT INTO Settings (Section, Name, Value) VALUES ('TimeDate', 'TimeZone', 'UTC');", settings);
+				}
+			}
+			finally
+			{
+				Directory.Delete(BinFolder, true);
 			}
 		}
 	}
