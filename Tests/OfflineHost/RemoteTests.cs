@@ -352,5 +352,38 @@ namespace Tests.OfflineHost
 				Directory.Delete(BinFolder, true);
 			}
 		}
+
+		[Fact]
+		public void RestartAsks5237AndALoginRequiredAnswerAsksForALoginAndResends()
+		{
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120", "--startup", "logon", "--user", "admin:secret"))
+			{
+				Project(window, "Line 4", panel.PathOf("Project"));
+				Discover(window, "127.0.0.1").Selected = true;
+				string asked = null;
+				using (MainWindow.Answer(dialog =>
+				{
+					if (dialog is formRemoteLogin)
+					{
+						if (!Ready(dialog))
+							return false;
+						Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
+						Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+						Click(dialog, "buttonOK");
+						return true;
+					}
+					asked = MainWindow.MessageText(dialog);
+					dialog.DialogResult = DialogResult.OK;
+					return false;
+				}))
+				{
+					Toolbar(window, "toolBarRemoteButtonRestartMachine");
+					MainWindow.PumpUntil(() => panel.Lines.Contains("reboot"));
+				}
+				Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_CONFIRMRESTART), "127.0.0.1"), asked);
+				Assert.Equal(new[] { "sys.reboot", "reboot", "sys.reboot" }, panel.Lines.Where(l => l.Contains("reboot")).ToArray());
+			}
+		}
 	}
 }
