@@ -5,7 +5,9 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using AxSHDocVw;
 using ICSharpCode.SharpZipLib.Zip;
+using Microsoft.Win32;
 using OfflineHost;
 using Tests.FirmwareBinVer;
 using Xunit;
@@ -383,6 +385,30 @@ namespace Tests.OfflineHost
 				}
 				Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_CONFIRMRESTART), "127.0.0.1"), asked);
 				Assert.Equal(new[] { "sys.reboot", "reboot", "sys.reboot" }, panel.Lines.Where(l => l.Contains("reboot")).ToArray());
+			}
+		}
+
+		[Fact]
+		public void OpenShowsThePanelsDesignerAndRemembersItAndCloseProjectReturnsToTheWelcomePage()
+		{
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120"))
+			{
+				Project(window, "Line 4", panel.PathOf("Project"));
+				Discover(window, "127.0.0.1").Selected = true;
+				string welcome = window.Get<AxWebBrowser>("webBrowser").LocationURL;
+				Toolbar(window, "toolBarRemoteButtonOpen");
+
+				Assert.Equal("http://127.0.0.1/Shell.dll?page=mainFrameset&amp;width=6.66&amp;height=5&amp;storeDimensions=1&amp;newSession=1&CreateFrame=2&mainFrame=main", window.Get<AxWebBrowser>("webBrowser").LocationURL);
+				Assert.Equal(1, Row(window, "127.0.0.1").ImageIndex);
+				Assert.Equal("Interact Xpress Manager - Remote:\\\\127.0.0.1\\Line 4", window.Form.Text);
+				using (RegistryKey mru = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\MRU\\1"))
+					Assert.Equal(new object[] { "127.0.0.1", "Line 4", "False", "127.0.0.1" }, new[] { "Location", "Project Name", "Local", "Machine Name" }.Select(v => mru.GetValue(v)).ToArray());
+
+				window.Call("mnuCloseProj_Click", null, EventArgs.Empty);
+				Assert.Equal(welcome, window.Get<AxWebBrowser>("webBrowser").LocationURL);
+				Assert.Equal(2, Row(window, "127.0.0.1").ImageIndex);
+				Assert.Equal("Interact Xpress Manager", window.Form.Text);
 			}
 		}
 	}
