@@ -150,10 +150,10 @@ namespace OfflineHost
 				RemoteMachineInfo remoteInfo = (RemoteMachineInfo)item.Tag;
 				if (!remoteInfo.Flash)
 				{
-					// Get and firmware update are allowed for a panel only when Connected is
-					// tsFalse or tsError, never while it is tsTrue.
-					get = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError);
-					updateFirmware = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError);
+					// Open (get) and restart (updateFirmware) are allowed for a panel only when
+					// Connected is tsTrue or tsError, as on the toolbar.
+					get = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
+					updateFirmware = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
 				}
 				else
 				{
@@ -166,7 +166,7 @@ namespace OfflineHost
 							Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])));
 					}
 				}
-				syncTime = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
+				syncTime = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
 				storeDrivers = !remoteInfo.Flash;
 			}
 

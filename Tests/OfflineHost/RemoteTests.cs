@@ -411,5 +411,30 @@ namespace Tests.OfflineHost
 				Assert.Equal("Interact Xpress Manager", window.Form.Text);
 			}
 		}
+
+		[Fact]
+		public void ContextMenuAndToolbarOfferOpenFirmwareAndRestartForAConnectedPanelOnly()
+		{
+			StoreMachines("127.0.0.9");
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120"))
+			{
+				Project(window, "Line 4", panel.PathOf("Project"));
+				Discover(window, "127.0.0.1");
+				MenuItem[] menu = { window.Get<MenuItem>("menuItemRemoteOpen"), window.Get<MenuItem>("menuItemRemoteRemoveMachine"),
+					window.Get<MenuItem>("menuItemRemoteUpdateFirmwareFile"), window.Get<MenuItem>("menuItemRemoteRestartMachine") };
+				ToolBarButton[] toolbar = { window.Get<ToolBarButton>("toolBarRemoteButtonOpen"), window.Get<ToolBarButton>("toolBarRemoteButtonRemove"),
+					window.Get<ToolBarButton>("toolBarRemoteButtonUpdateFirmwareFile"), window.Get<ToolBarButton>("toolBarRemoteButtonRestartMachine") };
+				foreach (string machine in new[] { "127.0.0.1", "127.0.0.9" })
+				{
+					Row(window, machine).Selected = true;
+					window.Call("contextMenuRemote_Popup", null, EventArgs.Empty);
+					bool connected = machine == "127.0.0.1";
+					Assert.Equal(new[] { connected, true, connected, connected }, menu.Select(m => m.Enabled).ToArray());
+					Assert.Equal(new[] { connected, true, connected, connected }, toolbar.Select(b => b.Enabled).ToArray());
+					Assert.Equal(connected, window.Get<Button>("buttonGet").Enabled);
+				}
+			}
+		}
 	}
 }
