@@ -251,7 +251,7 @@ namespace OfflineHost
 
                     // copy in the new data
                     int nBytesResponsesReceived = objectState.m_NetworkStream.EndRead(ar);
-                    Array.Copy(objectState.m_ResponseBytes, 0, response.m_ResponseBytes, 1024 * response.m_Counter, nBytesResponsesReceived);
+                    Array.Copy(objectState.m_ResponseBytes, 0, response.m_ResponseBytes, response.m_ResponseBytesCount, nBytesResponsesReceived);
                     response.m_ResponseBytesCount += nBytesResponsesReceived;
 
                     // set up to hear more data if we can

@@ -10,7 +10,7 @@ namespace Tests.OfflineHost
 	/// <summary>
 	/// The panel stand-in, stubs/panel/panel.py, run with the given options (on 127.0.0.1 unless
 	/// they name an --address) and a folder of its own that holds a Root/nk.bin of the given
-	/// firmware version; the lines it prints are kept.
+	/// firmware version (or version file text); the lines it prints are kept.
 	/// </summary>
 	public sealed class Panel : IDisposable
 	{
@@ -25,7 +25,7 @@ namespace Tests.OfflineHost
 			Address = at < 0 ? "127.0.0.1" : options[at + 1];
 			Folder = MainWindow.TempFolder();
 			Directory.CreateDirectory(Path.Combine(Folder, "Root"));
-			BinImage.Write(Path.Combine(Folder, "Root"), "nk.bin", "buildinc.dat", Firmware("2.1.0.17", firmware));
+			BinImage.Write(Path.Combine(Folder, "Root"), "nk.bin", "buildinc.dat", firmware.StartsWith("[") ? firmware : Firmware("2.1.0.17", firmware));
 			string script = Path.GetFullPath(Path.Combine(MainWindow.ExeFolder, "../../../../stubs/panel/panel.py"));
 			ProcessStartInfo info = new ProcessStartInfo("/usr/bin/python3",
 				string.Join(" ", new[] { script, "--address", Address, "--folder", Folder }.Concat(options).Select(a => "\"" + a + "\"")));

@@ -32,7 +32,7 @@ namespace Tests.OfflineHost
 		/// <summary>
 		/// A project file made of the engine's template databases, named name inside.
 		/// </summary>
-		private static string Project(MainWindow window, string name, string folder, string driver = null)
+		private static string Project(MainWindow window, string name, string folder, string driver = null, int minor = 0, string modified = Modified)
 		{
 			string work = MainWindow.TempFolder();
 			foreach (string file in Define.PROJECT_FILENAMES)
@@ -40,10 +40,11 @@ namespace Tests.OfflineHost
 			HMISystemModModule module = window.Get<HMISystemModModule>("m_TemplateHMISystemModModule");
 			StringBuilder result;
 			module.Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "UPDATE Project SET Name = '" + name + "';", out result);
+			module.Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "UPDATE Project SET ProjectVersion2 = " + minor + ";", out result);
 			if (driver != null)
 				module.Call_DAT_ExecuteSQL(Path.Combine(work, "DeviceConfig.dat"), "INSERT INTO Channel (driverName) VALUES ('" + driver + "');", out result);
 			foreach (string db in new[] { "Project.dat", "UserAdmin.dat" })
-				module.Call_DAT_ExecuteSQL(Path.Combine(work, db), "UPDATE System SET ModifiedDate = '" + Modified + "';", out result);
+				module.Call_DAT_ExecuteSQL(Path.Combine(work, db), "UPDATE System SET ModifiedDate = '" + modified + "';", out result);
 			string path = Path.Combine(folder, name + ".lrp");
 			using (ZipOutputStream zip = new ZipOutputStream(File.Create(path)))
 				foreach (string file in Define.PROJECT_FILENAMES)
@@ -67,6 +68,17 @@ namespace Tests.OfflineHost
 			window.Get<HMISystemModModule>("m_TemplateHMISystemModModule").Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "SELECT Name FROM Project;", out result);
 			Directory.Delete(work, true);
 			return System.Xml.Linq.XElement.Parse(result.ToString()).Elements().First().Attribute("Name").Value;
+		}
+
+		private static byte[] Entry(string zip, string name)
+		{
+			using (ZipFile file = new ZipFile(zip))
+			using (Stream entry = file.GetInputStream(file.GetEntry(name)))
+			using (MemoryStream data = new MemoryStream())
+			{
+				entry.CopyTo(data);
+				return data.ToArray();
+			}
 		}
 
 		private static ListView Remote(MainWindow window)
@@ -111,6 +123,37 @@ namespace Tests.OfflineHost
 		private static string BinFolder
 		{
 			get { return Path.Combine(MainWindow.ExeFolder, "System Files", "Bin"); }
+		}
+
+		/// <summary>
+		/// Send with the selected local project: the dialog filled with the user's login (the
+		/// remote startup user's when user is null), each message box that follows answered
+		/// answer; their texts.
+		/// </summary>
+		private static string[] Send(MainWindow window, string user, string password, DialogResult answer = DialogResult.OK, Action<Form> parts = null)
+		{
+			System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+			using (MainWindow.Answer(dialog =>
+			{
+				if (dialog is formSendProject)
+				{
+					if (Ready(dialog))
+					{
+						Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = user == null;
+						Field<TextBox>(dialog, "textBoxUsername").Text = user ?? "";
+						Field<TextBox>(dialog, "textBoxPassword").Text = password ?? "";
+						if (parts != null)
+							parts(dialog);
+						Click(dialog, "buttonOK");
+					}
+					return false;
+				}
+				messages.Add(MainWindow.MessageText(dialog));
+				dialog.DialogResult = answer;
+				return false;
+			}))
+				window.Call("buttonSend_Click", null, EventArgs.Empty);
+			return messages.ToArray();
 		}
 
 		private static void Toolbar(MainWindow window, string button)
@@ -215,15 +258,7 @@ namespace Tests.OfflineHost
 					string local = Project(window, "Line 4", window.ProjectFolder, "Modbus");
 					Discover(window, "127.0.0.1").Selected = true;
 					SelectLocal(window, "Line 4");
-					using (MainWindow.Answer(dialog =>
-					{
-						if (!Ready(dialog))
-							return false;
-						Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
-						Click(dialog, "buttonOK");
-						return true;
-					}))
-						window.Call("buttonSend_Click", null, EventArgs.Empty);
+					Assert.Empty(Send(window, null, null));
 					MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[1].Text == "Line 4");
 
 					Assert.Equal(File.ReadAllBytes(local), File.ReadAllBytes(panel.PathOf("Project/Line 4.lrp")));
@@ -235,6 +270,31 @@ namespace Tests.OfflineHost
 			finally
 			{
 				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
+			}
+		}
+
+		[Fact]
+		public void SendingOnlyTheApplicationFilesOfThePanelsProjectReplacesJustThose()
+		{
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120"))
+			{
+				string running = Project(window, "Line 4", panel.PathOf("Project"));
+				byte[] users = Entry(running, "UserAdmin.dat");
+				string local = Project(window, "Line 4", window.ProjectFolder, null, 1, "2024-04-01 08:00:00");
+				Discover(window, "127.0.0.1").Selected = true;
+				SelectLocal(window, "Line 4");
+				Assert.Empty(Send(window, null, null, DialogResult.OK, dialog =>
+				{
+					Field<CheckBox>(dialog, "checkBoxCompleteProject").Checked = false;
+					foreach (string part in new[] { "checkBoxUserAdmin", "checkBoxCommDrivers", "checkBoxAlarmLog" })
+						Field<CheckBox>(dialog, part).Checked = false;
+					Field<CheckBox>(dialog, "checkBoxApplicationFiles").Checked = true;
+				}));
+				MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[2].Text == "1.1");
+
+				Assert.Equal(Entry(local, "Project.dat"), Entry(panel.PathOf("Project/Line 4.lrp"), "Project.dat"));
+				Assert.Equal(users, Entry(panel.PathOf("Project/Line 4.lrp"), "UserAdmin.dat"));
 			}
 		}
 
@@ -297,13 +357,7 @@ namespace Tests.OfflineHost
 						Toolbar(window, "toolBarRemoteButtonUpdateDrivers");
 
 					Assert.Equal(new[] { "Modbus Ethernet", "2.3.0.1", "Modbus.dll" }, listed);
-					using (ZipFile package = new ZipFile(panel.PathOf("Drivers/Drivers.dpk")))
-					using (Stream entry = package.GetInputStream(package.GetEntry("Modbus.dll")))
-					using (MemoryStream data = new MemoryStream())
-					{
-						entry.CopyTo(data);
-						Assert.Equal(File.ReadAllBytes(dll), data.ToArray());
-					}
+					Assert.Equal(File.ReadAllBytes(dll), Entry(panel.PathOf("Drivers/Drivers.dpk"), "Modbus.dll"));
 					Assert.False(File.Exists(Path.Combine(DriversFolder, "Drivers.dpk")));
 				}
 			}
@@ -356,14 +410,14 @@ namespace Tests.OfflineHost
 		}
 
 		[Fact]
-		public void RestartAsks5237AndALoginRequiredAnswerAsksForALoginAndResends()
+		public void RestartAsks5237AndALoginRequiredOrInvalidLoginAnswerAsksForALoginAndResends()
 		{
 			using (MainWindow window = new MainWindow())
 			using (Panel panel = new Panel("1.6.3.120", "--startup", "logon", "--user", "admin:secret"))
 			{
 				Project(window, "Line 4", panel.PathOf("Project"));
 				Discover(window, "127.0.0.1").Selected = true;
-				string asked = null;
+				System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
 				using (MainWindow.Answer(dialog =>
 				{
 					if (dialog is formRemoteLogin)
@@ -371,11 +425,11 @@ namespace Tests.OfflineHost
 						if (!Ready(dialog))
 							return false;
 						Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
-						Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+						Field<TextBox>(dialog, "textBoxPassword").Text = messages.Count == 1 ? "wrong" : "secret";
 						Click(dialog, "buttonOK");
-						return true;
+						return false;
 					}
-					asked = MainWindow.MessageText(dialog);
+					messages.Add(MainWindow.MessageText(dialog));
 					dialog.DialogResult = DialogResult.OK;
 					return false;
 				}))
@@ -383,8 +437,8 @@ namespace Tests.OfflineHost
 					Toolbar(window, "toolBarRemoteButtonRestartMachine");
 					MainWindow.PumpUntil(() => panel.Lines.Contains("reboot"));
 				}
-				Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_CONFIRMRESTART), "127.0.0.1"), asked);
-				Assert.Equal(new[] { "sys.reboot", "reboot", "sys.reboot" }, panel.Lines.Where(l => l.Contains("reboot")).ToArray());
+				Assert.Equal(new[] { string.Format(Helper.GetString(Define.STRINGID_CONFIRMRESTART), "127.0.0.1"), Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD) }, messages);
+				Assert.Equal(new[] { "sys.reboot", "sys.reboot", "reboot", "sys.reboot" }, panel.Lines.Where(l => l.Contains("reboot")).ToArray());
 			}
 		}
 
@@ -434,6 +488,163 @@ namespace Tests.OfflineHost
 					Assert.Equal(new[] { connected, true, connected, connected }, toolbar.Select(b => b.Enabled).ToArray());
 					Assert.Equal(connected, window.Get<Button>("buttonGet").Enabled);
 				}
+			}
+		}
+
+		[Fact]
+		public void ARefusedLoginStopsTheSendWithItsMessage()
+		{
+			using (MainWindow window = new MainWindow())
+			{
+				string local = Project(window, "Line 4", window.ProjectFolder);
+				foreach (string startup in new[] { "logon", "noedit" })
+					using (Panel panel = new Panel("1.6.3.120", "--startup", startup, "--user", "admin:secret", "--user", "viewer:view:noedit"))
+					{
+						Project(window, "Old", panel.PathOf("Project"));
+						Discover(window, "127.0.0.1").Selected = true;
+						SelectLocal(window, "Line 4");
+						Assert.Equal(new[] { Helper.GetString(startup == "logon" ? Define.STRINGID_REMOTESTARTUPUSERREQUIREDLOGON : Define.STRINGID_REMOTESTARTUPUSERNOEDITPERMISSIONS) }, Send(window, null, null));
+						if (startup == "logon")
+						{
+							Assert.Equal(new[] { Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD) }, Send(window, "admin", "wrong"));
+							Assert.Equal(new[] { Helper.GetString(Define.STRINGID_NOEDITPERMISSIONS) }, Send(window, "viewer", "view"));
+						}
+						Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+						Assert.Equal(Helper.GetString(Define.STRINGID_TRANSFERFAILED), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
+					}
+			}
+		}
+
+		[Fact]
+		public void AnUploadWhoseMD5DoesNotMatchIsRefusedByThePanel()
+		{
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120", "--corrupt"))
+			{
+				Project(window, "Old", panel.PathOf("Project"));
+				Project(window, "Line 4", window.ProjectFolder);
+				Discover(window, "127.0.0.1").Selected = true;
+				SelectLocal(window, "Line 4");
+				Assert.Equal(new[] { "MD5 does not match." }, Send(window, null, null));
+				Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+				Assert.Equal(Helper.GetString(Define.STRINGID_TRANSFERFAILED), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
+				Assert.Equal("Old", Row(window, "127.0.0.1").SubItems[1].Text);
+			}
+		}
+
+		[Fact]
+		public void SendIsRefusedWhenThePanelsFirmwareIsOlderOrItsStorageTooSmall()
+		{
+			using (MainWindow window = new MainWindow())
+			{
+				Project(window, "Line 4", window.ProjectFolder);
+				foreach (string[] options in new[] { new[] { "1.6.0.100" }, new[] { "1.6.3.120", "--storage", "20" } })
+					using (Panel panel = new Panel(options[0], options.Skip(1).ToArray()))
+					{
+						Project(window, "Old", panel.PathOf("Project"));
+						Discover(window, "127.0.0.1").Selected = true;
+						SelectLocal(window, "Line 4");
+						string message = options.Length == 1 ?
+							string.Format(Helper.GetString(Define.STRINGID_LATESTSYSTEMREQUIRED), "Line 4", "127.0.0.1", "127.0.0.1") :
+							string.Format(Helper.GetString(Define.STRINGID_NOTENOUGHREMOTEFREESPACE), "127.0.0.1", "Line 4");
+						Assert.Equal(new[] { message }, Send(window, null, null));
+						Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+					}
+			}
+		}
+
+		[Fact]
+		public void ADesignerClientStopsTheSendAndRuntimeClientsAreAskedAbout()
+		{
+			using (MainWindow window = new MainWindow())
+			{
+				Project(window, "Line 4", window.ProjectFolder);
+				foreach (string clients in new[] { "--designers", "--runtimes" })
+					using (Panel panel = new Panel("1.6.3.120", clients, "1"))
+					{
+						Project(window, "Old", panel.PathOf("Project"));
+						Discover(window, "127.0.0.1").Selected = true;
+						SelectLocal(window, "Line 4");
+						int message = clients == "--designers" ? Define.STRINGID_DESIGNCLIENTSCONNECTED : Define.STRINGID_RUNCLIENTSCONNECTED;
+						Assert.Equal(new[] { string.Format(Helper.GetString(message), "127.0.0.1") }, Send(window, null, null, DialogResult.No));
+						Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+						Assert.Contains("core.status", panel.Lines);
+					}
+			}
+		}
+
+		[Fact]
+		public void CoreRepliesAreReadWhenMungledOrLongerThanOneRead()
+		{
+			// A panel's name longer than the 1024 bytes of one read makes its project.info reply
+			// span two reads.
+			string longName = string.Concat(Enumerable.Repeat("press-line-4.", 90));
+			using (MainWindow window = new MainWindow())
+				foreach (string[] options in new[] { new[] { "--encoding", "mun" }, new[] { "--hostname", longName } })
+					using (Panel panel = new Panel("1.6.3.120", options))
+					{
+						Project(window, "Line 4", panel.PathOf("Project"));
+						string name = options[0] == "--hostname" ? longName : "127.0.0.1";
+						Assert.Equal(new[] { name, "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Discover(window, name)));
+					}
+		}
+
+		[Fact]
+		public void StoredDuplicatesAreMarkedAndADiscoveredDuplicateIsDropped()
+		{
+			StoreMachines("127.0.0.1", "127.0.0.1");
+			using (Panel panel = new Panel("1.6.3.120"))
+			using (MainWindow window = new MainWindow())
+			{
+				Project(window, "Line 4", panel.PathOf("Project"));
+				Discover(window, "127.0.0.1");
+				MainWindow.PumpUntil(() => Remote(window).Items.Cast<ListViewItem>().Count(i => i.ImageIndex == 5) == 2);
+				Assert.Equal(2, Remote(window).Items.Count);
+				Remote(window).Items[0].Selected = true;
+				Assert.Equal(Helper.GetString(Define.STRINGID_DUPLICATEMACHINE), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
+			}
+		}
+
+		[Fact]
+		public void UpdateFirmwareAsks5494BeforeUpdatingA15PanelAndTellsAnUpToDatePanel5325()
+		{
+			Directory.CreateDirectory(BinFolder);
+			BinImage.Write(BinFolder, "nk_1_6_0.bin", "buildinc.dat", Panel.Firmware("2.1.0.17", "1.6.0"));
+			try
+			{
+				using (MainWindow window = new MainWindow())
+					foreach (string firmware in new[] { BinImage.OldFormat, "1.6.3.120" })
+						using (Panel panel = new Panel(firmware))
+						{
+							Project(window, "Line 4", panel.PathOf("Project"));
+							Discover(window, "127.0.0.1").Selected = true;
+							byte[] before = File.ReadAllBytes(panel.PathOf("Root/nk.bin"));
+							string message = null;
+							using (MainWindow.Answer(dialog =>
+							{
+								if (dialog is formSendFirmware)
+								{
+									if (Ready(dialog))
+									{
+										Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+										Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
+										Click(dialog, "buttonOK");
+									}
+									return false;
+								}
+								message = MainWindow.MessageText(dialog);
+								dialog.DialogResult = DialogResult.No;
+								return true;
+							}))
+								Toolbar(window, "toolBarRemoteButtonUpdateFirmwareFile");
+							Assert.Equal(firmware == BinImage.OldFormat ? Helper.GetString(Define.STRINGID_FIRMWARE_NET_WARNING) :
+								string.Format(Helper.GetString(Define.STRINGID_MACHINEFULLYUPGRADED), "127.0.0.1"), message);
+							Assert.Equal(before, File.ReadAllBytes(panel.PathOf("Root/nk.bin")));
+						}
+			}
+			finally
+			{
+				Directory.Delete(BinFolder, true);
 			}
 		}
 	}

@@ -23,6 +23,7 @@ Each request served is printed to stdout, one line each; "ready" once every port
 import argparse
 import glob
 import hashlib
+import io
 import http.server
 import logging
 import os
@@ -241,8 +242,7 @@ class Core(socketserver.BaseRequestHandler):
         out = reply.encode('utf-8')
         if mun:
             out = mungle(out)
-        for start in range(0, len(out), args.split or len(out)):
-            self.request.sendall(out[start:start + (args.split or len(out))])
+        self.request.sendall(out)
 
 
 class PanelFS(AbstractedFS):
@@ -268,7 +268,7 @@ class Ftp(FTPHandler):
     proto_cmds = dict(FTPHandler.proto_cmds, **{
         'SITE XSIZ': dict(perm=None, auth=True, arg=True, help='Syntax: SITE XSIZ <SP> bytes (size of the next upload).'),
         'SITE XMD5': dict(perm=None, auth=True, arg=True, help='Syntax: SITE XMD5 <SP> md5 (MD5 of the next upload).')})
-    expected_size = expected_md5 = None
+    expected_size = expected_md5 = previous = None
 
     def ftp_PASS(self, line):
         why = refusal(self.username, line) if self.username and not self.authenticated else None
@@ -286,6 +286,13 @@ class Ftp(FTPHandler):
         self.expected_md5 = line.strip().upper()
         self.respond('200 MD5 noted.')
 
+    def ftp_STOR(self, file, mode='w'):
+        self.previous = None
+        if file.endswith('.lrp') and os.path.isfile(file):
+            with open(file, 'rb') as f:
+                self.previous = f.read()
+        return FTPHandler.ftp_STOR(self, file, mode)
+
     def check_upload(self, path):
         size, md5, self.expected_size, self.expected_md5 = self.expected_size, self.expected_md5, None, None
         if args.corrupt:                            # a faulty link: the first byte arrives changed
@@ -299,11 +306,19 @@ class Ftp(FTPHandler):
             return 'Size does not match.'
         if md5 is not None and hashlib.md5(data).hexdigest().upper() != md5:
             return 'MD5 does not match.'
+        if self.previous:                           # a project sent in part keeps its other files
+            with zipfile.ZipFile(io.BytesIO(self.previous)) as old, zipfile.ZipFile(path, 'a') as new:
+                for name in set(old.namelist()) - set(new.namelist()):
+                    new.writestr(name, old.read(name))
         log('stored %s' % os.path.relpath(os.path.realpath(path), os.path.realpath(args.folder)))
         return None
 
     def on_incomplete_file_received(self, file):
-        os.remove(file)
+        if self.previous:
+            with open(file, 'wb') as f:
+                f.write(self.previous)
+        else:
+            os.remove(file)
 
 
 class Web(http.server.BaseHTTPRequestHandler):
@@ -354,7 +369,6 @@ def main():
     parser.add_argument('--designers', type=int, default=0, help='designer clients connected')
     parser.add_argument('--runtimes', type=int, default=0, help='runtime clients connected')
     parser.add_argument('--storage', type=int, help='storage size in KB (default: the file system\'s free space)')
-    parser.add_argument('--split', type=int, default=0, help='send each core reply in pieces of this many bytes')
     parser.add_argument('--corrupt', action='store_true', help='a faulty link: each upload arrives changed')
     parser.add_argument('--core-port', type=int, default=1235)
     parser.add_argument('--udp-port', type=int, default=6939)
