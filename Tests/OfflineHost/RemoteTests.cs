@@ -170,11 +170,11 @@ namespace Tests.OfflineHost
 		}
 
 		/// <summary>
-		/// True once the dialog's Activated handler has filled it.
+		/// True once the dialog's Activated handler has filled it (a message box at once).
 		/// </summary>
 		private static bool Ready(Form dialog)
 		{
-			return Field<bool>(dialog, "m_AlreadyActivated");
+			return dialog.GetType().GetField("m_AlreadyActivated", BindingFlags.Instance | BindingFlags.NonPublic) == null || Field<bool>(dialog, "m_AlreadyActivated");
 		}
 
 		private static void Click(Form dialog, string button)
@@ -326,6 +326,31 @@ namespace Tests.OfflineHost
 				}
 				Assert.Equal("Line 4 (2)", NameInside(window, Path.Combine(window.ProjectFolder, "Line 4 (2).lrp")));
 				Assert.Equal("Line 4", NameInside(window, got));
+			}
+		}
+
+		[Fact]
+		public void GetFromAPanelWhoseStartupUserMustLogOnAsksForALogin()
+		{
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120", "--startup", "logon", "--user", "admin:secret"))
+			{
+				Project(window, "Line 4", panel.PathOf("Project"));
+				Discover(window, "127.0.0.1").Selected = true;
+				using (MainWindow.Answer(dialog =>
+				{
+					if (!Ready(dialog))
+						return false;
+					Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
+					Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+					Click(dialog, "buttonOK");
+					return true;
+				}))
+				{
+					window.Call("buttonGet_Click", null, EventArgs.Empty);
+					MainWindow.PumpUntil(() => File.Exists(Path.Combine(window.ProjectFolder, "Line 4.lrp")) && !window.Get<bool>("TransferringProject"));
+				}
+				Assert.Equal("Line 4", window.Get<ListView>("listViewLocalProjectList").Items.Cast<ListViewItem>().Single().Text);
 			}
 		}
 

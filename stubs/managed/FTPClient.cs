@@ -202,10 +202,14 @@ namespace EnterpriseDT.Net.Ftp
 			}
 		}
 
-		// FluentFTP, but with edtFTPnet's login: a 3xx reply to PASS (332, an account needed) refuses it.
+		// FluentFTP, but with edtFTPnet's login: the server judges every user name, and a 3xx reply to
+		// PASS (332, an account needed) refuses it.
 		private class Session : FtpClient
 		{
-			public Session(string host, string user, string password, int port) : base(host, user, password, port) { }
+			public Session(string host, string user, string password, int port) : base(host, port)
+			{
+				Credentials = new System.Net.NetworkCredential(user, password);   // an empty user goes to the server too
+			}
 
 			protected override void Authenticate(string userName, string password, string account)
 			{
@@ -214,7 +218,7 @@ namespace EnterpriseDT.Net.Ftp
 				if (reply.Success && reply.Type == FtpResponseType.PositiveIntermediate)
 					reply = Execute("PASS " + password);
 				if (!reply.Success || reply.Type == FtpResponseType.PositiveIntermediate)
-					throw new FtpAuthenticationException(reply);
+					throw new FtpAuthenticationException(reply.Code, reply.Message);
 				m_IsAuthenticated = true;
 			}
 		}

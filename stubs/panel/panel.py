@@ -15,7 +15,8 @@ its settings). Its protocols, as the manager speaks them:
   System/system.sql to System/system.dat and reports "reboot".
 - FTP (21): the folder, for $OFFLINE$ (the remote startup user) and the --user accounts; '\\' is
   a path separator; SITE XSIZ and SITE XMD5 announce the size and MD5 of the next upload, which
-  is refused and removed when it does not match.
+  is refused (the file left as it was) when it does not match. A project sent in part (an .lrp
+  of the running project lacking some of its files) keeps the files it lacks.
 - HTTP (80): the Xpress web calls (session, login, network and time/date settings as SQL).
 
 Each request served is printed to stdout, one line each; "ready" once every port listens.
