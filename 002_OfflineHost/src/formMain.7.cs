@@ -297,6 +297,7 @@ namespace OfflineHost
 					{
 						this.MessageBoxShow(Helper.GetString(5308), "Interact Xpress Manager", 
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+						TransferringProject = false;
 						return;
 					}
 
@@ -339,6 +340,7 @@ namespace OfflineHost
 						{
 							this.MessageBoxShow(Helper.GetString(5310), "Interact Xpress Manager", 
 								MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+							TransferringProject = false;
 							return;
 						}
 
@@ -387,6 +389,7 @@ namespace OfflineHost
 									MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 								if (dlgResult == DialogResult.OK)
 									break;
+								TransferringProject = false;
 								return;
 							}
 						}

@@ -579,6 +579,28 @@ namespace Tests.OfflineHost
 		}
 
 		[Fact]
+		public void ASendStoppedForWantOfPanelsOrAtAMissingDriverPackageLeavesTheWindowClosable()
+		{
+			StoreMachines("127.0.0.9");
+			using (MainWindow window = new MainWindow())
+			{
+				Project(window, "Line 4", window.ProjectFolder);
+				SelectLocal(window, "Line 4");
+				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_NOAVAILABLEMACHINES) }, Send(window, null, null));
+			}
+			using (MainWindow window = new MainWindow())
+			using (Panel panel = new Panel("1.6.3.120"))
+			{
+				Project(window, "Old", panel.PathOf("Project"));
+				Project(window, "Line 4", window.ProjectFolder, "Profibus");
+				Discover(window, "127.0.0.1").Selected = true;
+				SelectLocal(window, "Line 4");
+				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.Cancel));
+				Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+			}
+		}
+
+		[Fact]
 		public void ADesignerClientStopsTheSendAndRuntimeClientsAreAskedAbout()
 		{
 			using (MainWindow window = new MainWindow())
