@@ -435,7 +435,9 @@ namespace OfflineHost
 						foreach (String path in specialDriverPaths)
 						{
 							System.IO.FileInfo fi = new System.IO.FileInfo(path);
-							totalKB += Convert.ToInt64(fi.Length);
+							// a package the user agreed to send without (5311) has no size
+							if (fi.Exists)
+								totalKB += Convert.ToInt64(fi.Length);
 						}
 						totalKB /= 1024;
 						if (totalKB >= remoteInfo.FreeDiskSpace)

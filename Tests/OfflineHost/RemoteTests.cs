@@ -579,7 +579,7 @@ namespace Tests.OfflineHost
 		}
 
 		[Fact]
-		public void ASendStoppedForWantOfPanelsOrAtAMissingDriverPackageLeavesTheWindowClosable()
+		public void ASendStoppedForWantOfPanelsOrAtAMissingDriverPackageLeavesTheWindowClosableAndOKSendsWithoutIt()
 		{
 			StoreMachines("127.0.0.9");
 			using (MainWindow window = new MainWindow())
@@ -597,6 +597,8 @@ namespace Tests.OfflineHost
 				SelectLocal(window, "Line 4");
 				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.Cancel));
 				Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.OK));
+				MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[1].Text == "Line 4");
 			}
 		}
 
