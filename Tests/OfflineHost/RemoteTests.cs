@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -132,7 +133,7 @@ namespace Tests.OfflineHost
 		/// </summary>
 		private static string[] Send(MainWindow window, string user, string password, DialogResult answer = DialogResult.OK, Action<Form> parts = null)
 		{
-			System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+			List<string> messages = new List<string>();
 			using (MainWindow.Answer(dialog =>
 			{
 				if (dialog is formSendProject)
@@ -196,8 +197,7 @@ namespace Tests.OfflineHost
 			using (MainWindow window = new MainWindow())
 			{
 				Project(window, "Line 4", panel.PathOf("Project"));
-				Toolbar(window, "toolBarRemoteButtonRefresh");
-				MainWindow.PumpUntil(() => Row(window, "127.0.0.1") != null && Row(window, "127.0.0.1").SubItems[4].Text != Helper.GetString(Define.STRINGID_UNAVAILABLE));
+				Discover(window, "127.0.0.1");
 
 				string unavailable = Helper.GetString(Define.STRINGID_UNAVAILABLE);
 				Assert.Equal(new[] { "127.0.0.1", "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Row(window, "127.0.0.1")));
@@ -304,13 +304,14 @@ namespace Tests.OfflineHost
 			using (MainWindow window = new MainWindow())
 			using (Panel panel = new Panel("1.6.3.120"))
 			{
-				string sent = Project(window, "Line 4", panel.PathOf("Project"));
+				Project(window, "Line 4", panel.PathOf("Project"));
 				Discover(window, "127.0.0.1").Selected = true;
 				ListView local = window.Get<ListView>("listViewLocalProjectList");
 				window.Call("buttonGet_Click", null, EventArgs.Empty);
 				MainWindow.PumpUntil(() => local.Items.Cast<ListViewItem>().Any(i => i.Text == "Line 4") && !window.Get<bool>("TransferringProject"));
 				string got = Path.Combine(window.ProjectFolder, "Line 4.lrp");
 				Assert.Equal("Line 4", NameInside(window, got));
+				Assert.Equal(new[] { "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(local.Items.Cast<ListViewItem>().Single()));
 
 				using (MainWindow.Answer(dialog =>
 				{
@@ -442,7 +443,7 @@ namespace Tests.OfflineHost
 			{
 				Project(window, "Line 4", panel.PathOf("Project"));
 				Discover(window, "127.0.0.1").Selected = true;
-				System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+				List<string> messages = new List<string>();
 				using (MainWindow.Answer(dialog =>
 				{
 					if (dialog is formRemoteLogin)
