@@ -150,10 +150,10 @@ namespace OfflineHost
 				RemoteMachineInfo remoteInfo = (RemoteMachineInfo)item.Tag;
 				if (!remoteInfo.Flash)
 				{
-					// Get and firmware update are allowed for a panel only when Connected is
-					// tsFalse or tsError, never while it is tsTrue.
-					get = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError);
-					updateFirmware = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError);
+					// Open (get) and restart (updateFirmware) are allowed for a panel only when
+					// Connected is tsTrue or tsError, as on the toolbar.
+					get = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
+					updateFirmware = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
 				}
 				else
 				{
@@ -166,7 +166,7 @@ namespace OfflineHost
 							Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])));
 					}
 				}
-				syncTime = (remoteInfo.Connected == Types.TriState.tsFalse || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
+				syncTime = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
 				storeDrivers = !remoteInfo.Flash;
 			}
 
@@ -297,6 +297,7 @@ namespace OfflineHost
 					{
 						this.MessageBoxShow(Helper.GetString(5308), "Interact Xpress Manager", 
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+						TransferringProject = false;
 						return;
 					}
 
@@ -339,6 +340,7 @@ namespace OfflineHost
 						{
 							this.MessageBoxShow(Helper.GetString(5310), "Interact Xpress Manager", 
 								MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+							TransferringProject = false;
 							return;
 						}
 
@@ -387,6 +389,7 @@ namespace OfflineHost
 									MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 								if (dlgResult == DialogResult.OK)
 									break;
+								TransferringProject = false;
 								return;
 							}
 						}
@@ -432,7 +435,9 @@ namespace OfflineHost
 						foreach (String path in specialDriverPaths)
 						{
 							System.IO.FileInfo fi = new System.IO.FileInfo(path);
-							totalKB += Convert.ToInt64(fi.Length);
+							// a package the user agreed to send without (5311) has no size
+							if (fi.Exists)
+								totalKB += Convert.ToInt64(fi.Length);
 						}
 						totalKB /= 1024;
 						if (totalKB >= remoteInfo.FreeDiskSpace)
