@@ -542,7 +542,7 @@ namespace Tests.OfflineHost
 			using (MainWindow w = new MainWindow())
 			{
 				Assert.True(w.Get<CollapsibleSplitter>("splitterRemote").IsCollapsed);
-				Assert.Equal(260, w.Get<Panel>("panelReplication").Height);
+				Assert.Equal(260, w.Get<System.Windows.Forms.Panel>("panelReplication").Height);
 				Assert.Equal(350, w.Get<Control>("panelRemote").Width);
 				// The user opens the remote panel again.
 				w.Get<CollapsibleSplitter>("splitterRemote").ToggleState();
