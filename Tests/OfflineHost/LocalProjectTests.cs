@@ -27,10 +27,6 @@ namespace Tests.OfflineHost
 		private readonly List<string> messages = new List<string>();
 
 		#region Helpers
-		private static T Field<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, Private).GetValue(o);
-		}
 
 		/// <summary>
 		/// Clicks the dialog's button once the answering timer's tick is over, so that a message
@@ -38,7 +34,7 @@ namespace Tests.OfflineHost
 		/// </summary>
 		private static void Press(Form dialog, string button)
 		{
-			dialog.BeginInvoke(new MethodInvoker(Field<Button>(dialog, button).PerformClick));
+			dialog.BeginInvoke(new MethodInvoker(MainWindow.Field<Button>(dialog, button).PerformClick));
 		}
 
 		/// <summary>
@@ -119,10 +115,6 @@ namespace Tests.OfflineHost
 				Directory.Delete(dir, true);
 		}
 
-		private static string Shown(DateTime utc)
-		{
-			return utc.ToLocalTime().ToString("MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture);
-		}
 
 		private static readonly DateTime Saved = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
 
@@ -209,7 +201,7 @@ namespace Tests.OfflineHost
 			Select(w, name);
 			w.Call("listViewLocalProjectList_KeyUp", null, new KeyEventArgs(Keys.F2));
 			object items = typeof(ListView).GetField("item_control", Private).GetValue(List(w));
-			TextBox box = Field<TextBox>(items, "edit_text_box");
+			TextBox box = MainWindow.Field<TextBox>(items, "edit_text_box");
 			Assert.True(box.Visible);
 			box.Text = newName;
 			using (Reply(dialog => false))
@@ -231,8 +223,8 @@ namespace Tests.OfflineHost
 
 				string unavailable = Helper.GetString(Define.STRINGID_UNAVAILABLE);
 				Assert.Equal(new[] { "Broken", unavailable, unavailable, unavailable }, Row(w, "Broken"));
-				Assert.Equal(new[] { "Later", "3.4", Shown(Saved), "1.6.3" }, Row(w, "Later"));
-				Assert.Equal(new[] { "Older", "1.2", Shown(Saved), "1.5" }, Row(w, "Older"));
+				Assert.Equal(new[] { "Later", "3.4", MainWindow.Shown(Saved), "1.6.3" }, Row(w, "Later"));
+				Assert.Equal(new[] { "Older", "1.2", MainWindow.Shown(Saved), "1.5" }, Row(w, "Older"));
 
 				// A second click on the same column sorts it the other way.
 				w.Call("listViewLocalProjectList_ColumnClick", null, new ColumnClickEventArgs(1));
@@ -253,7 +245,7 @@ namespace Tests.OfflineHost
 				{
 					if (!(dialog is formNewProject))
 						return false;
-					Field<TextBox>(dialog, "textBoxProjectName").Text = names.Dequeue();
+					MainWindow.Field<TextBox>(dialog, "textBoxProjectName").Text = names.Dequeue();
 					Press(dialog, "buttonOK");
 					return true;
 				}))
@@ -344,7 +336,7 @@ namespace Tests.OfflineHost
 				Toolbar(w, "toolBarLocalButtonPaste");
 
 				Assert.Equal(File.ReadAllBytes(Lrp(w, "Line")), File.ReadAllBytes(Lrp(w, "Line (3)")));
-				Assert.Equal(new[] { "Line (3)", "2.1", Shown(Saved), "1.6.3" }, Row(w, "Line (3)"));
+				Assert.Equal(new[] { "Line (3)", "2.1", MainWindow.Shown(Saved), "1.6.3" }, Row(w, "Line (3)"));
 			}
 		}
 
@@ -377,7 +369,7 @@ namespace Tests.OfflineHost
 				Assert.False(File.Exists(Lrp(w, "Draft")));
 				Assert.Contains("Name=\"O&apos;Brien Line\"", ProjectRow(Lrp(w, "O'Brien Line")));
 				ListViewItem row = List(w).SelectedItems[0];
-				Assert.Equal(new[] { "O'Brien Line", "1.0", Shown(Saved), "1.6.3" }, Row(row));
+				Assert.Equal(new[] { "O'Brien Line", "1.0", MainWindow.Shown(Saved), "1.6.3" }, Row(row));
 				Assert.Equal(Lrp(w, "O'Brien Line"), row.Tag);
 			}
 		}
@@ -393,10 +385,10 @@ namespace Tests.OfflineHost
 				bool majorEnabled = true;
 				using (Reply(dialog =>
 				{
-					majorEnabled = Field<NumericUpDown>(dialog, "numericUpDownNewVersionMajorValue").Enabled;
+					majorEnabled = MainWindow.Field<NumericUpDown>(dialog, "numericUpDownNewVersionMajorValue").Enabled;
 					if (majorEnabled)
-						Field<NumericUpDown>(dialog, "numericUpDownNewVersionMajorValue").Value = 2;
-					Field<NumericUpDown>(dialog, "numericUpDownNewVersionMinorValue").Value = 5;
+						MainWindow.Field<NumericUpDown>(dialog, "numericUpDownNewVersionMajorValue").Value = 2;
+					MainWindow.Field<NumericUpDown>(dialog, "numericUpDownNewVersionMinorValue").Value = 5;
 					Press(dialog, "buttonOK");
 					return true;
 				}))
@@ -430,7 +422,7 @@ namespace Tests.OfflineHost
 				{
 					if (!(dialog is formUpgradeProject))
 						return false;
-					offered = Field<ComboBox>(dialog, "comboBoxVersion").Items.Cast<string>().ToArray();
+					offered = MainWindow.Field<ComboBox>(dialog, "comboBoxVersion").Items.Cast<string>().ToArray();
 					Press(dialog, "buttonUpgrade");
 					return true;
 				}))
@@ -640,7 +632,7 @@ namespace Tests.OfflineHost
 					{
 						if (!(dialog is formUnableToSave))
 							return false;
-						backupPaths.Add(Field<string>(dialog, "BackupPath"));
+						backupPaths.Add(MainWindow.Field<string>(dialog, "BackupPath"));
 						Press(dialog, buttons.Dequeue());
 						return true;
 					}))

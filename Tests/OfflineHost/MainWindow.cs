@@ -29,6 +29,8 @@ namespace Tests.OfflineHost
 			// The program finds its files beside its exe (Application.StartupPath, argv[0]).
 			mono_runtime_set_main_args(1, new[] { Path.Combine(ExeFolder, "OfflineHost.exe") });
 			Environment.SetEnvironmentVariable("OFFLINEHOST_BROADCAST", "127.0.0.1");
+			// One test process runs many windows, whose network callbacks hold pool threads.
+			ThreadPool.SetMinThreads(64, 64);
 		}
 
 		public readonly formMain Form;
@@ -120,6 +122,22 @@ namespace Tests.OfflineHost
 			};
 			timer.Start();
 			return timer;
+		}
+
+		/// <summary>
+		/// A field of an open dialog or of another object.
+		/// </summary>
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+		}
+
+		/// <summary>
+		/// A modified date as the project lists show it.
+		/// </summary>
+		public static string Shown(DateTime utc)
+		{
+			return utc.ToLocalTime().ToString("MM/dd/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

@@ -140,9 +140,9 @@ namespace Tests.OfflineHost
 				{
 					if (Ready(dialog))
 					{
-						Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = user == null;
-						Field<TextBox>(dialog, "textBoxUsername").Text = user ?? "";
-						Field<TextBox>(dialog, "textBoxPassword").Text = password ?? "";
+						MainWindow.Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = user == null;
+						MainWindow.Field<TextBox>(dialog, "textBoxUsername").Text = user ?? "";
+						MainWindow.Field<TextBox>(dialog, "textBoxPassword").Text = password ?? "";
 						if (parts != null)
 							parts(dialog);
 						Click(dialog, "buttonOK");
@@ -162,32 +162,20 @@ namespace Tests.OfflineHost
 			window.Call("toolBarRemote_ButtonClick", null, new ToolBarButtonClickEventArgs(window.Get<ToolBarButton>(button)));
 		}
 
-		/// <summary>
-		/// A field of an open dialog.
-		/// </summary>
-		private static T Field<T>(Form dialog, string name)
-		{
-			return (T)dialog.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(dialog);
-		}
 
 		/// <summary>
 		/// True once the dialog's Activated handler has filled it (a message box at once).
 		/// </summary>
 		private static bool Ready(Form dialog)
 		{
-			return dialog.GetType().GetField("m_AlreadyActivated", BindingFlags.Instance | BindingFlags.NonPublic) == null || Field<bool>(dialog, "m_AlreadyActivated");
+			return dialog.GetType().GetField("m_AlreadyActivated", BindingFlags.Instance | BindingFlags.NonPublic) == null || MainWindow.Field<bool>(dialog, "m_AlreadyActivated");
 		}
 
 		private static void Click(Form dialog, string button)
 		{
-			Field<Button>(dialog, button).PerformClick();
+			MainWindow.Field<Button>(dialog, button).PerformClick();
 		}
 
-		private static string Shown(DateTime utc)
-		{
-			DateTimeFormatInfo format = new DateTimeFormatInfo();
-			return utc.ToLocalTime().ToString(format.ShortDatePattern + " " + format.ShortTimePattern);
-		}
 
 		[Fact]
 		public void RefreshFillsTheAnsweringPanelsRowAndLeavesASilentStoredMachineUnavailable()
@@ -200,7 +188,7 @@ namespace Tests.OfflineHost
 				Discover(window, "127.0.0.1");
 
 				string unavailable = Helper.GetString(Define.STRINGID_UNAVAILABLE);
-				Assert.Equal(new[] { "127.0.0.1", "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Row(window, "127.0.0.1")));
+				Assert.Equal(new[] { "127.0.0.1", "Line 4", "1.0", MainWindow.Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Row(window, "127.0.0.1")));
 				Assert.Equal(2, Row(window, "127.0.0.1").ImageIndex);
 				Assert.Equal(new[] { "127.0.0.9", unavailable, unavailable, unavailable, unavailable }, Texts(Row(window, "127.0.0.9")));
 				Assert.Equal(3, Row(window, "127.0.0.9").ImageIndex);
@@ -220,8 +208,8 @@ namespace Tests.OfflineHost
 					{
 						if (!Ready(dialog))
 							return false;
-						Field<Control>(dialog, "ipAddressControl").Text = "127.0.0.2";
-						Field<NumericUpDown>(dialog, "numericUpDownCorePort").Value = 1235;
+						MainWindow.Field<Control>(dialog, "ipAddressControl").Text = "127.0.0.2";
+						MainWindow.Field<NumericUpDown>(dialog, "numericUpDownCorePort").Value = 1235;
 						Click(dialog, "buttonOK");
 						return true;
 					}))
@@ -286,10 +274,10 @@ namespace Tests.OfflineHost
 				SelectLocal(window, "Line 4");
 				Assert.Empty(Send(window, null, null, DialogResult.OK, dialog =>
 				{
-					Field<CheckBox>(dialog, "checkBoxCompleteProject").Checked = false;
+					MainWindow.Field<CheckBox>(dialog, "checkBoxCompleteProject").Checked = false;
 					foreach (string part in new[] { "checkBoxUserAdmin", "checkBoxCommDrivers", "checkBoxAlarmLog" })
-						Field<CheckBox>(dialog, part).Checked = false;
-					Field<CheckBox>(dialog, "checkBoxApplicationFiles").Checked = true;
+						MainWindow.Field<CheckBox>(dialog, part).Checked = false;
+					MainWindow.Field<CheckBox>(dialog, "checkBoxApplicationFiles").Checked = true;
 				}));
 				MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[2].Text == "1.1");
 
@@ -311,7 +299,7 @@ namespace Tests.OfflineHost
 				MainWindow.PumpUntil(() => local.Items.Cast<ListViewItem>().Any(i => i.Text == "Line 4") && !window.Get<bool>("TransferringProject"));
 				string got = Path.Combine(window.ProjectFolder, "Line 4.lrp");
 				Assert.Equal("Line 4", NameInside(window, got));
-				Assert.Equal(new[] { "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(local.Items.Cast<ListViewItem>().Single()));
+				Assert.Equal(new[] { "Line 4", "1.0", MainWindow.Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(local.Items.Cast<ListViewItem>().Single()));
 
 				using (MainWindow.Answer(dialog =>
 				{
@@ -342,8 +330,8 @@ namespace Tests.OfflineHost
 				{
 					if (!Ready(dialog))
 						return false;
-					Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
-					Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+					MainWindow.Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
+					MainWindow.Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
 					Click(dialog, "buttonOK");
 					return true;
 				}))
@@ -373,10 +361,10 @@ namespace Tests.OfflineHost
 					{
 						if (!Ready(dialog))
 							return false;
-						ListView drivers = Field<ListView>(dialog, "driversListView");
+						ListView drivers = MainWindow.Field<ListView>(dialog, "driversListView");
 						listed = Texts(drivers.Items[0]).Take(3).ToArray();
 						drivers.Items[0].Selected = true;
-						Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
+						MainWindow.Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
 						Click(dialog, "buttonOK");
 						return true;
 					}))
@@ -412,10 +400,10 @@ namespace Tests.OfflineHost
 					{
 						if (!Ready(dialog))
 							return false;
-						offered = Field<ComboBox>(dialog, "comboBoxSystemFileList").Items.Cast<string>().ToArray();
-						Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
-						Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
-						Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+						offered = MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").Items.Cast<string>().ToArray();
+						MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+						MainWindow.Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
+						MainWindow.Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
 						Click(dialog, "buttonOK");
 						return true;
 					}))
@@ -450,8 +438,8 @@ namespace Tests.OfflineHost
 					{
 						if (!Ready(dialog))
 							return false;
-						Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
-						Field<TextBox>(dialog, "textBoxPassword").Text = messages.Count == 1 ? "wrong" : "secret";
+						MainWindow.Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
+						MainWindow.Field<TextBox>(dialog, "textBoxPassword").Text = messages.Count == 1 ? "wrong" : "secret";
 						Click(dialog, "buttonOK");
 						return false;
 					}
@@ -635,7 +623,7 @@ namespace Tests.OfflineHost
 					{
 						Project(window, "Line 4", panel.PathOf("Project"));
 						string name = options[0] == "--hostname" ? longName : "127.0.0.1";
-						Assert.Equal(new[] { name, "Line 4", "1.0", Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Discover(window, name)));
+						Assert.Equal(new[] { name, "Line 4", "1.0", MainWindow.Shown(DateTime.Parse(Modified)), "1.6.3" }, Texts(Discover(window, name)));
 					}
 		}
 
@@ -676,8 +664,8 @@ namespace Tests.OfflineHost
 								{
 									if (Ready(dialog))
 									{
-										Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
-										Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
+										MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+										MainWindow.Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
 										Click(dialog, "buttonOK");
 									}
 									return false;
