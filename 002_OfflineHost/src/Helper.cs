@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -690,6 +691,19 @@ namespace OfflineHost
         }
 
         private static XpressWebStatus XpressWebRequest(string ipAddress, string pathAndQuery, ref string body)
+        {
+            // The request runs on a thread of its own, outside the window's synchronization
+            // context, so the web client never waits for the window's thread that waits here.
+            XpressWebStatus status = XpressWebStatus.Failed;
+            string result = body;
+            Thread worker = new Thread(delegate() { status = XpressWebGet(ipAddress, pathAndQuery, ref result); });
+            worker.Start();
+            worker.Join();
+            body = result;
+            return status;
+        }
+
+        private static XpressWebStatus XpressWebGet(string ipAddress, string pathAndQuery, ref string body)
         {
             try
             {
