@@ -685,5 +685,46 @@ namespace Tests.OfflineHost
 				Directory.Delete(BinFolder, true);
 			}
 		}
+
+		[Fact]
+		public void UpdateFirmwareOfAFlashCardAsks5491WhenThePlatformDiffers()
+		{
+			Directory.CreateDirectory(BinFolder);
+			BinImage.Write(BinFolder, "nk_1_6_3.bin", "buildinc.dat", Panel.Firmware("2.1.0.17", "1.6.3.120"));
+			string card = MainWindow.TempFolder();
+			byte[] before = File.ReadAllBytes(BinImage.Write(card, "nk.bin", "buildinc.dat", Panel.Firmware("2.0.0.5", "1.6.0.10")));
+			Environment.SetEnvironmentVariable("OFFLINEHOST_REMOVABLE", card);
+			try
+			{
+				using (MainWindow window = new MainWindow())
+				{
+					Row(window, card + "\\").Selected = true;
+					string message = null;
+					using (MainWindow.Answer(dialog =>
+					{
+						if (dialog is formSendFirmware)
+						{
+							if (Ready(dialog))
+							{
+								MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+								Click(dialog, "buttonOK");
+							}
+							return false;
+						}
+						message = MainWindow.MessageText(dialog);
+						dialog.DialogResult = DialogResult.No;
+						return true;
+					}))
+						Toolbar(window, "toolBarRemoteButtonUpdateFirmwareFile");
+					Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_PLATFORMCONFLICT), "nk_1_6_3.bin", "2.1.0.17", "2.0.0.5"), message);
+					Assert.Equal(before, File.ReadAllBytes(Path.Combine(card, "nk.bin")));
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("OFFLINEHOST_REMOVABLE", null);
+				Directory.Delete(BinFolder, true);
+			}
+		}
 	}
 }

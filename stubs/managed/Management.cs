@@ -1,5 +1,6 @@
 // Stand-in for WMI (System.Management), which Mono lacks: the Win32_LogicalDisk queries the
-// manager makes, answered from the machine's own file systems through DriveInfo.
+// manager makes, answered from the machine's own file systems through DriveInfo. The setting
+// OFFLINEHOST_REMOVABLE lists folders (separated by ':') that stand for mounted flash cards.
 using System;
 using System.Collections;
 using System.IO;
@@ -27,6 +28,14 @@ namespace System.Management
 		internal ManagementObject(DriveInfo drive)
 		{
 			Fill(drive);
+		}
+
+		internal ManagementObject(string card, DriveInfo drive)
+		{
+			Fill(drive);
+			m_Properties["name"] = card;
+			m_Properties["deviceid"] = card;
+			m_Properties["drivetype"] = 2u;
 		}
 
 		public object this[string propertyName]
@@ -84,6 +93,13 @@ namespace System.Management
 				if (!drive.IsReady)
 					continue;
 				ManagementObject disk = new ManagementObject(drive);
+				if (!where.Success || disk["DriveType"].ToString() == where.Groups[1].Value)
+					found.Add(disk);
+			}
+			string cards = Environment.GetEnvironmentVariable("OFFLINEHOST_REMOVABLE");
+			foreach (string card in (cards ?? "").Split(new char[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				ManagementObject disk = new ManagementObject(card, new DriveInfo(Path.GetPathRoot(Path.GetFullPath(card))));
 				if (!where.Success || disk["DriveType"].ToString() == where.Groups[1].Value)
 					found.Add(disk);
 			}
