@@ -171,6 +171,33 @@ namespace Tests.OfflineHost
 			return dialog.GetType().GetField("m_AlreadyActivated", BindingFlags.Instance | BindingFlags.NonPublic) == null || MainWindow.Field<bool>(dialog, "m_AlreadyActivated");
 		}
 
+		/// <summary>
+		/// Update Firmware of the selected row with the dialog's first image (fill sets the rest
+		/// of the dialog); the text of the message box that follows, answered No.
+		/// </summary>
+		private static string UpdateFirmware(MainWindow window, Action<Form> fill)
+		{
+			string message = null;
+			using (MainWindow.Answer(dialog =>
+			{
+				if (dialog is formSendFirmware)
+				{
+					if (Ready(dialog))
+					{
+						MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+						fill(dialog);
+						Click(dialog, "buttonOK");
+					}
+					return false;
+				}
+				message = MainWindow.MessageText(dialog);
+				dialog.DialogResult = DialogResult.No;
+				return true;
+			}))
+				Toolbar(window, "toolBarRemoteButtonUpdateFirmwareFile");
+			return message;
+		}
+
 		private static void Click(Form dialog, string button)
 		{
 			MainWindow.Field<Button>(dialog, button).PerformClick();
@@ -657,24 +684,7 @@ namespace Tests.OfflineHost
 							Project(window, "Line 4", panel.PathOf("Project"));
 							Discover(window, "127.0.0.1").Selected = true;
 							byte[] before = File.ReadAllBytes(panel.PathOf("Root/nk.bin"));
-							string message = null;
-							using (MainWindow.Answer(dialog =>
-							{
-								if (dialog is formSendFirmware)
-								{
-									if (Ready(dialog))
-									{
-										MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
-										MainWindow.Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true;
-										Click(dialog, "buttonOK");
-									}
-									return false;
-								}
-								message = MainWindow.MessageText(dialog);
-								dialog.DialogResult = DialogResult.No;
-								return true;
-							}))
-								Toolbar(window, "toolBarRemoteButtonUpdateFirmwareFile");
+							string message = UpdateFirmware(window, dialog => MainWindow.Field<CheckBox>(dialog, "checkBoxRemoteStartupUser").Checked = true);
 							Assert.Equal(firmware == BinImage.OldFormat ? Helper.GetString(Define.STRINGID_FIRMWARE_NET_WARNING) :
 								string.Format(Helper.GetString(Define.STRINGID_MACHINEFULLYUPGRADED), "127.0.0.1"), message);
 							Assert.Equal(before, File.ReadAllBytes(panel.PathOf("Root/nk.bin")));
@@ -699,23 +709,7 @@ namespace Tests.OfflineHost
 				using (MainWindow window = new MainWindow())
 				{
 					Row(window, card + "\\").Selected = true;
-					string message = null;
-					using (MainWindow.Answer(dialog =>
-					{
-						if (dialog is formSendFirmware)
-						{
-							if (Ready(dialog))
-							{
-								MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
-								Click(dialog, "buttonOK");
-							}
-							return false;
-						}
-						message = MainWindow.MessageText(dialog);
-						dialog.DialogResult = DialogResult.No;
-						return true;
-					}))
-						Toolbar(window, "toolBarRemoteButtonUpdateFirmwareFile");
+					string message = UpdateFirmware(window, dialog => { });
 					Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_PLATFORMCONFLICT), "nk_1_6_3.bin", "2.1.0.17", "2.0.0.5"), message);
 					Assert.Equal(before, File.ReadAllBytes(Path.Combine(card, "nk.bin")));
 				}
