@@ -40,6 +40,19 @@ namespace Tests.OfflineHost
 		}
 
 		[Fact]
+		public void AboutShowsTheProgramsFileVersion()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TELBEZO Seldelio Automation\Interact Xpress Manager"))
+				foreach (string name in new[] { "Major", "Minor", "SubMinor", "Build" })
+					key.DeleteValue(name, false);
+			string version = null;
+			using (MainWindow window = new MainWindow())
+			using (MainWindow.Answer(dialog => { version = MainWindow.Field<Label>(dialog, "lblProductVersion").Text; dialog.DialogResult = DialogResult.OK; return true; }))
+				window.Call("mnuHelpAbout_Click", null, EventArgs.Empty);
+			Assert.Equal("1.6", version);
+		}
+
+		[Fact]
 		public void AFlashPlayerBelow7StopsStartUpOnTheGetFlashPage()
 		{
 			Environment.SetEnvironmentVariable("FLASH_PLAYER_VERSION", "6,0,79,0");

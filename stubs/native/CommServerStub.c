@@ -7,6 +7,7 @@
  *   Save(BSTR file)   writes the configuration to the file, creating it (empty if empty)
  *   Close()           drops the configuration; the object can Load again
  *   IsValid (get)     VARIANT_TRUE: the stand-in is always there
+ * While an object exists, the COMM Server's window "Server Configuration" does (Win32Stub.c).
  * Every method returns an HRESULT. Paths may use '\' (mapped to '/').
  * Built into libWin32Stub.so together with Win32Stub.c, which holds CoCreateInstance.
  */
@@ -38,6 +39,7 @@ typedef struct { uint32_t Data1; uint16_t Data2, Data3; uint8_t Data4[8]; } GUID
 /* From Win32Stub.c. */
 INTERNAL char *w32stub_utf16_to_utf8(const WCHAR *s, size_t n);
 INTERNAL char *w32stub_unix_path(const char *path);
+INTERNAL void w32stub_commserver_window(int delta);
 
 static const GUID CLSID_CommServer = { 0x86BAB7CB, 0x374C, 0x4C8A, { 0xB1, 0xBA, 0xAB, 0x53, 0xCF, 0x02, 0x86, 0x70 } };
 static const GUID IID_IUnknown = { 0x00000000, 0x0000, 0x0000, { 0xC0, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x46 } };
@@ -104,6 +106,7 @@ static uint32_t CS_Release(CommSetup *self)
         pthread_mutex_destroy(&self->lock);
         free(self->config);
         free(self);
+        w32stub_commserver_window(-1);
     }
     return refs;
 }
@@ -201,6 +204,7 @@ INTERNAL HRESULT w32stub_commserver_create(const GUID *iid, void **ppv)
     obj->vtbl = &commsetup_vtbl;
     obj->refs = 1;
     pthread_mutex_init(&obj->lock, NULL);
+    w32stub_commserver_window(1);
     hr = obj->vtbl->QueryInterface(obj, iid, ppv);
     obj->vtbl->Release(obj);
     return hr;

@@ -4,8 +4,10 @@
  * maps each of them to libWin32Stub.so with dllmap. Only what the manager calls is here:
  *   user32   RegisterWindowMessageW, PostMessageW, SendMessageW, FindWindowExW, SetParent,
  *            ShowWindow, GetWindowLongW, SetWindowLongW, SetWindowPos, InvalidateRect,
- *            UpdateWindow. There are no Win32 windows here: no window is ever found, and a call
- *            on a window answers as Windows does for a window that does not exist.
+ *            UpdateWindow. The one window here is the COMM Server's "Server Configuration",
+ *            which exists while a COMM Server object does (CommServerStub.c): it is found by that
+ *            title and keeps its parent, style, visibility and place; nothing is drawn. A call on
+ *            any other window answers as Windows does for a window that does not exist.
  *   kernel32 GetProcessHeap, HeapAlloc (malloc-backed, never freed by the manager).
  *   version  GetFileVersionInfoSizeA, GetFileVersionInfoA, VerQueryValueA: read the
  *            VS_VERSIONINFO resource of a PE file for real. "ANSI" strings are UTF-8, as Mono
@@ -39,6 +41,7 @@ INTERNAL char *w32stub_utf16_to_utf8(const WCHAR *s, size_t n);
 INTERNAL char *w32stub_unix_path(const char *path);
 INTERNAL int w32stub_is_commserver_clsid(const GUID *clsid);
 INTERNAL HRESULT w32stub_commserver_create(const GUID *iid, void **ppv);
+INTERNAL void w32stub_commserver_window(int delta);
 
 /* UTF-16 (n units, or up to NUL when n == (size_t)-1) to a malloc'd NUL-terminated UTF-8. */
 INTERNAL char *w32stub_utf16_to_utf8(const WCHAR *s, size_t n)
@@ -129,52 +132,119 @@ EXPORT LRESULT SendMessageW(HWND hWnd, UINT msg, WPARAM wParam, LPARAM lParam)
     return 0;
 }
 
+/* The COMM Server's window. Its handle is above 0x1FFFFFFF, so no X11 window id (Mono's
+   handles) is ever equal to it. */
+#define COMM_HWND ((HWND)(intptr_t)0x434F4D4D)
+#define GWL_STYLE (-16)
+#define WS_VISIBLE 0x10000000
+#define WS_OVERLAPPEDWINDOW 0x00CF0000
+#define SWP_NOSIZE 0x0001
+#define SWP_NOMOVE 0x0002
+#define SWP_SHOWWINDOW 0x0040
+#define SWP_HIDEWINDOW 0x0080
+
+static pthread_mutex_t comm_lock = PTHREAD_MUTEX_INITIALIZER;
+static struct { int objects; HWND parent; int32_t style, x, y, cx, cy; } comm;
+
+/* A COMM Server object made (+1) or gone (-1): the first one opens the window, hidden and on
+   the desktop; it stays while any is left. */
+INTERNAL void w32stub_commserver_window(int delta)
+{
+    pthread_mutex_lock(&comm_lock);
+    if (comm.objects == 0 && delta > 0) {
+        memset(&comm, 0, sizeof comm);
+        comm.style = WS_OVERLAPPEDWINDOW;
+    }
+    comm.objects += delta;
+    pthread_mutex_unlock(&comm_lock);
+}
+
+static int is_comm(HWND hWnd)
+{
+    return hWnd == COMM_HWND && comm.objects > 0;
+}
+
+static const WCHAR comm_title[] = { 'S','e','r','v','e','r',' ','C','o','n','f','i','g','u','r','a','t','i','o','n',0 };
+
+/* Top-level windows only: the COMM Server's, by its title (and no class name). */
 EXPORT HWND FindWindowExW(HWND parent, HWND childAfter, const WCHAR *className, const WCHAR *windowName)
 {
-    (void)parent; (void)childAfter; (void)className; (void)windowName;
+    if (!parent && !childAfter && !className && windowName && comm.objects > 0 && comm.parent == NULL) {
+        const WCHAR *a = windowName, *b = comm_title;
+        while (*a && *a == *b)
+            a++, b++;
+        if (*a == *b)
+            return COMM_HWND;
+    }
     return NULL;
 }
 
+/* The earlier parent; a top-level window's is the desktop, given as NULL here. */
 EXPORT HWND SetParent(HWND child, HWND newParent)
 {
-    (void)child; (void)newParent;
-    return NULL;
+    HWND old;
+    if (!is_comm(child))
+        return NULL;
+    old = comm.parent;
+    comm.parent = newParent;
+    return old;
 }
 
+/* Nonzero if the window was visible before. */
 EXPORT BOOL ShowWindow(HWND hWnd, int cmdShow)
 {
-    (void)hWnd; (void)cmdShow;
-    return 0; /* was hidden */
+    BOOL was;
+    if (!is_comm(hWnd))
+        return 0;
+    was = (comm.style & WS_VISIBLE) != 0;
+    if (cmdShow == 0) /* SW_HIDE */
+        comm.style &= ~WS_VISIBLE;
+    else
+        comm.style |= WS_VISIBLE;
+    return was;
 }
 
 EXPORT int32_t GetWindowLongW(HWND hWnd, int index)
 {
-    (void)hWnd; (void)index;
-    return 0;
+    return is_comm(hWnd) && index == GWL_STYLE ? comm.style : 0;
 }
 
+/* The earlier value. */
 EXPORT int32_t SetWindowLongW(HWND hWnd, int index, int32_t value)
 {
-    (void)hWnd; (void)index; (void)value;
-    return 0;
+    int32_t old;
+    if (!is_comm(hWnd) || index != GWL_STYLE)
+        return 0;
+    old = comm.style;
+    comm.style = value;
+    return old;
 }
 
 EXPORT BOOL SetWindowPos(HWND hWnd, HWND after, int x, int y, int cx, int cy, UINT flags)
 {
-    (void)hWnd; (void)after; (void)x; (void)y; (void)cx; (void)cy; (void)flags;
-    return 0;
+    (void)after;
+    if (!is_comm(hWnd))
+        return 0;
+    if (!(flags & SWP_NOMOVE))
+        comm.x = x, comm.y = y;
+    if (!(flags & SWP_NOSIZE))
+        comm.cx = cx, comm.cy = cy;
+    if (flags & SWP_SHOWWINDOW)
+        comm.style |= WS_VISIBLE;
+    else if (flags & SWP_HIDEWINDOW)
+        comm.style &= ~WS_VISIBLE;
+    return 1;
 }
 
 EXPORT BOOL InvalidateRect(HWND hWnd, const RECT *rect, BOOL erase)
 {
     (void)rect; (void)erase;
-    return hWnd == NULL; /* NULL means every window: done, there are none */
+    return hWnd == NULL || is_comm(hWnd); /* NULL means every window */
 }
 
 EXPORT BOOL UpdateWindow(HWND hWnd)
 {
-    (void)hWnd;
-    return 0;
+    return is_comm(hWnd);
 }
 
 /* ---- kernel32 ---------------------------------------------------------------------------- */
