@@ -196,17 +196,17 @@ namespace OfflineHost
         /// Severity levels passed to Helper.LogException. A lower number means a more serious
         /// entry.
         /// </summary>
-        /// <summary>
-        /// Resolve's request types; 3 asks the core for its status (its clients).
-        /// </summary>
-        public enum RESOLVE_TYPE { KillOtherClients = 3 }
-
         public struct LOG_LEVEL
         {
             public const int CRITICAL = 1;
             public const int WARNING = 2;
             public const int INFO = 3;
         }
+
+        /// <summary>
+        /// Resolve's request types; 3 asks the core for its status (its clients).
+        /// </summary>
+        public enum RESOLVE_TYPE { KillOtherClients = 3 }
         #endregion
 
         #region Panel Registry Definitions

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -292,10 +291,8 @@ namespace OfflineHost
         #region Project Names
         /// <summary>
         /// Returns fullPath itself when no project of that name exists in its folder, otherwise
-        /// the first free "Name (2).lrp", "Name (3).lrp", ... in the same folder. A name that
-        /// already ends in " (n)" is counted on from its base, so a copy of "Name (2)" becomes
-        /// "Name (3)", not "Name (2) (2)". The base is shortened when needed so the name stays
-        /// within Define.PROJECT_MAX_LENGTH. Names are compared ignoring case, as on Windows.
+        /// the first free "Name (2).lrp", "Name (3).lrp", ... in the same folder. Names are
+        /// compared ignoring case, as on Windows.
         /// </summary>
         public static string GetProjectAutoname(string fullPath)
         {
@@ -316,27 +313,9 @@ namespace OfflineHost
                 return fullPath;
             }
 
-            // Strip a trailing " (n)" so numbering continues from the base name.
-            string baseName = name;
-            if (baseName.EndsWith(")"))
-            {
-                int open = baseName.LastIndexOf(" (");
-                int number;
-                if (open > 0 && int.TryParse(baseName.Substring(open + 2, baseName.Length - open - 3), NumberStyles.None, CultureInfo.InvariantCulture, out number))
-                {
-                    baseName = baseName.Substring(0, open);
-                }
-            }
-
             for (int n = 2; ; n++)
             {
-                string suffix = " (" + n.ToString(CultureInfo.InvariantCulture) + ")";
-                string stem = baseName;
-                if (stem.Length + suffix.Length > Define.PROJECT_MAX_LENGTH)
-                {
-                    stem = stem.Substring(0, Math.Max(1, Define.PROJECT_MAX_LENGTH - suffix.Length)).TrimEnd();
-                }
-                string candidate = stem + suffix;
+                string candidate = name + " (" + n.ToString(CultureInfo.InvariantCulture) + ")";
                 if (!IsProjectFileTaken(folder, candidate + extension))
                 {
                     return Path.Combine(folder, candidate + extension);
@@ -707,15 +686,7 @@ namespace OfflineHost
         {
             try
             {
-                // An IPv6 address needs brackets in a URL.
-                string host = ipAddress;
-                IPAddress address;
-                if (IPAddress.TryParse(ipAddress, out address) && address.AddressFamily == AddressFamily.InterNetworkV6)
-                {
-                    host = "[" + ipAddress + "]";
-                }
-
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + host + pathAndQuery);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + ipAddress + pathAndQuery);
                 request.Method = "GET";
                 request.Proxy = null;
                 request.KeepAlive = false;

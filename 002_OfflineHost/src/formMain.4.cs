@@ -505,7 +505,7 @@ namespace OfflineHost
 			catch(Exception ex)
 			{
 				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract project " + ProjectFileName);
-				MessageBoxShow(string.Format(Helper.GetString(5305), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(string.Format(Helper.GetString(5305), Path.GetFileNameWithoutExtension(ProjectFileName)), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 			}
 			finally
 			{

@@ -283,8 +283,8 @@ namespace OfflineHost
 					// initialize dialog with remote machine names (no flash cards please)
 					for (int i = 0; i < listViewRemoteProjectList.Items.Count; i++)
 					{
-						// Image index 3 marks flash-card entries, which cannot receive a project
-						// over the network, so only panels are offered.
+						// Image index 3 marks a panel that is not connected
+						// (ProjectStatusImageIndex.DISCONNECTED), which is not offered.
 						if (listViewRemoteProjectList.Items[i].ImageIndex != 3)
 						{
 							int index = dlg.RemoteMachineList.Add(listViewRemoteProjectList.Items[i]);
@@ -378,8 +378,8 @@ namespace OfflineHost
 								}
 							}
 						}
-						// The first missing driver package asks the user once. OK sends without
-						// checking the rest, and Cancel aborts the whole send.
+						// The first missing driver package asks the user once. OK sends the
+						// project without the missing ones, and Cancel aborts the whole send.
 						foreach (string path in specialDriverPaths)
 						{
 							if (!System.IO.File.Exists(path))
@@ -388,7 +388,11 @@ namespace OfflineHost
 									"Interact Xpress Manager", 
 									MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 								if (dlgResult == DialogResult.OK)
+								{
+									// the missing packages are left out, the others are sent
+									specialDriverPaths = new ArrayList(Array.FindAll((string[])specialDriverPaths.ToArray(typeof(string)), System.IO.File.Exists));
 									break;
+								}
 								TransferringProject = false;
 								return;
 							}
@@ -435,9 +439,7 @@ namespace OfflineHost
 						foreach (String path in specialDriverPaths)
 						{
 							System.IO.FileInfo fi = new System.IO.FileInfo(path);
-							// a package the user agreed to send without (5311) has no size
-							if (fi.Exists)
-								totalKB += Convert.ToInt64(fi.Length);
+							totalKB += Convert.ToInt64(fi.Length);
 						}
 						totalKB /= 1024;
 						if (totalKB >= remoteInfo.FreeDiskSpace)

@@ -324,6 +324,30 @@ namespace Tests.OfflineHost
 		}
 
 		[Fact]
+		public void TheCommTabShowsTheCommServerWhoseConfigurationCloseSavesIntoTheProjectFile()
+		{
+			using (MainWindow w = new MainWindow())
+			{
+				MakeProject(w, "Dryer", "1.6.3", 1, 0);
+				Refresh(w);
+				Open(w, "Dryer");
+				CommServer server = w.Get<CommServer>("commServer");
+				Assert.True(server.Attached);
+				w.Get<TabControl>("tabCtlMain").SelectedTab = w.Get<TabPage>("tbpComm");
+				Assert.Equal(0x10000000, UnManaged.GetWindowLong(server.Handle, UnManaged.GWL_STYLE) & (0x10000000 | UnManaged.WS_CAPTION));
+				// The server writes the configuration it loaded over the working copy's.
+				string config = Path.Combine(WorkingFolder("Dryer"), "DeviceConfig.dat");
+				long loaded = new FileInfo(config).Length;
+				File.WriteAllText(config, "not the server's");
+
+				Menu(w, "mnuCloseProj_Click");
+				using (ZipFile lrp = new ZipFile(Lrp(w, "Dryer")))
+					Assert.Equal(loaded, lrp.GetEntry("DeviceConfig.dat").Size);
+				Assert.False(server.Attached);
+			}
+		}
+
+		[Fact]
 		public void CopyPasteAddsACopyUnderTheNextFreeName()
 		{
 			using (MainWindow w = new MainWindow())
@@ -536,13 +560,14 @@ namespace Tests.OfflineHost
 				Assert.True(w.Get<CollapsibleSplitter>("splitterRemote").IsCollapsed);
 				Assert.Equal(260, w.Get<System.Windows.Forms.Panel>("panelReplication").Height);
 				Assert.Equal(350, w.Get<Control>("panelRemote").Width);
-				// The user opens the remote panel again.
+				// The user opens the remote panel again and drags the lists' splitter.
 				w.Get<CollapsibleSplitter>("splitterRemote").ToggleState();
+				w.Get<System.Windows.Forms.Panel>("panelReplication").Height = 280;
 			}
 			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\Panel\\Remote"))
 				Assert.False(Convert.ToBoolean(key.GetValue("Collapsed")));
 			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\Panel\\Replication"))
-				Assert.Equal(260, Convert.ToInt32(key.GetValue("Height")));
+				Assert.Equal(280, Convert.ToInt32(key.GetValue("Height")));
 		}
 		#endregion
 
@@ -564,11 +589,12 @@ namespace Tests.OfflineHost
 		}
 
 		[Fact]
-		public void OpeningAProjectOfNewerFirmwareIsRefused()
+		public void OpeningAProjectOfNewerFirmwareOrNotAProjectIsRefused()
 		{
 			using (MainWindow w = new MainWindow())
 			{
 				MakeProject(w, "Future", "9.0.1", 1, 0);
+				File.WriteAllText(Lrp(w, "Broken"), "not a zip");
 				Refresh(w);
 				Select(w, "Future");
 				using (Reply(dialog => false))
@@ -578,6 +604,11 @@ namespace Tests.OfflineHost
 				Assert.Equal("Interact Xpress Manager", w.Form.Text);
 				Assert.False(Directory.Exists(WorkingFolder("Future")));
 				Assert.Contains(Welcome, Url(w));
+
+				Select(w, "Broken");
+				using (Reply(dialog => false))
+					Toolbar(w, "toolBarLocalButtonOpen");
+				Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_INVALIDPROJECT), "Broken"), messages.Last());
 			}
 		}
 

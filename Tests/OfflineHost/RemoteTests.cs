@@ -42,8 +42,8 @@ namespace Tests.OfflineHost
 			StringBuilder result;
 			module.Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "UPDATE Project SET Name = '" + name + "';", out result);
 			module.Call_DAT_ExecuteSQL(Path.Combine(work, "Project.dat"), "UPDATE Project SET ProjectVersion2 = " + minor + ";", out result);
-			if (driver != null)
-				module.Call_DAT_ExecuteSQL(Path.Combine(work, "DeviceConfig.dat"), "INSERT INTO Channel (driverName) VALUES ('" + driver + "');", out result);
+			foreach (string channel in (driver ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+				module.Call_DAT_ExecuteSQL(Path.Combine(work, "DeviceConfig.dat"), "INSERT INTO Channel (driverName) VALUES ('" + channel + "');", out result);
 			foreach (string db in new[] { "Project.dat", "UserAdmin.dat" })
 				module.Call_DAT_ExecuteSQL(Path.Combine(work, db), "UPDATE System SET ModifiedDate = '" + modified + "';", out result);
 			string path = Path.Combine(folder, name + ".lrp");
@@ -604,17 +604,28 @@ namespace Tests.OfflineHost
 				SelectLocal(window, "Line 4");
 				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_NOAVAILABLEMACHINES) }, Send(window, null, null));
 			}
-			using (MainWindow window = new MainWindow())
-			using (Panel panel = new Panel("1.6.3.120"))
+			Directory.CreateDirectory(DriversFolder);
+			File.WriteAllText(Path.Combine(DriversFolder, "Modbus.dpk"), "Modbus driver package");
+			try
 			{
-				Project(window, "Old", panel.PathOf("Project"));
-				Project(window, "Line 4", window.ProjectFolder, "Profibus");
-				Discover(window, "127.0.0.1").Selected = true;
-				SelectLocal(window, "Line 4");
-				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.Cancel));
-				Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
-				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.OK));
-				MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[1].Text == "Line 4");
+				using (MainWindow window = new MainWindow())
+				using (Panel panel = new Panel("1.6.3.120"))
+				{
+					Project(window, "Old", panel.PathOf("Project"));
+					Project(window, "Line 4", window.ProjectFolder, "Profibus,Modbus");
+					Discover(window, "127.0.0.1").Selected = true;
+					SelectLocal(window, "Line 4");
+					Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.Cancel));
+					Assert.False(File.Exists(panel.PathOf("Project/Line 4.lrp")));
+					Assert.Equal(new[] { Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST) }, Send(window, null, null, DialogResult.OK));
+					MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[1].Text == "Line 4");
+					using (ZipFile drivers = new ZipFile(panel.PathOf("Drivers/Drivers.dpk")))
+						Assert.Equal(new[] { "Modbus.dpk" }, drivers.Cast<ZipEntry>().Select(e => e.Name));
+				}
+			}
+			finally
+			{
+				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
 			}
 		}
 
@@ -663,8 +674,7 @@ namespace Tests.OfflineHost
 			{
 				Project(window, "Line 4", panel.PathOf("Project"));
 				Discover(window, "127.0.0.1");
-				MainWindow.PumpUntil(() => Remote(window).Items.Cast<ListViewItem>().Count(i => i.ImageIndex == 5) == 2);
-				Assert.Equal(2, Remote(window).Items.Count);
+				MainWindow.PumpUntil(() => Remote(window).Items.Cast<ListViewItem>().Count(i => i.ImageIndex == 5) == 2 && Remote(window).Items.Count == 2);
 				Remote(window).Items[0].Selected = true;
 				Assert.Equal(Helper.GetString(Define.STRINGID_DUPLICATEMACHINE), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
 			}

@@ -44,7 +44,6 @@ namespace AxSHDocVw
 
 	public class AxWebBrowser : Control, ISupportInitialize
 	{
-		private static string s_LastLocationURL = "";
 		private Label m_Label;
 		private CustomDoc m_Document;
 		private string m_LocationURL = "";
@@ -73,9 +72,6 @@ namespace AxSHDocVw
 			}
 		}
 
-		/// <summary>The address any AxWebBrowser of this process was last sent to.</summary>
-		public static string LastLocationURL { get { return s_LastLocationURL; } }
-
 		public ContainerControl ContainingControl { get { return m_ContainingControl; } set { m_ContainingControl = value; } }
 		public AxHost.State OcxState { get { return m_OcxState; } set { m_OcxState = value; } }
 		public string LocationURL { get { return m_LocationURL; } }
@@ -95,7 +91,6 @@ namespace AxSHDocVw
 			if (m_Document == null)
 				m_Document = new CustomDoc();
 			m_LocationURL = url;
-			s_LastLocationURL = url;
 			m_ReadyState = tagREADYSTATE.READYSTATE_LOADING;
 			if (IsHandleCreated && InvokeRequired)
 				BeginInvoke(new CompleteCaller(Complete), new object[] { url });

@@ -21,19 +21,6 @@ namespace EnterpriseDT.Net.Ftp
 
 	public class BytesTransferredEventArgs : EventArgs
 	{
-		private string m_RemoteFile;
-		private long m_ByteCount;
-
-		public BytesTransferredEventArgs(string remoteFile, long byteCount)
-		{
-			m_RemoteFile = remoteFile;
-			m_ByteCount = byteCount;
-		}
-
-		/// <summary>The remote file being sent or fetched.</summary>
-		public string RemoteFile { get { return m_RemoteFile; } }
-		/// <summary>Bytes transferred so far in this transfer.</summary>
-		public long ByteCount { get { return m_ByteCount; } }
 	}
 
 	/// <summary>A failure reply from the server; ReplyCode is its three-digit code (-1 if none).</summary>
@@ -246,14 +233,12 @@ namespace EnterpriseDT.Net.Ftp
 				Stream from = put ? local : data;
 				Stream to = put ? data : local;
 				byte[] buffer = new byte[m_TransferBufferSize];
-				long total = 0;
 				int count;
 				while (!m_Cancel && (count = from.Read(buffer, 0, buffer.Length)) > 0)
 				{
 					to.Write(buffer, 0, count);
-					total += count;
 					if (BytesTransferred != null)
-						BytesTransferred(this, new BytesTransferredEventArgs(remoteFile, total));
+						BytesTransferred(this, new BytesTransferredEventArgs());
 				}
 				data.Close();
 				FtpReply reply = client.GetReply();
