@@ -3,9 +3,8 @@ using System.Collections;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Net;
+using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -671,57 +670,55 @@ namespace OfflineHost
 
         private static XpressWebStatus XpressWebRequest(string ipAddress, string pathAndQuery, ref string body)
         {
-            // The request runs on a thread of its own, outside the window's synchronization
-            // context, so the web client never waits for the window's thread that waits here.
-            XpressWebStatus status = XpressWebStatus.Failed;
-            string result = body;
-            Thread worker = new Thread(delegate() { status = XpressWebGet(ipAddress, pathAndQuery, ref result); });
-            worker.Start();
-            worker.Join();
-            body = result;
-            return status;
-        }
-
-        private static XpressWebStatus XpressWebGet(string ipAddress, string pathAndQuery, ref string body)
-        {
+            // An HTTP/1.0 GET on a socket of its own, read to its end: Mono's HttpWebRequest here
+            // could stop reading replies for the rest of the process, each call then waiting out
+            // its time-out although the panel had answered.
+            string reply;
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + ipAddress + pathAndQuery);
-                request.Method = "GET";
-                request.Proxy = null;
-                request.KeepAlive = false;
-                request.Timeout = XPRESSWEB_TIMEOUT;
-                request.ReadWriteTimeout = XPRESSWEB_TIMEOUT;
-
-                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                using (TcpClient client = new TcpClient())
                 {
-                    body = reader.ReadToEnd();
-                }
-                return XpressWebStatus.Succeeded;
-            }
-            catch (WebException ex)
-            {
-                HttpWebResponse response = ex.Response as HttpWebResponse;
-                if (response != null)
-                {
-                    HttpStatusCode code = response.StatusCode;
-                    response.Close();
-                    if (code == HttpStatusCode.Unauthorized || code == HttpStatusCode.Forbidden)
+                    IAsyncResult connecting = client.BeginConnect(ipAddress, 80, null, null);
+                    if (!connecting.AsyncWaitHandle.WaitOne(XPRESSWEB_TIMEOUT))
                     {
-                        return XpressWebStatus.AccessDenied;
+                        throw new TimeoutException("No connection within the time-out");
                     }
-                    LogException(ex, Define.LOG_LEVEL.WARNING, "Xpress web request " + pathAndQuery.Split('?')[0] + " to " + ipAddress + " failed");
-                    return XpressWebStatus.Failed;
+                    client.EndConnect(connecting);
+                    client.SendTimeout = XPRESSWEB_TIMEOUT;
+                    client.ReceiveTimeout = XPRESSWEB_TIMEOUT;
+                    NetworkStream stream = client.GetStream();
+                    byte[] request = Encoding.ASCII.GetBytes("GET " + pathAndQuery + " HTTP/1.0\r\nHost: " + ipAddress + "\r\n\r\n");
+                    stream.Write(request, 0, request.Length);
+                    MemoryStream data = new MemoryStream();
+                    stream.CopyTo(data);
+                    reply = Encoding.UTF8.GetString(data.ToArray());
                 }
-                LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to reach the Xpress web server of " + ipAddress);
-                return XpressWebStatus.NotConnected;
             }
             catch (Exception ex)
             {
-                LogException(ex, Define.LOG_LEVEL.WARNING, "Xpress web request to " + ipAddress + " failed");
+                LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to reach the Xpress web server of " + ipAddress);
+                return XpressWebStatus.NotConnected;
+            }
+
+            // "HTTP/1.x <code> <reason>", the headers, an empty line, then the body.
+            int headersEnd = reply.IndexOf("\r\n\r\n");
+            string[] statusLine = reply.Split(new char[] { ' ' }, 3);
+            int code = 0;
+            if (headersEnd >= 0 && statusLine.Length > 1)
+            {
+                int.TryParse(statusLine[1], NumberStyles.None, CultureInfo.InvariantCulture, out code);
+            }
+            if (code == 401 || code == 403)
+            {
+                return XpressWebStatus.AccessDenied;
+            }
+            if (code != 200)
+            {
+                LogException(new Exception("HTTP status " + code), Define.LOG_LEVEL.WARNING, "Xpress web request " + pathAndQuery.Split('?')[0] + " to " + ipAddress + " failed");
                 return XpressWebStatus.Failed;
             }
+            body = reply.Substring(headersEnd + 4);
+            return XpressWebStatus.Succeeded;
         }
         #endregion Xpress Web
     }

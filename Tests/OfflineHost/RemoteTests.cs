@@ -121,6 +121,23 @@ namespace Tests.OfflineHost
 			get { return Path.Combine(MainWindow.ExeFolder, "COMM Server", "CE Drivers"); }
 		}
 
+		/// <summary>
+		/// Runs test with the COMM Server's driver package Modbus.dpk beside the exe.
+		/// </summary>
+		private static void WithModbusPackage(Action test)
+		{
+			Directory.CreateDirectory(DriversFolder);
+			File.WriteAllText(Path.Combine(DriversFolder, "Modbus.dpk"), "Modbus driver package");
+			try
+			{
+				test();
+			}
+			finally
+			{
+				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
+			}
+		}
+
 		private static string BinFolder
 		{
 			get { return Path.Combine(MainWindow.ExeFolder, "System Files", "Bin"); }
@@ -262,9 +279,7 @@ namespace Tests.OfflineHost
 		[Fact]
 		public void SendStoresTheProjectAndItsDriversOnThePanelWhoseRowThenShowsIt()
 		{
-			Directory.CreateDirectory(DriversFolder);
-			File.WriteAllText(Path.Combine(DriversFolder, "Modbus.dpk"), "Modbus driver package");
-			try
+			WithModbusPackage(() =>
 			{
 				using (MainWindow window = new MainWindow())
 				using (Panel panel = new Panel("1.6.3.120"))
@@ -281,11 +296,7 @@ namespace Tests.OfflineHost
 						Assert.Equal("Modbus.dpk", drivers[0].Name);
 					Assert.Equal(Helper.GetString(Define.STRINGID_TRANSFERCOMPLETE), window.Get<StatusBarPanel>("statusBarPanelMessage").Text);
 				}
-			}
-			finally
-			{
-				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
-			}
+			});
 		}
 
 		[Fact]
@@ -604,9 +615,7 @@ namespace Tests.OfflineHost
 				SelectLocal(window, "Line 4");
 				Assert.Equal(new[] { Helper.GetString(Define.STRINGID_NOAVAILABLEMACHINES) }, Send(window, null, null));
 			}
-			Directory.CreateDirectory(DriversFolder);
-			File.WriteAllText(Path.Combine(DriversFolder, "Modbus.dpk"), "Modbus driver package");
-			try
+			WithModbusPackage(() =>
 			{
 				using (MainWindow window = new MainWindow())
 				using (Panel panel = new Panel("1.6.3.120"))
@@ -622,11 +631,7 @@ namespace Tests.OfflineHost
 					using (ZipFile drivers = new ZipFile(panel.PathOf("Drivers/Drivers.dpk")))
 						Assert.Equal(new[] { "Modbus.dpk" }, drivers.Cast<ZipEntry>().Select(e => e.Name));
 				}
-			}
-			finally
-			{
-				Directory.Delete(Path.Combine(MainWindow.ExeFolder, "COMM Server"), true);
-			}
+			});
 		}
 
 		[Fact]
