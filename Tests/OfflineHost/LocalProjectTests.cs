@@ -333,6 +333,7 @@ namespace Tests.OfflineHost
 				Open(w, "Dryer");
 				CommServer server = w.Get<CommServer>("commServer");
 				Assert.True(server.Attached);
+				Assert.DoesNotContain("COMM Server", MainWindow.Log);
 				w.Get<TabControl>("tabCtlMain").SelectedTab = w.Get<TabPage>("tbpComm");
 				Assert.Equal(0x10000000, UnManaged.GetWindowLong(server.Handle, UnManaged.GWL_STYLE) & (0x10000000 | UnManaged.WS_CAPTION));
 				// The server writes the configuration it loaded over the working copy's.
