@@ -166,16 +166,12 @@ static int is_comm(HWND hWnd)
 
 static const WCHAR comm_title[] = { 'S','e','r','v','e','r',' ','C','o','n','f','i','g','u','r','a','t','i','o','n',0 };
 
-/* Top-level windows only: the COMM Server's, by its title (and no class name). */
+/* Top-level windows only: the COMM Server's, by its title (and no class name), in any case. */
 EXPORT HWND FindWindowExW(HWND parent, HWND childAfter, const WCHAR *className, const WCHAR *windowName)
 {
-    if (!parent && !childAfter && !className && windowName && comm.objects > 0 && comm.parent == NULL) {
-        const WCHAR *a = windowName, *b = comm_title;
-        while (*a && *a == *b)
-            a++, b++;
-        if (*a == *b)
-            return COMM_HWND;
-    }
+    if (!parent && !childAfter && !className && windowName && comm.objects > 0 && comm.parent == NULL
+        && wcsieq(windowName, comm_title))
+        return COMM_HWND;
     return NULL;
 }
 
