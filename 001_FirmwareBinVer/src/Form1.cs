@@ -105,13 +105,14 @@ namespace FirmwareBinVer
 			if(strBinFilePath ==  "")
 				return "-1";
 
+            FileStream fs = null;
             try
             {
                 //Create an instance of ASCIIEncoding
                 ASCIIEncoding aeA = new ASCIIEncoding();
 
                 //Open file for Binary reading
-                FileStream fs = new FileStream(strBinFilePath, FileMode.Open,FileAccess.Read);
+                fs = new FileStream(strBinFilePath, FileMode.Open,FileAccess.Read);
                 BinaryReader sr = new BinaryReader(fs);
 
                 //Used to search for the start of the RomHDR structure
@@ -152,7 +153,7 @@ namespace FirmwareBinVer
                             while(!found)
                             {
                                 //Have we identified the end of the string
-                                if(buffer[bufIndex] == 0)
+                                if(bufIndex < bufSize && buffer[bufIndex] == 0)
                                 {
                                     // A zero byte ends the version text after the marker.
                                     found = true;
@@ -244,6 +245,8 @@ namespace FirmwareBinVer
             }
             catch
             {
+                if(fs != null)
+                    fs.Close();
                 return "-1";
             }
 
@@ -251,40 +254,53 @@ namespace FirmwareBinVer
 
         public static VersionInfo GetBinFileVersionB(string strBinFilePath)
         {
-            VersionInfo Version;
-            //Open file for Binary reading
-            FileStream fs = new FileStream(strBinFilePath, FileMode.Open, FileAccess.Read);
-            BinaryReader sr = new BinaryReader(fs);
+            VersionInfo Version = new VersionInfo();
+            FileStream fs = null;
+            try
+            {
+                //Open file for Binary reading
+                fs = new FileStream(strBinFilePath, FileMode.Open, FileAccess.Read);
+                BinaryReader sr = new BinaryReader(fs);
 
 
-            //Read the Header of the Bin File to get the records
-            BinFileHeader binFileHeader = new BinFileHeader();
-            // The return value is ignored. The 15 header bytes must still be read so ReadRecords
-            // starts at the first record.
-            ReadBinHeader(sr, binFileHeader);
+                //Read the Header of the Bin File to get the records
+                BinFileHeader binFileHeader = new BinFileHeader();
+                // The return value is ignored. The 15 header bytes must still be read so ReadRecords
+                // starts at the first record.
+                ReadBinHeader(sr, binFileHeader);
 
-            //Read the Bin File Records
-            uint RomHeaderOffset    = 0;
-            // iNumRecords and binFileRecords are static and shared. Each file overwrites them, so
-            // the parse must finish before the next file starts.
-            iNumRecords             = ReadRecords(sr, binFileRecords, out RomHeaderOffset);
+                //Read the Bin File Records
+                uint RomHeaderOffset    = 0;
+                // iNumRecords and binFileRecords are static and shared. Each file overwrites them, so
+                // the parse must finish before the next file starts.
+                iNumRecords             = ReadRecords(sr, binFileRecords, out RomHeaderOffset);
 
-            //Read ROM Header
-            ROMHDR romHdr           = new ROMHDR();
-            ReadROMHDR(sr, out romHdr, RomHeaderOffset);
+                //Read ROM Header
+                ROMHDR romHdr           = new ROMHDR();
+                ReadROMHDR(sr, out romHdr, RomHeaderOffset);
 
-            //Read File Time Entries
-            uint NumTOCEntries      = romHdr.nummods * 32;
-            // Start of the files table: the ROM header, 12 more bytes, then nummods module entries
-            // of 32 bytes each. Example: nummods 3 gives header size + 12 + 96.
-            uint LoadTOCoffset      = RomHeaderOffset + (uint)(Marshal.SizeOf(romHdr)) + 12 + NumTOCEntries;
-            FILESentry[] filesTOC   = new FILESentry[romHdr.numfiles];
-            Version = ReadFilesTOCentrys(sr, filesTOC, LoadTOCoffset, romHdr.numfiles);
+                //Read File Time Entries
+                uint NumTOCEntries      = romHdr.nummods * 32;
+                // Start of the files table: the ROM header, 12 more bytes, then nummods module entries
+                // of 32 bytes each. Example: nummods 3 gives header size + 12 + 96.
+                uint LoadTOCoffset      = RomHeaderOffset + (uint)(Marshal.SizeOf(romHdr)) + 12 + NumTOCEntries;
+                FILESentry[] filesTOC   = new FILESentry[romHdr.numfiles];
+                Version = ReadFilesTOCentrys(sr, filesTOC, LoadTOCoffset, romHdr.numfiles);
             
-            sr.Close();
-            fs.Close();
+                sr.Close();
+                fs.Close();
 
-            return Version;
+                return Version;
+            }
+            catch
+            {
+                // A file that cannot be opened or read, such as one whose header gives more files than
+                // can be held, is closed and left out of the list.
+                if(fs != null)
+                    fs.Close();
+                Version.formatType = FormatType.NotFound;
+                return Version;
+            }
                 
         }
 
@@ -459,6 +475,7 @@ namespace FirmwareBinVer
             }
             catch
             {
+                Version.formatType = FormatType.NotFound;
                 return Version;
             }
         }

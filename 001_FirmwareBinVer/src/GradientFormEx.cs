@@ -59,7 +59,7 @@ namespace FirmwareBinVer
             // Bitmap cannot be created.
             if (bmDoubleBuffer != null)
                 if (ClientSize.Width != 0 && ClientSize.Height != 0)
-                    bmDoubleBuffer = new Bitmap(ClientSize.Width, ClientSize.Height);
+                    DoubleBufferImage = new Bitmap(ClientSize.Width, ClientSize.Height);
             base.OnResize(eventargs);
         }
 
@@ -77,7 +77,7 @@ namespace FirmwareBinVer
             if (e.Graphics == null)
                 return;
             Graphics offscreen = Graphics.FromImage(DoubleBufferImage);
-            Rectangle rect = new Rectangle(0, 0, Size.Width, Size.Height);
+            Rectangle rect = new Rectangle(0, 0, ClientSize.Width, ClientSize.Height);
             Color startingColor = GradientStartColor;
             Color[] colors = null;
             float[] positions = null;

@@ -14,7 +14,7 @@ namespace Tests.FirmwareBinVer
 		public const string NewFormat = "[PLATFORM]\r\n2.1.0.17\r\n[FIRMWARE]\r\n1.6.3.120\r\n[WINCE_VERSION]\r\n6.0";
 		public const string OldFormat = "[TELBEZO-PLATFORM-VERSION]\r\n1.4.2.9";
 
-		public static string Write(string folder, string fileName, string versionFile, string text)
+		public static string Write(string folder, string fileName, string versionFile, string text, uint numFiles = 1)
 		{
 			MemoryStream ms = new MemoryStream();
 			BinaryWriter w = new BinaryWriter(ms);
@@ -22,9 +22,9 @@ namespace Tests.FirmwareBinVer
 			w.Write(0x80000000u);
 			w.Write(0x3000u);
 
-			// The ROM header: nummods 0, numfiles 1.
+			// The ROM header: nummods 0, numfiles as given.
 			byte[] romhdr = new byte[84];
-			BitConverter.GetBytes(1u).CopyTo(romhdr, 48);
+			BitConverter.GetBytes(numFiles).CopyTo(romhdr, 48);
 			Record(w, 0x80000000, romhdr);
 
 			// Files table (one entry of 28 bytes), then the name, then the text.

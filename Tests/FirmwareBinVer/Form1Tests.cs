@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -74,6 +75,41 @@ namespace Tests.FirmwareBinVer
 				Field<TextBox>(form, "textBox2").Text = "";
 				Field<Button>(form, "button1").PerformClick();
 				AssertListed(form);
+			}
+		}
+
+		[Fact]
+		public void RefreshLeavesOutImagesThatCannotBeRead()
+		{
+			string dir = Folder();
+			BinImage.Write(dir, "huge.bin", "buildinc2.dat", BinImage.NewFormat, 0xFFFFFFFF);
+			string cut = BinImage.Write(dir, "cut.bin", "buildinc2.dat", BinImage.NewFormat);
+			// Cut inside the first entry of the files table, as an interrupted copy leaves it.
+			File.WriteAllBytes(cut, File.ReadAllBytes(cut).Take(130).ToArray());
+			string locked = BinImage.Write(dir, "locked.bin", "buildinc2.dat", BinImage.NewFormat);
+			using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+			using (Form1 form = new Form1())
+			{
+				form.Show();
+				Field<TextBox>(form, "textBox2").Text = dir;
+				Field<Button>(form, "button1").PerformClick();
+				AssertListed(form);
+			}
+		}
+
+		[Fact]
+		public void ResizeDisposesTheOldBuffer()
+		{
+			using (Form1 form = new Form1())
+			{
+				form.Show();
+				form.Refresh();
+				FieldInfo buffer = typeof(GradientFormEx).GetField("bmDoubleBuffer", BindingFlags.NonPublic | BindingFlags.Instance);
+				Bitmap old = (Bitmap)buffer.GetValue(form);
+				form.ClientSize = new Size(300, 200);
+				Assert.NotSame(old, buffer.GetValue(form));
+				// A disposed bitmap no longer reports its size.
+				Assert.Throws<ArgumentException>(() => old.Width);
 			}
 		}
 
