@@ -205,6 +205,7 @@ namespace OfflineHost
 			if(rk == null)
 				rk = Registry.CurrentUser.CreateSubKey(@"Software\TELBEZO Seldelio Automation\Interact Xpress Manager");
 			rk.SetValue("PromptForUpgrade", this.checkBoxPrompt.Checked);
+			rk.Close();
 
 			this.DialogResult = DialogResult.OK;
 			this.Close();

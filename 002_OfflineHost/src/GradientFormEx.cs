@@ -70,7 +70,7 @@ namespace OfflineHost {
 			if ( this.bmDoubleBuffer != null ) {
 				if ( ClientSize.Width != 0 ) {
 					if ( ClientSize.Height != 0 ) {
-						this.bmDoubleBuffer = new Bitmap( ClientSize.Width, ClientSize.Height );
+						this.DoubleBufferImage = new Bitmap( ClientSize.Width, ClientSize.Height );
 					}
 				}
 			}
@@ -107,7 +107,7 @@ namespace OfflineHost {
 				Graphics g = Graphics.FromImage( this.DoubleBufferImage );
 				int nLeft = 0;
 				int nTop = 0;
-				Rectangle rectangleGradient = new Rectangle ( nLeft, nTop, Size.Width, Size.Height );
+				Rectangle rectangleGradient = new Rectangle ( nLeft, nTop, ClientSize.Width, ClientSize.Height );
 				{
 					Color cbgColor = this.GradientStartColor;
 
@@ -282,6 +282,8 @@ namespace OfflineHost {
 			if( disposing ) {
 				if( components != null )
 					components.Dispose();
+				if( this.bmDoubleBuffer != null )
+					this.bmDoubleBuffer.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -466,7 +466,7 @@ namespace OfflineHost
 
         /// <summary>
         /// Reads the versions of a firmware image with FirmwareBinVer.Form1.GetBinFileVersionB.
-        /// Unlike that method it does not throw: a file that cannot be opened or read gives
+        /// It does not throw: a missing file, or one that cannot be opened or read, gives
         /// formatType NotFound (IsValid false).
         /// </summary>
         public static FirmwareBinVer.Form1.VersionInfo GetBinFileVersionB(string binFilePath)

@@ -97,9 +97,12 @@ namespace OfflineHost
 		/*************************************************************************/
 		public override bool Equals(object obj)
 		{
-			// The cast throws for a non-RemoteMachineInfo argument, and a null argument throws
-			// when its fields are read.
-			RemoteMachineInfo info = (RemoteMachineInfo)obj;
+			// Null or an object of another type is never equal.
+			RemoteMachineInfo info = obj as RemoteMachineInfo;
+			if ((object)info == null)
+			{
+				return false;
+			}
 
 			// A match happens when this name equals the other's name or the other's address text,
 			// so the test is not symmetric.
@@ -117,15 +120,18 @@ namespace OfflineHost
 		/*************************************************************************/
 		public static bool operator == (RemoteMachineInfo rmi1, RemoteMachineInfo rmi2)
 		{
-			// Calling Equals on rmi1 throws when rmi1 is null, including a comparison against
-			// null.
+			// A null left operand equals only null.
+			if ((object)rmi1 == null)
+			{
+				return ((object)rmi2 == null);
+			}
 			return (rmi1.Equals(rmi2));
 		}
 
 		/*************************************************************************/
 		public static bool operator != (RemoteMachineInfo rmi1, RemoteMachineInfo rmi2)
 		{
-			return (!rmi1.Equals(rmi2));
+			return (!(rmi1 == rmi2));
 		}
 
 		/*************************************************************************/

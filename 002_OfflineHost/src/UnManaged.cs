@@ -172,6 +172,12 @@ namespace OfflineHost
         {
             return HeapAllocNative(hHeap, dwFlags, new UIntPtr((uint)dwBytes)).ToInt64();
         }
+
+        /// <summary>
+        /// Frees a block that HeapAlloc gave.
+        /// </summary>
+        [DllImport("kernel32.dll")]
+        public static extern bool HeapFree(IntPtr hHeap, uint dwFlags, IntPtr lpMem);
         #endregion
 
         #region File Version

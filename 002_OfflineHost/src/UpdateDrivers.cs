@@ -97,8 +97,9 @@ namespace OfflineHost
                         { 
                                 
                             // Both queries use the US English, Unicode code page block only; a
-                            // file without that block leaves the previous pointer in place, so its
-                            // row can show values read from an earlier file.
+                            // file without that block shows empty values.
+                            szAppName = IntPtr.Zero;
+                            szVersion = IntPtr.Zero;
                             UnManaged.VerQueryValue(versionInfo, "\\StringFileInfo\\040904B0\\ProductName", ref szAppName, ref dwVerHnd);
                             UnManaged.VerQueryValue(versionInfo, "\\StringFileInfo\\040904B0\\FileVersion", ref szVersion, ref dwVerHnd);
                                 
@@ -107,6 +108,7 @@ namespace OfflineHost
                             string[] fileInfo = new string[4]{Marshal.PtrToStringAnsi(szAppName), Marshal.PtrToStringAnsi(szVersion), Path.GetFileName(file), file};
                             driversListView.Items.Add(new ListViewItem(fileInfo));                                
                         }                        
+                        UnManaged.HeapFree(pHeap, 0, versionInfo);
                         
                 }
             

@@ -48,6 +48,7 @@ namespace OfflineHost
                     are.Set();
                     RequestCommSetup();
                     are.Set();
+                    are.Close();
                 }
              }
              base.WndProc(ref m);
@@ -354,6 +355,7 @@ namespace OfflineHost
                             HIGHEST_FIRMWARE_VERSION = strs;
                         }
                     }
+                    key.Close();
                 }
 			}
 			catch(Exception e)
@@ -433,7 +435,7 @@ namespace OfflineHost
                     // reaches its maximum exactly. LoadWelcomePage adds its own 2 and increments
                     // twice more.
                     IncreaseProgressCount(5);
-                    this.Text = "Interact Xpress Manager";
+                    this.Invoke(new MethodInvoker(() => this.Text = "Interact Xpress Manager"));
                     UpdateProjectUI();
                     ShowStartupSplash(Helper.GetString(5338));
 
@@ -574,9 +576,9 @@ namespace OfflineHost
                 FireWall.Initialize();
 
                 // Add our process to the firewall list
-                string ComputerName = Environment.CurrentDirectory + "\\OfflineHost.exe";
+                string ComputerName = Application.StartupPath + "\\OfflineHost.exe";
                 FireWall.AddApplication(ComputerName, "Interact Xpress Manager");
-                FireWall.SetAppEnabled(ComputerName, false);
+                FireWall.SetAppEnabled(ComputerName, true);
             }
             catch
             {
@@ -641,6 +643,7 @@ namespace OfflineHost
                         return false;
                     }
                 }
+                key.Close();
             }
             return true;
         }        

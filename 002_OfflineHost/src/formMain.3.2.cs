@@ -64,6 +64,7 @@ namespace OfflineHost
 		{
 			frmAbout frmAbout = new frmAbout(m_FlashPlayerVersion);
 			frmAbout.ShowDialog(this);
+			frmAbout.Dispose();
 		}
 
 		private void mnuDispSmall_Click(object sender, System.EventArgs e)

@@ -279,6 +279,7 @@ namespace OfflineHost
                         LpmKey = Registry.CurrentUser.CreateSubKey("Software\\TELBEZO Seldelio Automation\\Interact Xpress Manager");
                     }
                     LpmKey.SetValue("ProjectPath", m_ProjectPath);
+                    LpmKey.Close();
 
                     // The list is rebuilt from the newly chosen folder.
                     LoadLocalProjectList();
@@ -716,6 +717,8 @@ namespace OfflineHost
                 catch (Exception ex)
                 {
                     Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to obtain project info");
+                    File.Delete(TempDBFile);
+                    File.Delete(TempTimestampFile);
                 }
             }
 

@@ -119,7 +119,7 @@ namespace OfflineHost
 					}
 					catch(Exception ex)
 					{
-						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to create template");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to upgrade project");
 					}
 				}
 			}
@@ -624,7 +624,10 @@ namespace OfflineHost
 						bool boolShowDialog = true;
 						RegistryKey oReg = Registry.CurrentUser.OpenSubKey("Software\\TELBEZO Seldelio Automation\\Interact Xpress Manager");
 						if (oReg != null)
+						{
 							boolShowDialog = Convert.ToBoolean(oReg.GetValue("PromptForUpgrade", true));
+							oReg.Close();
+						}
 						if (boolShowDialog)
 						{
 							formUpgradeProject upgradeForm = new formUpgradeProject();
@@ -750,6 +753,7 @@ namespace OfflineHost
 				{
 					notifyHandle.WaitOne(1000 * 10, true);
 				}
+				notifyHandle.Close();
 				//Have to have a valid window to do anything with the Enabled = true flag
 				if(this.InvokeRequired)
 					this.Invoke(new MethodInvoker(ShowCommTab));
@@ -763,7 +767,7 @@ namespace OfflineHost
 					m_CurrentHMISystemModModule.Call_SYV_GetSystemVariable(Types.SystemVariable.SV_PORT_WEB, out PortWeb);
 					// Port comes from the HMI system variable, so the URL follows whatever the
 					// loaded firmware reports.
-					string url = string.Format("http://localhost:{0}/Shell.dll?page=mainFrameset&amp;width={1}&amp;height={2}&amp;storeDimensions=1&amp;newSession=1&mainFrame=main", PortWeb, m_MovieWidth, m_MovieHeight);
+					string url = string.Format("http://localhost:{0}/Shell.dll?page=mainFrameset&width={1}&height={2}&storeDimensions=1&newSession=1&mainFrame=main", PortWeb, m_MovieWidth, m_MovieHeight);
 					Navigate(url, true);
 				}
 				IncrementProgressBar();
@@ -924,13 +928,13 @@ namespace OfflineHost
 							{
 								Directory.CreateDirectory(m_ProjectPath);
 							}
-							// If the temp archive is missing, nothing throws and the loop leaves
-							// dlgResult at Retry, so it spins again without end.
+							// A missing temp archive fails like a failed copy, so the user is asked.
 							if(File.Exists(TempName))
 							{
 								File.Copy(TempName, ProjectFileName, true);
 								break;
 							}
+							throw new FileNotFoundException("No saved project was made", TempName);
 						}
 						catch(Exception ex)
 						{
@@ -986,6 +990,7 @@ namespace OfflineHost
 			// place by the callers; the folder's own files are not changed.
 			string TempName = Path.Combine(WorkingDir, "Project.lrp");
 			ZipOutputStream zipStream = null;
+			bool compressed = false;
 			try
 			{
 				IncreaseProgressCount(Define.PROJECT_FILENAMES.Length);
@@ -993,8 +998,8 @@ namespace OfflineHost
 				zipStream.SetLevel(5);
 				for(int i=0; i<Define.PROJECT_FILENAMES.Length; i++)
 				{
-					// Each listed component is stored by bare file name; a missing or unreadable
-					// file is logged and left out, and the archive is still returned.
+					// Each listed component is stored by bare file name; a missing file is logged
+					// and left out, while a file that is there but cannot be read fails the archive.
 					if(ProjectComponents[i])
 					{
 						string FileName = Define.PROJECT_FILENAMES[i];
@@ -1019,6 +1024,10 @@ namespace OfflineHost
 						catch(Exception ex)
 						{
 							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to compress project file " + FileName);
+							if(File.Exists(Path.Combine(WorkingDir, FileName)))
+							{
+								throw;
+							}
 						}
 						finally
 						{
@@ -1032,6 +1041,7 @@ namespace OfflineHost
 					IncrementProgressBar();
 				}
 				zipStream.Finish();
+				compressed = true;
 			}
 			catch(Exception ex)
 			{
@@ -1042,6 +1052,11 @@ namespace OfflineHost
 				if(null != zipStream)
 				{
 					zipStream.Close();
+				}
+				// A failed archive is removed, so no caller copies it over a project.
+				if(!compressed && File.Exists(TempName))
+				{
+					File.Delete(TempName);
 				}
 			}
 			return TempName;

@@ -122,7 +122,7 @@ namespace OfflineHost
                         break;
                     case 9:
                         if (remoteMachineInfo.UseRemoteStartupUser) stringRequest = String.Format("<sys.reboot username='{0}' password='{1}' />", "$OFFLINE$", "$OFFLINE$");
-                        else stringRequest = String.Format("<sys.reboot username='{0}' password='{1}' />", remoteMachineInfo.RemoteUsername, remoteMachineInfo.RemotePassword);
+                        else stringRequest = String.Format("<sys.reboot username='{0}' password='{1}' />", System.Security.SecurityElement.Escape(remoteMachineInfo.RemoteUsername), System.Security.SecurityElement.Escape(remoteMachineInfo.RemotePassword));
                         break;
                 }
 
@@ -139,6 +139,7 @@ namespace OfflineHost
 
                 // get our state object
                 ReadWriteStateObject objectState = new ReadWriteStateObject(networkStream);
+                objectState.m_Type = type;
                 objectState.m_Item = item;
 
                 // send the data
@@ -594,6 +595,7 @@ namespace OfflineHost
             {
 
                 HandleError(objectState.m_Type);
+                objectState.m_NetworkStream.Close();
 
                 Helper.LogException(exception, 1, "Unable to EndRead for project info for " + remoteMachineInfo.MachineName);
 
@@ -707,6 +709,7 @@ namespace OfflineHost
             {
 
                 HandleError(objectState.m_Type);
+                objectState.m_Socket.Close();
 
                 Helper.LogException(exception, 1, "Unable to EndConnect for " + objectState.m_Type);
 
@@ -901,8 +904,6 @@ namespace OfflineHost
                 xmlAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("name");
                 item.SubItems[1].Text = xmlAttribute.Value;
 
-                remoteMachineInfo.PreviousProjectName = xmlAttribute.Value;
-
                 XmlAttribute moduleVer1 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("projectVer1");
                 XmlAttribute moduleVer2 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("projectVer2");
 
@@ -945,11 +946,16 @@ namespace OfflineHost
                         m_CurrentProject.ProjectName = item.SubItems[1].Text;
                         UpdateProjectUI();
                     }
+                    else
+                    {
+                        item.ImageIndex = 2;
+                    }
                 }
                 else
                 {
                     item.ImageIndex = 2;
                 }
+                remoteMachineInfo.PreviousProjectName = item.SubItems[1].Text;
 
                 // crude but very effective
                 CheckForDuplicates(item);

@@ -325,7 +325,7 @@ namespace OfflineHost
             ShutdownAsync();
             // The browser window size is sent in the query string, so the panel shell opens at the
             // current display size.
-            string strUrl = string.Format("http://{0}/Shell.dll?page=mainFrameset&amp;width={1}&amp;height={2}&amp;storeDimensions=1&amp;newSession=1&CreateFrame=2&mainFrame=main", Machine, m_MovieWidth, m_MovieHeight);
+            string strUrl = string.Format("http://{0}/Shell.dll?page=mainFrameset&width={1}&height={2}&storeDimensions=1&newSession=1&CreateFrame=2&mainFrame=main", Machine, m_MovieWidth, m_MovieHeight);
             Navigate(strUrl, true);
         }
         /// <summary>
@@ -771,10 +771,10 @@ namespace OfflineHost
                 string URL = webBrowser.LocationURL;
                 // The old size parameters and everything after them are cut off before the new
                 // ones are added, so they are not repeated in the URL.
-                int iIndex = URL.IndexOf("&amp;width=");
+                int iIndex = URL.IndexOf("&width=");
                 if (iIndex > -1)
                     URL = URL.Substring(0, iIndex);
-                string strUrl = string.Format("{0}&amp;width={1}&amp;height={2}&amp;storeDimensions=1", URL, m_MovieWidth, m_MovieHeight);
+                string strUrl = string.Format("{0}&width={1}&height={2}&storeDimensions=1", URL, m_MovieWidth, m_MovieHeight);
                 Navigate(strUrl, true);
             }
         }

@@ -299,7 +299,7 @@ namespace OfflineHost
 				}
 
 				// okay, is the project file too big?
-				if ((loginSuccess == true) && (transferData.Put == false))
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 1) != 0)
 				{
 					spaceNeeded = 0;
 					try
@@ -334,10 +334,10 @@ namespace OfflineHost
 					catch (System.Exception ex)
 					{
 						Helper.LogException(ex, 2, "Unable to get free disk space");
+						spaceRemaining = long.MaxValue;
 					}
-					// If the size or the free-space query failed, its value stays 0. A failed
-					// free-space query then makes any file count as too big (0 >= 0 included), and
-					// the download is refused.
+					// A failed free-space query does not refuse the download; a file as big as
+					// the free space or bigger is refused.
 					if (spaceNeeded >= spaceRemaining)
 					{
 						MessageBoxShow(string.Format(Helper.GetString(5328), remoteProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
@@ -825,8 +825,8 @@ namespace OfflineHost
 				try
 				{
 					SetStatusText(Helper.GetString(5141));
-					// No QUIT is sent after a firmware upload (bit 256) or after a download.
-					if (loginSuccess == true && transferData.Put == true && (transferData.Items & 256) == 0)
+					// No QUIT is sent after a firmware upload (bit 256).
+					if (loginSuccess == true && (transferData.Items & 256) == 0)
 						ftpClient.Quit();
 					if (loginSuccess == true)
 					{

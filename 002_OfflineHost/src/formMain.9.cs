@@ -91,13 +91,12 @@ namespace OfflineHost
 				if (oBool && !transferData.Put && (transferData.Items & 4096u) != 0 && 
 					m_CurrentProject.ProjectOpen && m_CurrentProject.Local)
 					{
-						// The marshalled call passes 2 as the first argument, while the direct
-						// call on the UI thread passes 0.
+						// Both the marshalled and the direct call pass 2 as the first argument.
 						if (this.InvokeRequired)
 							oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
 								new object[3] { 2, true, true }));
 						else					
-							oBool = CloseProject(0, true, true);	
+							oBool = CloseProject(2, true, true);	
 				}
 
 				// check if enough disk space
@@ -121,7 +120,7 @@ namespace OfflineHost
 					try
 					{
 						// WMI is queried for the drive letter of m_ProjectPath, for example "C:".
-						// This needs m_ProjectPath to start with a local drive letter.
+						// Without a local drive letter the query fails and the space is not checked.
 						ManagementObject item = new ManagementObject(string.Format("win32_logicaldisk.deviceid=\"{0}:\"", m_ProjectPath[0]));
 						item.Get();
 						storageFreeSpace = Convert.ToInt64(item["FreeSpace"])/1024;
@@ -129,6 +128,7 @@ namespace OfflineHost
 					catch (Exception e)
 					{
 						Helper.LogException(e, Define.LOG_LEVEL.WARNING, "Unable to get free disk space");
+						storageFreeSpace = long.MaxValue;
 					}
 					if (projectTotalSize >= storageFreeSpace)
 					{
@@ -492,9 +492,8 @@ namespace OfflineHost
 				// If it's a .bin file, then we can't really tell what the platform version was exactly, so let the OS do the version mismatch checking.
 				if (machineInfo.Flash)
 				{
-					// This reads nk.bin of the list view's current selection, not of the machine
-					// picked in the dialog.
-					FirmwareBinVer.Form1.VersionInfo selMachFileVersionInfo = Helper.GetBinFileVersionB(listViewRemoteProjectList.SelectedItems[0].Text + "nk.bin");
+					// This reads nk.bin of the machine picked in the dialog.
+					FirmwareBinVer.Form1.VersionInfo selMachFileVersionInfo = Helper.GetBinFileVersionB(item.Text + "nk.bin");
 					FirmwareBinVer.Form1.VersionInfo locFileVersionInfo = Helper.GetBinFileVersionB(Path.Combine(systemFileFolder, newFrmSendFirmware.SelectedSystemFileName));
 					if (selMachFileVersionInfo.IsValid && locFileVersionInfo.IsValid)
 					{

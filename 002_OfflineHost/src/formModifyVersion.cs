@@ -415,7 +415,7 @@ namespace OfflineHost
 				if (this.ClientSize.Width != 0) 
 					if (this.ClientSize.Height != 0) 
 						// Create new buffer of new size 
-						bmDoubleBuffer = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
+						DoubleBufferImage = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
 
 			// Flow event
 			base.OnResize(eventargs);

@@ -235,6 +235,7 @@ namespace OfflineHost
 				// And we're done
 				this.Close();
 			}
+			frm.Dispose();
 		}
 
 		/// <summary>

@@ -344,8 +344,8 @@ namespace OfflineHost
 
 		private void EnableControls()
 		{
-			// Send needs a machine and at least one firmware file.
-			if( SelectedRemoteMachine > -1 && comboBoxSystemFileList.Items.Count > 0 )
+			// Send needs a machine and a chosen firmware file.
+			if( SelectedRemoteMachine > -1 && comboBoxSystemFileList.SelectedIndex > -1 )
 			{
 				buttonOK.Enabled = true;
 
@@ -417,8 +417,7 @@ namespace OfflineHost
 					// "1.2)", so the version sits at index 2 and loses its ')'.
 					string[] splitStrings = file.Split( " (".ToCharArray() );
 					// The entry matching the machine's current firmware file is preselected. If
-					// none matches, nothing is selected and the previous file name and version
-					// stay.
+					// none matches, nothing is selected and Send waits for the user's choice.
 					if( splitStrings[0] == filename )
 					{
 						comboBoxSystemFileList.SelectedIndex = index;
@@ -464,6 +463,7 @@ namespace OfflineHost
 			string[] splitStrings = comboBoxSystemFileList.Items[ comboBoxSystemFileList.SelectedIndex ].ToString().Split( " (".ToCharArray() );
 			SelectedSystemFileName = splitStrings[0];
 			SelectedSystemVersion = splitStrings[2].TrimEnd( ")".ToCharArray() );
+			EnableControls();
 		}
 
 		private void buttonHelp_Click(object sender, EventArgs e)

@@ -382,7 +382,9 @@ namespace OfflineHost
 
 		private void buttonUpgrade_Click(object sender, System.EventArgs e)
         {
-            // Throws if nothing is selected, for example when no newer version was found.
+            // Nothing to upgrade to when no newer version was found.
+            if (comboBoxVersion.SelectedItem == null)
+                return;
             Version = comboBoxVersion.SelectedItem.ToString();
             Upgrade = true;
             OkClose();
@@ -404,6 +406,7 @@ namespace OfflineHost
             if (rk == null) rk = Registry.CurrentUser.CreateSubKey("Software\\TELBEZO Seldelio Automation\\Interact Xpress Manager");
             if(m_UpgradeProjectType == UpgradeProjectType.UPT_ONLOAD)
                 rk.SetValue("PromptForUpgrade", !checkBoxPrompt.Checked);
+            rk.Close();
 
             DialogResult = DialogResult.OK;
             Close();

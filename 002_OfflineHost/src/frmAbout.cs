@@ -241,31 +241,35 @@ namespace OfflineHost {
 			minor = myFileVersion.FileMinorPart;
 			subminor = myFileVersion.FileBuildPart;
 			build = myFileVersion.FilePrivatePart;
-			// CreateSubKey opens the machine-wide key and creates it when it is absent.
-			Microsoft.Win32.RegistryKey regKeyAppRoot = 
-				Microsoft.Win32.Registry.LocalMachine.CreateSubKey
-					(@"Software\TELBEZO Seldelio Automation\Interact Xpress Manager");
-			if(regKeyAppRoot != null) {
-				val_Major = regKeyAppRoot.GetValue("Major");
-				val_Minor = regKeyAppRoot.GetValue("Minor");
-				val_SubMinor = regKeyAppRoot.GetValue("SubMinor");
-				val_Build = regKeyAppRoot.GetValue("Build");
-				// The registry values override the file version only when all four exist.
-				// Otherwise the file version is written back, so later loads read the same
-				// numbers.
-				if((val_Major != null) && (val_Minor != null) && 
-					(val_SubMinor != null) & (val_Build != null)) {
-					major = System.Convert.ToInt32(val_Major);
-					minor = System.Convert.ToInt32(val_Minor);
-					subminor = System.Convert.ToInt32(val_SubMinor);
-					build = System.Convert.ToInt32(val_Build);
-				} else {
-					regKeyAppRoot.SetValue("Major", major);
-					regKeyAppRoot.SetValue("Minor", minor);
-					regKeyAppRoot.SetValue("SubMinor", subminor);
-					regKeyAppRoot.SetValue("Build", build);
+			// A user without rights to the machine-wide key is shown the file version.
+			try {
+				// CreateSubKey opens the machine-wide key and creates it when it is absent.
+				Microsoft.Win32.RegistryKey regKeyAppRoot = 
+					Microsoft.Win32.Registry.LocalMachine.CreateSubKey
+						(@"Software\TELBEZO Seldelio Automation\Interact Xpress Manager");
+				if(regKeyAppRoot != null) {
+					val_Major = regKeyAppRoot.GetValue("Major");
+					val_Minor = regKeyAppRoot.GetValue("Minor");
+					val_SubMinor = regKeyAppRoot.GetValue("SubMinor");
+					val_Build = regKeyAppRoot.GetValue("Build");
+					// The registry values override the file version only when all four exist.
+					// Otherwise the file version is written back, so later loads read the same
+					// numbers.
+					if((val_Major != null) && (val_Minor != null) && 
+						(val_SubMinor != null) & (val_Build != null)) {
+						major = System.Convert.ToInt32(val_Major);
+						minor = System.Convert.ToInt32(val_Minor);
+						subminor = System.Convert.ToInt32(val_SubMinor);
+						build = System.Convert.ToInt32(val_Build);
+					} else {
+						regKeyAppRoot.SetValue("Major", major);
+						regKeyAppRoot.SetValue("Minor", minor);
+						regKeyAppRoot.SetValue("SubMinor", subminor);
+						regKeyAppRoot.SetValue("Build", build);
+					}
+					regKeyAppRoot.Close();
 				}
-				regKeyAppRoot.Close();
+			} catch(System.UnauthorizedAccessException) {
 			}
 			// Build is never shown, and a zero sub-minor is dropped. For example, 2.3.0.1100 shows
 			// "2.3" and 2.3.4.1100 shows "2.3.4".

@@ -274,7 +274,7 @@ namespace Tests.OfflineHost
 
 				Assert.True(File.Exists(Path.Combine(WorkingFolder("Plant"), "Project.dat")));
 				Assert.True(File.Exists(Path.Combine(WorkingFolder("Plant"), "System", "OfflineCore.dll")));
-				Assert.EndsWith("/Shell.dll?page=mainFrameset&amp;width=6.66&amp;height=5&amp;storeDimensions=1&amp;newSession=1&mainFrame=main", Url(w));
+				Assert.EndsWith("/Shell.dll?page=mainFrameset&width=6.66&height=5&storeDimensions=1&newSession=1&mainFrame=main", Url(w));
 				Assert.Equal(1, Select(w, "Plant").ImageIndex);
 				Assert.True(w.Get<TabControl>("tabCtlMain").Controls.Contains(w.Get<TabPage>("tbpComm")));
 				using (RegistryKey mru = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\MRU\\1"))
@@ -539,7 +539,7 @@ namespace Tests.OfflineHost
 				Open(w, "Press");
 				Menu(w, "mnuDispLarge_Click");
 
-				Assert.EndsWith("/Shell.dll?page=mainFrameset&amp;width=10.66&amp;height=8&amp;storeDimensions=1", Url(w));
+				Assert.EndsWith("/Shell.dll?page=mainFrameset&width=10.66&height=8&storeDimensions=1", Url(w));
 				Assert.True(w.Get<MenuItem>("mnuDispLarge").Checked);
 				Assert.False(w.Get<MenuItem>("mnuDispSmall").Checked);
 				Assert.Equal(1024 + 5, w.Get<AxWebBrowser>("webBrowser").Width);

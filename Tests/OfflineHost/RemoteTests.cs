@@ -505,7 +505,7 @@ namespace Tests.OfflineHost
 				string welcome = window.Get<AxWebBrowser>("webBrowser").LocationURL;
 				Toolbar(window, "toolBarRemoteButtonOpen");
 
-				Assert.Equal("http://127.0.0.1/Shell.dll?page=mainFrameset&amp;width=6.66&amp;height=5&amp;storeDimensions=1&amp;newSession=1&CreateFrame=2&mainFrame=main", window.Get<AxWebBrowser>("webBrowser").LocationURL);
+				Assert.Equal("http://127.0.0.1/Shell.dll?page=mainFrameset&width=6.66&height=5&storeDimensions=1&newSession=1&CreateFrame=2&mainFrame=main", window.Get<AxWebBrowser>("webBrowser").LocationURL);
 				Assert.Equal(1, Row(window, "127.0.0.1").ImageIndex);
 				Assert.Equal("Interact Xpress Manager - Remote:\\\\127.0.0.1\\Line 4", window.Form.Text);
 				using (RegistryKey mru = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\MRU\\1"))

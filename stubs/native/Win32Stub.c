@@ -8,7 +8,7 @@
  *            which exists while a COMM Server object does (CommServerStub.c): it is found by that
  *            title and keeps its parent, style, visibility and place; nothing is drawn. A call on
  *            any other window answers as Windows does for a window that does not exist.
- *   kernel32 GetProcessHeap, HeapAlloc (malloc-backed, never freed by the manager).
+ *   kernel32 GetProcessHeap, HeapAlloc, HeapFree (malloc-backed).
  *   version  GetFileVersionInfoSizeA, GetFileVersionInfoA, VerQueryValueA: read the
  *            VS_VERSIONINFO resource of a PE file for real. "ANSI" strings are UTF-8, as Mono
  *            marshals them.
@@ -257,6 +257,13 @@ EXPORT void *HeapAlloc(void *heap, DWORD flags, size_t bytes)
 {
     (void)heap; (void)flags;
     return calloc(1, bytes ? bytes : 1);
+}
+
+EXPORT BOOL HeapFree(void *heap, DWORD flags, void *mem)
+{
+    (void)heap; (void)flags;
+    free(mem);
+    return 1;
 }
 
 /* ---- version ----------------------------------------------------------------------------- */
