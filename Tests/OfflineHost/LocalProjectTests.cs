@@ -686,6 +686,22 @@ namespace Tests.OfflineHost
 					if (Directory.Exists(backups))
 						Directory.Delete(backups, true);
 				}
+
+				// A working file that cannot be read fails the save, and the project file stays.
+				byte[] saved = File.ReadAllBytes(Lrp(w, "Locked"));
+				Open(w, "Locked");
+				using (File.Open(Path.Combine(WorkingFolder("Locked"), "Project.dat"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+				using (Reply(dialog =>
+				{
+					if (!(dialog is formUnableToSave))
+						return false;
+					Press(dialog, "buttonCancel");
+					return true;
+				}))
+					Menu(w, "mnuCloseProj_Click");
+				Assert.Equal("Interact Xpress Manager - Local:\\\\Locked", w.Form.Text);
+				Assert.Equal(saved, File.ReadAllBytes(Lrp(w, "Locked")));
+				Menu(w, "mnuCloseProj_Click");
 			}
 		}
 		#endregion

@@ -259,6 +259,10 @@ namespace Tests.OfflineHost
 					}))
 						Toolbar(window, "toolBarRemoteButtonAdd");
 					MainWindow.PumpUntil(() => Row(window, "127.0.0.2") != null && Row(window, "127.0.0.2").SubItems[4].Text == "1.6.3");
+					// Null and other objects are unequal to a machine, on either side.
+					RemoteMachineInfo added = (RemoteMachineInfo)Row(window, "127.0.0.2").Tag;
+					Assert.False(added == null || null == added || added.Equals(null) || added.Equals("127.0.0.2"));
+					Assert.True(added != null && (RemoteMachineInfo)null == null);
 				}
 				Assert.Contains("Name=\"127.0.0.2\" CorePort=\"1235\"", File.ReadAllText(MachinesFile));
 
@@ -434,14 +438,17 @@ namespace Tests.OfflineHost
 					Assert.Equal("1.6", Discover(window, "127.0.0.1").SubItems[4].Text);
 					Row(window, "127.0.0.1").Selected = true;
 					string[] offered = null;
+					bool sendBeforeChoice = true;
 					using (MainWindow.Answer(dialog =>
 					{
 						if (!Ready(dialog))
 							return false;
 						offered = MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").Items.Cast<string>().ToArray();
-						MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
 						MainWindow.Field<TextBox>(dialog, "textBoxUsername").Text = "admin";
 						MainWindow.Field<TextBox>(dialog, "textBoxPassword").Text = "secret";
+						// No image matches the panel's firmware, so Send waits for one to be chosen.
+						sendBeforeChoice = MainWindow.Field<Button>(dialog, "buttonOK").Enabled;
+						MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
 						Click(dialog, "buttonOK");
 						return true;
 					}))
@@ -449,6 +456,7 @@ namespace Tests.OfflineHost
 					MainWindow.PumpUntil(() => Row(window, "127.0.0.1").SubItems[4].Text == "1.6.3");
 
 					Assert.Equal(new[] { "nk_1_6_3.bin (1.6.3.120)" }, offered);
+					Assert.False(sendBeforeChoice);
 					Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(panel.PathOf("Root/nk.bin")));
 					string settings = File.ReadAllText(panel.PathOf("System/system.sql"));
 					Assert.Contains("INSERT INTO Settings (Section, Name, Value) VALUES ('Network', 'IPAddress', '127.0.0.1');", settings);
@@ -510,6 +518,13 @@ namespace Tests.OfflineHost
 				Assert.Equal("Interact Xpress Manager - Remote:\\\\127.0.0.1\\Line 4", window.Form.Text);
 				using (RegistryKey mru = Registry.CurrentUser.OpenSubKey(Define.REG_ROOT + "\\MRU\\1"))
 					Assert.Equal(new object[] { "127.0.0.1", "Line 4", "False", "127.0.0.1" }, new[] { "Location", "Project Name", "Local", "Machine Name" }.Select(v => mru.GetValue(v)).ToArray());
+
+				// After a refresh, another project on the panel is not taken for the open one.
+				File.Delete(panel.PathOf("Project/Line 4.lrp"));
+				Project(window, "Line 5", panel.PathOf("Project"));
+				Assert.Equal("Line 5", Discover(window, "127.0.0.1").SubItems[1].Text);
+				Assert.Equal(2, Row(window, "127.0.0.1").ImageIndex);
+				Assert.Equal("Interact Xpress Manager - Remote:\\\\127.0.0.1\\Line 4", window.Form.Text);
 
 				window.Call("mnuCloseProj_Click", null, EventArgs.Empty);
 				Assert.Equal(welcome, window.Get<AxWebBrowser>("webBrowser").LocationURL);
@@ -716,9 +731,10 @@ namespace Tests.OfflineHost
 		{
 			Directory.CreateDirectory(BinFolder);
 			BinImage.Write(BinFolder, "nk_1_6_3.bin", "buildinc.dat", Panel.Firmware("2.1.0.17", "1.6.3.120"));
-			string card = MainWindow.TempFolder();
+			string card = MainWindow.TempFolder(), other = MainWindow.TempFolder();
 			byte[] before = File.ReadAllBytes(BinImage.Write(card, "nk.bin", "buildinc.dat", Panel.Firmware("2.0.0.5", "1.6.0.10")));
-			Environment.SetEnvironmentVariable("OFFLINEHOST_REMOVABLE", card);
+			BinImage.Write(other, "nk.bin", "buildinc.dat", Panel.Firmware("2.1.0.17", "1.6.0.10"));
+			Environment.SetEnvironmentVariable("OFFLINEHOST_REMOVABLE", card + ":" + other);
 			try
 			{
 				using (MainWindow window = new MainWindow())
@@ -726,6 +742,14 @@ namespace Tests.OfflineHost
 					Row(window, card + "\\").Selected = true;
 					string message = UpdateFirmware(window, dialog => { });
 					Assert.Equal(string.Format(Helper.GetString(Define.STRINGID_PLATFORMCONFLICT), "nk_1_6_3.bin", "2.1.0.17", "2.0.0.5"), message);
+					// The card chosen in the dialog is checked, not the one selected in the list.
+					Row(window, card + "\\").Selected = false;
+					Row(window, other + "\\").Selected = true;
+					Assert.Equal(message, UpdateFirmware(window, dialog =>
+					{
+						MainWindow.Field<ComboBox>(dialog, "comboBoxRemoteMachineList").SelectedItem = card + "\\";
+						MainWindow.Field<ComboBox>(dialog, "comboBoxSystemFileList").SelectedIndex = 0;
+					}));
 					Assert.Equal(before, File.ReadAllBytes(Path.Combine(card, "nk.bin")));
 				}
 			}

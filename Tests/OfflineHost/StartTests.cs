@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using AxSHDocVw;
 using Microsoft.Win32;
@@ -50,6 +52,41 @@ namespace Tests.OfflineHost
 			using (MainWindow.Answer(dialog => { version = MainWindow.Field<Label>(dialog, "lblProductVersion").Text; dialog.DialogResult = DialogResult.OK; return true; }))
 				window.Call("mnuHelpAbout_Click", null, EventArgs.Empty);
 			Assert.Equal("1.6", version);
+		}
+
+		private static Bitmap PaintBuffer(Control control, Type painter)
+		{
+			return (Bitmap)painter.GetField("bmDoubleBuffer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
+		}
+
+		[Fact]
+		public void ResizingAPaintedPanelOrDialogDisposesItsOldPaintBuffer()
+		{
+			Bitmap[] panel = new Bitmap[2], about = new Bitmap[2];
+			using (MainWindow window = new MainWindow())
+			{
+				Control local = window.Get<Control>("panelLocal");
+				local.Refresh();
+				panel[0] = PaintBuffer(local, typeof(GradientPanel));
+				local.Width += 20;
+				panel[1] = PaintBuffer(local, typeof(GradientPanel));
+				using (MainWindow.Answer(dialog =>
+				{
+					dialog.Refresh();
+					about[0] = PaintBuffer(dialog, typeof(GradientFormEx));
+					dialog.Width += 20;
+					about[1] = PaintBuffer(dialog, typeof(GradientFormEx));
+					dialog.DialogResult = DialogResult.OK;
+					return true;
+				}))
+					window.Call("mnuHelpAbout_Click", null, EventArgs.Empty);
+			}
+			foreach (Bitmap[] buffers in new[] { panel, about })
+			{
+				Assert.NotSame(buffers[0], buffers[1]);
+				// A disposed bitmap no longer reports its size.
+				Assert.Throws<ArgumentException>(() => buffers[0].Width);
+			}
 		}
 
 		[Fact]
