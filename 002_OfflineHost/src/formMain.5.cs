@@ -1192,6 +1192,8 @@ namespace OfflineHost
                             GetProjectInfoFromFlash(newItem);
                         }
                     }
+                    logicalDrives.Dispose();
+                    getLogicalDrives.Dispose();
 
                 }
                 catch (Exception exception)

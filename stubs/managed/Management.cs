@@ -105,6 +105,13 @@ namespace System.Management
 			}
 			return new ManagementObjectCollection(found);
 		}
+
+		/// <summary>
+		/// Nothing is held between queries here.
+		/// </summary>
+		public void Dispose()
+		{
+		}
 	}
 
 	public class ManagementObjectCollection : IEnumerable
@@ -119,6 +126,11 @@ namespace System.Management
 		public IEnumerator GetEnumerator()
 		{
 			return m_Objects.GetEnumerator();
+		}
+
+		public void Dispose()
+		{
+			m_Objects.Clear();
 		}
 	}
 
