@@ -234,6 +234,10 @@ namespace FirmwareBinVer
             {
                 components.Dispose();
             }
+            if (disposing && (bmDoubleBuffer != null))
+            {
+                bmDoubleBuffer.Dispose();
+            }
             base.Dispose(disposing);
         }
 

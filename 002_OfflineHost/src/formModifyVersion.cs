@@ -449,7 +449,7 @@ namespace OfflineHost
 			Graphics g = Graphics.FromImage(DoubleBufferImage);
 
 			// Define a rectangle for the size of the area we are painting
-			Rectangle clientRect = new Rectangle(0, 0, this.Size.Width, this.Size.Height);
+			Rectangle clientRect = new Rectangle(0, 0, this.ClientSize.Width, this.ClientSize.Height);
 
 			// Define Base Color for our Painting
 			Color c1 = this.GradientStartColor;
@@ -629,6 +629,8 @@ namespace OfflineHost
 			if (disposing) {
 				if (components != null) 
 					components.Dispose();
+				if (bmDoubleBuffer != null)
+					bmDoubleBuffer.Dispose();
 			}
 			base.Dispose(disposing);
 		}
