@@ -139,7 +139,6 @@ namespace OfflineHost
 
                 // get our state object
                 ReadWriteStateObject objectState = new ReadWriteStateObject(networkStream);
-                objectState.m_Type = type;
                 objectState.m_Item = item;
 
                 // send the data
