@@ -473,23 +473,15 @@ namespace OfflineHost
         {
             FirmwareBinVer.Form1.VersionInfo info = new FirmwareBinVer.Form1.VersionInfo();
             info.formatType = FirmwareBinVer.Form1.FormatType.NotFound;
-            try
+            if (binFilePath == null || !File.Exists(binFilePath))
             {
-                if (binFilePath == null || !File.Exists(binFilePath))
-                {
-                    return info;
-                }
-
-                lock (m_BinFileLock)
-                {
-                    info = FirmwareBinVer.Form1.GetBinFileVersionB(binFilePath);
-                }
+                return info;
             }
-            catch (Exception ex)
+
+            // Form1.GetBinFileVersionB itself gives NotFound for a file it cannot open or read.
+            lock (m_BinFileLock)
             {
-                info = new FirmwareBinVer.Form1.VersionInfo();
-                info.formatType = FirmwareBinVer.Form1.FormatType.NotFound;
-                LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to read the version of " + binFilePath);
+                info = FirmwareBinVer.Form1.GetBinFileVersionB(binFilePath);
             }
             return info;
         }
