@@ -77,7 +77,7 @@ namespace OfflineHost
             // refresh.
             try
             {
-                if (System.IO.File.Exists(sDB) == true)
+                if (System.IO.File.Exists(sDB) == true && System.IO.File.Exists(sDB2) == true)
                 {
                     StringBuilder sbLocal = null;
                     RemoteMachineInfo rmi = (RemoteMachineInfo)item.Tag;

@@ -323,8 +323,8 @@ namespace OfflineHost
 				comboBoxRemoteMachineList.SelectedIndex = SelectedRemoteMachine;
 				textBoxUsername.Focus();
 			}
-
-			SelectedMachineChanged();
+			else
+				SelectedMachineChanged();
 			EnableControls();
 		}
 
