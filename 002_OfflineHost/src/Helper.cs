@@ -466,24 +466,15 @@ namespace OfflineHost
 
         /// <summary>
         /// Reads the versions of a firmware image with FirmwareBinVer.Form1.GetBinFileVersionB.
-        /// It does not throw: a missing file, or one that cannot be opened or read, gives
-        /// formatType NotFound (IsValid false).
+        /// It does not throw: Form1.GetBinFileVersionB gives formatType NotFound (IsValid false)
+        /// for a missing file, or one that cannot be opened or read.
         /// </summary>
         public static FirmwareBinVer.Form1.VersionInfo GetBinFileVersionB(string binFilePath)
         {
-            FirmwareBinVer.Form1.VersionInfo info = new FirmwareBinVer.Form1.VersionInfo();
-            info.formatType = FirmwareBinVer.Form1.FormatType.NotFound;
-            if (binFilePath == null || !File.Exists(binFilePath))
-            {
-                return info;
-            }
-
-            // Form1.GetBinFileVersionB itself gives NotFound for a file it cannot open or read.
             lock (m_BinFileLock)
             {
-                info = FirmwareBinVer.Form1.GetBinFileVersionB(binFilePath);
+                return FirmwareBinVer.Form1.GetBinFileVersionB(binFilePath);
             }
-            return info;
         }
 
         /// <summary>
