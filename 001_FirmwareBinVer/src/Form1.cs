@@ -117,7 +117,7 @@ namespace FirmwareBinVer
 
                 //Used to search for the start of the RomHDR structure
                 byte[] buffer = new byte[8192];
-                byte[] byteSearch = aeA.GetBytes("[TELBEZO-PLATFORM-VERSION]\r\n");
+                byte[] byteSearch = aeA.GetBytes(verFileHeader);
 
                 //variables
                 bool doneReading = true;
@@ -180,9 +180,7 @@ namespace FirmwareBinVer
                         else
                         {
                             int ii = 0;
-                            byte b;
                             //Finds the Init String Starting Point
-                            b = byteSearch[searchIndex];
                             // Searches for the next byte of the marker from lastIndex. A match
                             // must fall right after the previous one, or the search starts over
                             // from the first byte.
@@ -492,7 +490,6 @@ namespace FirmwareBinVer
                     if (RomOffset + fileEntry.lpszFileName >= binFileRecords[ii].address &&
                         RomOffset + fileEntry.lpszFileName < binFileRecords[ii + 1].address)
                     {
-                        ASCIIEncoding aeA = new ASCIIEncoding();
                         // Maps a ROM address to a file position. The record's data starts 12 bytes
                         // after its fileoffset, past the address, length and checksum words.
                         // Example: record address 0x80001000, fileoffset 0x200, name at 0x80001010
@@ -502,13 +499,11 @@ namespace FirmwareBinVer
 
                         string strName = "";
                         char cNext = new char();
-                        int cnt = 0;
                         // BinaryReader.ReadChar reads with its default encoding until a zero
                         // character. Reading past the end throws, and the catch reports NotFound.
                         while ((cNext = sr.ReadChar()) != 0)
                         {
                             strName = strName + cNext;
-                            cnt++;
                         }
 
                         if (strName.Length > 0)
@@ -566,13 +561,11 @@ namespace FirmwareBinVer
 
                         string strName = "";
                         char cNext = new char();
-                        int cnt = 0;
                         // The version record is read up to its first zero character, not for the
                         // given size.
                         while ((cNext = sr.ReadChar()) != 0)
                         {
                             strName = strName + cNext;
-                            cnt++;
                         }
 
                         if(strName.StartsWith(verFileHeader))
