@@ -56,11 +56,11 @@ namespace OfflineHost
 			this.UseRemoteStartupUser	= true;
 
 			// Five component flags; all start true except the last (index 4), which starts false.
-			this.ProjectComponents = new bool[5];
+			this.ProjectComponents = new bool[Define.PROJECT_COMPONENT_COUNT];
 
 			for (int i = 0; i < this.ProjectComponents.Length; i++)
 			{
-				if (i == 4)
+				if (i == Define.ALARMLOGDB_NAME_INDEX)
 				{
 					this.ProjectComponents[i] = false;
 				}
