@@ -18,7 +18,7 @@ namespace OfflineHost
 		public BroadcastStateObject(Socket socket)
 		{
 			m_Socket			= socket;
-			m_ResponseBytes		= new byte[1024];
+			m_ResponseBytes		= new byte[Define.RESPONSE_BUFFER_SIZE];
 		}
 	}
 } // namespace OfflineHost

@@ -24,7 +24,7 @@ namespace OfflineHost
 		public ReadWriteStateObject(NetworkStream networkStream)
 		{
 			m_NetworkStream		= networkStream;
-			m_ResponseBytes		= new byte[1024];
+			m_ResponseBytes		= new byte[Define.RESPONSE_BUFFER_SIZE];
 			m_Type				= -1;
 		}
 	}

@@ -16,7 +16,7 @@ namespace OfflineHost
 		/// </summary>
 		public Response()
 		{
-			m_ResponseBytes = new byte[1024];
+			m_ResponseBytes = new byte[Define.RESPONSE_BUFFER_SIZE];
 			m_ResponseBytesCount = 0;
 			m_Counter = 0;
 		}
