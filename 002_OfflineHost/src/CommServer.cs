@@ -12,8 +12,7 @@ namespace OfflineHost
     {
         #region Member Variables
         /// <summary>
-        /// Created the first time Connect runs and then reused. Once set, it is never reset to null
-        /// in the shown code.
+        /// Created the first time Connect runs and then reused. Once set, it is never reset to null.
         /// </summary>
         private UnManaged.ICommSetup m_server = null;
         /// <summary>
@@ -170,9 +169,9 @@ namespace OfflineHost
 
                 // CLSID of the communication server's COM class, created in process with the
                 // IUnknown interface. The cast below makes the runtime query for ICommSetup.
-                Guid iidObject = new Guid("86BAB7CB-374C-4C8A-B1BA-AB53CF028670");
+                Guid clsid = new Guid("86BAB7CB-374C-4C8A-B1BA-AB53CF028670");
                 object comServer;
-                UnManaged.CoCreateInstance(ref iidObject, null, UnManaged.CLSCTX.InprocAll, ref UnManaged.IID.IUnknown, out comServer);
+                UnManaged.CoCreateInstance(ref clsid, null, UnManaged.CLSCTX.InprocAll, ref UnManaged.IID.IUnknown, out comServer);
                 // An explicit cast throws InvalidCastException if the interface is missing. That
                 // exception goes to the catch block, which returns false.
                 m_server = (UnManaged.ICommSetup)comServer;
