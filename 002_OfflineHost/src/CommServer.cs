@@ -210,13 +210,13 @@ namespace OfflineHost
 
                     UnManaged.SetParent(this.Handle, parentHandle);
 
-                    int val = UnManaged.GetWindowLong(Handle, UnManaged.GWL_STYLE);
+                    int style = UnManaged.GetWindowLong(Handle, UnManaged.GWL_STYLE);
                    
                     // Removes the title bar so the window sits inside the parent like a child
                     // panel. DetachWindow sets the bit again.
-                    val &= ~UnManaged.WS_CAPTION;
+                    style &= ~UnManaged.WS_CAPTION;
 
-                    UnManaged.SetWindowLong(this.Handle, UnManaged.GWL_STYLE, val);
+                    UnManaged.SetWindowLong(this.Handle, UnManaged.GWL_STYLE, style);
                     return true;
                 }
 
@@ -246,9 +246,9 @@ namespace OfflineHost
             { 
                 if (this.Attached)
                 {  
-                    int val = UnManaged.GetWindowLong(Handle, UnManaged.GWL_STYLE);
-                    val |= UnManaged.WS_CAPTION;
-                    UnManaged.SetWindowLong(this.Handle, UnManaged.GWL_STYLE, val);
+                    int style = UnManaged.GetWindowLong(Handle, UnManaged.GWL_STYLE);
+                    style |= UnManaged.WS_CAPTION;
+                    UnManaged.SetWindowLong(this.Handle, UnManaged.GWL_STYLE, style);
 
                     UnManaged.ShowWindow(Handle, UnManaged.SW_HIDE);
                     UnManaged.SetParent(this.Handle, IntPtr.Zero);
