@@ -185,8 +185,7 @@ namespace OfflineHost {
 					}
 
 				}
-				Graphics gEnd = e.Graphics;
-				gEnd.DrawImage( this.DoubleBufferImage, 0, 0 );
+				e.Graphics.DrawImage( this.DoubleBufferImage, 0, 0 );
 				g.Dispose ( );
 			}
 			#endregion
