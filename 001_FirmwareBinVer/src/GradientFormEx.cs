@@ -137,8 +137,7 @@ namespace FirmwareBinVer
                     vbrush.Dispose();
                     break;
             }
-            Graphics g = e.Graphics;
-            g.DrawImage(DoubleBufferImage, 0, 0);
+            e.Graphics.DrawImage(DoubleBufferImage, 0, 0);
             offscreen.Dispose();
         }
 
