@@ -163,7 +163,7 @@ namespace OfflineHost
 					if (System.IO.Directory.Exists(projectFile))
 					{
 						get = (System.IO.File.Exists(System.IO.Path.Combine(projectFile,
-							Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])));
+							Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX])));
 					}
 				}
 				syncTime = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
@@ -349,10 +349,10 @@ namespace OfflineHost
 						// the send, since that database holds the Channel table naming each
 						// driver. Each distinct driverName maps to "<name>.dpk" under the
 						// application's COMM Server\CE Drivers folder.
-						if (allFilesBeingTransferred || remoteInfo.ProjectComponents[(int)Define.DEVICECONFIGDB_NAME_INDEX])
+						if (allFilesBeingTransferred || remoteInfo.ProjectComponents[Define.DEVICECONFIGDB_NAME_INDEX])
 						{
 							// find all drivers used by the project
-							string projectDatabasePath = System.IO.Path.Combine(workFolder, Define.PROJECT_FILENAMES[(int)Define.DEVICECONFIGDB_NAME_INDEX]);
+							string projectDatabasePath = System.IO.Path.Combine(workFolder, Define.PROJECT_FILENAMES[Define.DEVICECONFIGDB_NAME_INDEX]);
 							if (System.IO.File.Exists(projectDatabasePath))
 							{
 								// find out what drivers are being used
