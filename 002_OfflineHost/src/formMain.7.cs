@@ -328,7 +328,7 @@ namespace OfflineHost
 						// Only the first five component flags are the project files; any later
 						// ones are not part of a complete project. If all five are selected, the
 						// original project file is copied as is instead of re-zipping a subset.
-						for (int i = 0; i < 5; i++) // we only test the first 5 to make sure we have a complete project 
+						for (int i = 0; i < Define.PROJECT_COMPONENT_COUNT; i++) // we only test the first 5 to make sure we have a complete project 
 						{
 							if (!remoteInfo.ProjectComponents[i])
 							{
@@ -428,7 +428,7 @@ namespace OfflineHost
 						// + 2000 bytes gives 5000 / 1024 = 4 KB. A size equal to the free space is
 						// also refused.
 						long totalKB = 0;
-						for (int i = 0; i < 5; i++) // just the 5 project files
+						for (int i = 0; i < Define.PROJECT_COMPONENT_COUNT; i++) // just the 5 project files
 						{
 							if (remoteInfo.ProjectComponents[i] && System.IO.File.Exists(System.IO.Path.Combine(workFolder, Define.PROJECT_FILENAMES[i])))
 							{

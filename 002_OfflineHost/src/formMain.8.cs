@@ -436,7 +436,7 @@ namespace OfflineHost
 								tempPath = GetFolderPath(".renameworking", projectFilePath);
 								if (ExtractProjectFilesAsync(downloadPath, tempPath) == true)
 								{
-									selectProjectCommand = Path.Combine(tempPath, Define.PROJECT_FILENAMES[0]);
+									selectProjectCommand = Path.Combine(tempPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
 									// Sets the project's internal name to the local file name,
 									// which may have changed on rename. Single quotes are doubled
 									// so a name such as O'Brien stays valid SQL.

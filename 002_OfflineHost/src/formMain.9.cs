@@ -203,7 +203,7 @@ namespace OfflineHost
 								string projectName;
 
 								projectName = Path.GetFileNameWithoutExtension(compressedProjectPath);
-								string projectFileName = Path.Combine(tempFolder, Define.PROJECT_FILENAMES[0]); // project name sb in first file
+								string projectFileName = Path.Combine(tempFolder, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]); // project name sb in first file
 								StringBuilder msg;
 								// set project name to filename
 								string sql = string.Format("UPDATE Project SET Name='{0}';", projectName.Replace("'", "''"));
