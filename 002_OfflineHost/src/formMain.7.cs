@@ -463,10 +463,10 @@ namespace OfflineHost
 							// Bit 1 means project files are sent and bit 16 means driver packages
 							// are sent. Component index 3 alone does not set the project bit.
 							if (allFilesBeingTransferred || (remoteInfo.ProjectComponents[0] || remoteInfo.ProjectComponents[1] || remoteInfo.ProjectComponents[2] || remoteInfo.ProjectComponents[4]))
-								transData.Items |= 1u; // project
+								transData.Items |= TransferItems.PROJECT; // project
 							if (specialDriverPaths.Count > 0)
 							{
-								transData.Items |= 16u; // special driver
+								transData.Items |= TransferItems.DRIVERS; // special driver
 								transData.Drivers = specialDriverPaths;
 							}
 							// Transfer returns only after the background transfer has finished, so
@@ -606,7 +606,7 @@ namespace OfflineHost
 					TransferData transData = new TransferData();
 					transData.Put = true;
 					transData.RemoteItem = remoteItem;
-					transData.Items |= 16u; // special driver
+					transData.Items |= TransferItems.DRIVERS; // special driver
 					transData.Drivers = specialDriverPaths;
 					Transfer(transData, 8);
 				}
@@ -724,7 +724,7 @@ namespace OfflineHost
 				SetStatusText(Helper.GetString(5144));
 				TransferData transData = new TransferData();
 				transData.Put = false;
-				transData.Items |= 1u;
+				transData.Items |= TransferItems.PROJECT;
 				transData.RemoteItem = remoteItem;
 				Transfer(transData, 6);
 			}

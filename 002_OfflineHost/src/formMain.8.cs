@@ -93,7 +93,7 @@ namespace OfflineHost
 						case Types.QuadState.qsError:
 							// Bit 256 (firmware) gets its own warning text; every other upload
 							// uses the general connection warning.
-							if ((transferData.Items & 256) != 0)
+							if ((transferData.Items & TransferItems.SYSTEM) != 0)
 								MessageBoxShow(string.Format(Helper.GetString(5477), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 							else
 								MessageBoxShow(string.Format(Helper.GetString(5309), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
@@ -253,7 +253,7 @@ namespace OfflineHost
 				IncrementProgressBar();
 
 				// find project folder
-				if ((loginSuccess == true) && (transferData.Items & 1) != 0)
+				if ((loginSuccess == true) && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					SetStatusText(Helper.GetString(5138));
 					try
@@ -277,7 +277,7 @@ namespace OfflineHost
 				}
 
 				// find system folder
-				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 4096) != 0)
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					SetStatusText(Helper.GetString(5138));
 					try
@@ -299,7 +299,7 @@ namespace OfflineHost
 				}
 
 				// okay, is the project file too big?
-				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 1) != 0)
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					spaceNeeded = 0;
 					try
@@ -347,7 +347,7 @@ namespace OfflineHost
 				}
 
 				// has a project with this name already been downloaded?
-				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 1) != 0)
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					// tsTrue means the user picked a new name, so downloadPath changes; tsFalse or
 					// tsError cancels the download; any other result keeps the path and the
@@ -368,7 +368,7 @@ namespace OfflineHost
 				}
 
 				// if the project is already open, close it
-				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 1) != 0 && m_CurrentProject.ProjectOpen == true && m_CurrentProject.Local == true && m_CurrentProject.ProjectName == Path.GetFileNameWithoutExtension(downloadPath))
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.PROJECT) != 0 && m_CurrentProject.ProjectOpen == true && m_CurrentProject.Local == true && m_CurrentProject.ProjectName == Path.GetFileNameWithoutExtension(downloadPath))
 				{
 					// CloseProject touches the form, so it is marshalled to the UI thread when
 					// this runs on a worker thread. Its result decides whether the download goes
@@ -380,7 +380,7 @@ namespace OfflineHost
 				}
 				// A system.dat download closes any open local project, whatever its name, before
 				// the file in the startup folder is replaced.
-				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 4096) != 0)
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					m_DontResetStatusMessage = true;
 					if (m_CurrentProject.ProjectOpen == true && m_CurrentProject.Local == true)
@@ -393,7 +393,7 @@ namespace OfflineHost
 				}
 
 				// transfer the project file
-				if ((loginSuccess == true) && (transferData.Items & 1) != 0)
+				if ((loginSuccess == true) && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					// The file is fetched into a scratch folder first and only then copied over
 					// downloadPath, so a failed transfer does not leave a partial file at the
@@ -484,7 +484,7 @@ namespace OfflineHost
 				}
 
 				// download system.dat
-				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & 4096) != 0)
+				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					ftpWorkingPath = GetFolderPath(".getworking", remoteProjectName);
 					ftpWorkingFile = Path.Combine(ftpWorkingPath, "system.dat");
@@ -522,7 +522,7 @@ namespace OfflineHost
 				}
 
 				// find drivers folder
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 16) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.DRIVERS) != 0)
 				{
 					SetStatusText(Helper.GetString(5138));
 					try
@@ -544,7 +544,7 @@ namespace OfflineHost
 				}
 
 				// transfer CE drivers
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 16) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.DRIVERS) != 0)
 				{
 					fileStreamCEDrivers = null;
 					compressedDriverFile = "";
@@ -599,7 +599,7 @@ namespace OfflineHost
 				}
 
 				// find root folder
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 256) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					SetStatusText(Helper.GetString(5138));
 					try
@@ -621,7 +621,7 @@ namespace OfflineHost
 				}
 
 				// okay, is firmware file bigger than available space?
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 256) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					kernelLength = 0;
 					try
@@ -659,7 +659,7 @@ namespace OfflineHost
 				}
 
 				// transfer system SQL script
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 256) != 0 && transferData.SQL.Length > 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM) != 0 && transferData.SQL.Length > 0)
 				{
 					// Encoded as ASCII, so the byte count equals SQL.Length, which XSIZ below
 					// relies on. Any non-ASCII character becomes '?', which changes the data that
@@ -708,7 +708,7 @@ namespace OfflineHost
 				}
 
 				// transfer kernel
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 256) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					xceStream = null;
 					m_DontResetStatusMessage = true;
@@ -748,7 +748,7 @@ namespace OfflineHost
 				}
 
 				// find system folder
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 4096) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					SetStatusText(Helper.GetString(5138));
 					try
@@ -770,7 +770,7 @@ namespace OfflineHost
 				}
 
 				// transfer system file
-				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & 4096) != 0)
+				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					xceStream = null;
 					tempPath = Path.Combine(TEMPLATE_DIR, ".ftpworking");
@@ -826,7 +826,7 @@ namespace OfflineHost
 				{
 					SetStatusText(Helper.GetString(5141));
 					// No QUIT is sent after a firmware upload (bit 256).
-					if (loginSuccess == true && (transferData.Items & 256) == 0)
+					if (loginSuccess == true && (transferData.Items & TransferItems.SYSTEM) == 0)
 						ftpClient.Quit();
 					if (loginSuccess == true)
 					{

@@ -57,7 +57,7 @@ namespace OfflineHost
 				}
 
 				// check if project with same name exists
-				if (oBool && !transferData.Put && (transferData.Items & 1u) != 0)
+				if (oBool && !transferData.Put && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					RenameOverwriteProjectResult result = GetProjectAlreadyExists(compressedProjectPath);
 					switch (result.dialogResult)
@@ -73,7 +73,7 @@ namespace OfflineHost
 				}
 
 				// if project is open close it
-				if (oBool && !transferData.Put && (transferData.Items & 1u) != 0 &&
+				if (oBool && !transferData.Put && (transferData.Items & TransferItems.PROJECT) != 0 &&
 					m_CurrentProject.ProjectOpen && m_CurrentProject.Local &&
 					m_CurrentProject.ProjectName == Path.GetFileNameWithoutExtension(compressedProjectPath))
 				{
@@ -88,7 +88,7 @@ namespace OfflineHost
 				}
 
 				// if system.dat is open close it 
-				if (oBool && !transferData.Put && (transferData.Items & 4096u) != 0 && 
+				if (oBool && !transferData.Put && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0 && 
 					m_CurrentProject.ProjectOpen && m_CurrentProject.Local)
 					{
 						// Both the marshalled and the direct call pass 2 as the first argument.
@@ -140,7 +140,7 @@ namespace OfflineHost
 				}
 
 				// check if enough disk space to send system
-				if (oBool && transferData.Put && (transferData.Items & 256u) != 0)
+				if (oBool && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					long freeSpace = 0;
 					long sysSize = 0; // kb
@@ -167,7 +167,7 @@ namespace OfflineHost
 				}
 
 				// copy project
-				if (oBool && (transferData.Items & 1u) != 0)
+				if (oBool && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					// A single shared scratch folder is used for every project transfer. The
 					// finally block deletes it whether the transfer succeeds or not.
@@ -233,7 +233,7 @@ namespace OfflineHost
 				}
 
 				// copy drivers
-				if (oBool && transferData.Put && (transferData.Items & 16u) != 0)
+				if (oBool && transferData.Put && (transferData.Items & TransferItems.DRIVERS) != 0)
 				{
 					try
 					{
@@ -260,7 +260,7 @@ namespace OfflineHost
 				}
 
 				// copy firmware
-				if (oBool && transferData.Put && (transferData.Items & 256u) != 0)
+				if (oBool && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					string machineSys = Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName);
 					string remoteSys = Path.Combine(remotePath, "nk.bin");
@@ -278,7 +278,7 @@ namespace OfflineHost
 					}
 				}
 
-				if (oBool && (transferData.Items & 4096u) != 0)
+				if (oBool && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					m_DontResetStatusMessage = true;
 
@@ -627,7 +627,7 @@ namespace OfflineHost
 				TransferData newTransferData = new TransferData();
 				newTransferData.Put = true;
 				// Bit 256 marks this as a firmware transfer for FlashTransfer.
-				newTransferData.Items |= 256u;
+				newTransferData.Items |= TransferItems.SYSTEM;
 				newTransferData.RemoteItem = item;
 				newTransferData.SystemFileName = newFrmSendFirmware.SelectedSystemFileName;
 				newTransferData.SQL = sql;
