@@ -598,11 +598,6 @@ namespace OfflineHost
         }
 
         /// <summary>
-        /// Transfer's progress steps for a firmware send, and Resolve's sys.reboot request.
-        /// </summary>
-        private enum TransferRequestID : byte { cmdSYS = ProgressSteps.SEND_SYSTEM, cmdRST = 9 }
-
-        /// <summary>
         /// SetBrowserDimensions' small, medium and large sizes.
         /// </summary>
         private enum EnumBrowserSize { S57, S8, S104 }

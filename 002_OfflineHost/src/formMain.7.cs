@@ -265,7 +265,7 @@ namespace OfflineHost
 					action.ReinitProgressBar = reinitProgressBarDelegate;
 					action.Start();
 
-					IncreaseProgressCount(8);
+					IncreaseProgressCount(ProgressSteps.SEND_PROJECT);
 
 					// get path of project that is being sent
 					ListViewItem localItem = this.listViewLocalProjectList.SelectedItems[0];
@@ -471,7 +471,7 @@ namespace OfflineHost
 							}
 							// Transfer returns only after the background transfer has finished, so
 							// the work folder can be deleted right after it.
-							Transfer(transData, 8);
+							Transfer(transData, ProgressSteps.SEND_PROJECT);
 							// remove the work folder 
 							if (System.IO.Directory.Exists(workFolder))
 								System.IO.Directory.Delete(workFolder, true);
@@ -491,11 +491,11 @@ namespace OfflineHost
 		{
 			try
 			{
-				this.Resolve((int)Define.RESOLVE_TYPE.KillOtherClients, item);
+				this.Resolve(NetworkDataType.CORESTATUS, item);
 			}
 			catch (System.Exception e)
 			{
-				this.HandleError((int)Define.RESOLVE_TYPE.KillOtherClients);
+				this.HandleError(NetworkDataType.CORESTATUS);
 				Helper.LogException(e, 1, "Unable to Resolve for KillOtherClients");
 			}
 		}
@@ -726,7 +726,7 @@ namespace OfflineHost
 				transData.Put = false;
 				transData.Items |= TransferItems.PROJECT;
 				transData.RemoteItem = remoteItem;
-				Transfer(transData, 6);
+				Transfer(transData, ProgressSteps.GET_PROJECT);
 			}
 			catch (Exception ex)
 			{

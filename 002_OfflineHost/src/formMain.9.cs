@@ -632,7 +632,7 @@ namespace OfflineHost
 				newTransferData.SystemFileName = newFrmSendFirmware.SelectedSystemFileName;
 				newTransferData.SQL = sql;
 				
-				Transfer(newTransferData, (byte)TransferRequestID.cmdSYS);
+				Transfer(newTransferData, ProgressSteps.SEND_SYSTEM);
 			}
 		}
 		#endregion Send Firmware Events
@@ -663,7 +663,7 @@ namespace OfflineHost
 
 			try
 			{
-				Resolve((byte)TransferRequestID.cmdRST, item);
+				Resolve(NetworkDataType.RESTART, item);
 			}
 			catch (Exception e)
 			{
