@@ -283,9 +283,8 @@ namespace OfflineHost
 					// initialize dialog with remote machine names (no flash cards please)
 					for (int i = 0; i < listViewRemoteProjectList.Items.Count; i++)
 					{
-						// Image index 3 marks a panel that is not connected
-						// (ProjectStatusImageIndex.DISCONNECTED), which is not offered.
-						if (listViewRemoteProjectList.Items[i].ImageIndex != 3)
+						// A panel that is not connected is not offered.
+						if (listViewRemoteProjectList.Items[i].ImageIndex != ProjectStatusImageIndex.DISCONNECTED)
 						{
 							int index = dlg.RemoteMachineList.Add(listViewRemoteProjectList.Items[i]);
 							if (listViewRemoteProjectList.Items[i].Selected)
@@ -543,7 +542,7 @@ namespace OfflineHost
 			// initialize dialog with remote machine names (no flash cards please)
 			for (int i = 0; i < listViewRemoteProjectList.Items.Count; i++)
 			{
-				if (listViewRemoteProjectList.Items[i].ImageIndex != 3)
+				if (listViewRemoteProjectList.Items[i].ImageIndex != ProjectStatusImageIndex.DISCONNECTED)
 				{
 					int index = dlg.RemoteMachineList.Add(listViewRemoteProjectList.Items[i]);
 					if (listViewRemoteProjectList.Items[i].Selected)

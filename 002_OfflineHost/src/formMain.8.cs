@@ -374,9 +374,9 @@ namespace OfflineHost
 					// this runs on a worker thread. Its result decides whether the download goes
 					// on.
 					if (this.InvokeRequired)
-						loginSuccess = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(this.CloseProject), new object[] { 0, true, true }));
+						loginSuccess = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(this.CloseProject), new object[] { CloseProjectPrompt.NONE, true, true }));
 					else
-						loginSuccess = CloseProject(0, true, true);
+						loginSuccess = CloseProject(CloseProjectPrompt.NONE, true, true);
 				}
 				// A system.dat download closes any open local project, whatever its name, before
 				// the file in the startup folder is replaced.
@@ -386,9 +386,9 @@ namespace OfflineHost
 					if (m_CurrentProject.ProjectOpen == true && m_CurrentProject.Local == true)
 					{
 						if (this.InvokeRequired)
-							loginSuccess = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(this.CloseProject), new object[] { 2, true, true }));
+							loginSuccess = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(this.CloseProject), new object[] { CloseProjectPrompt.FOR_ACTION, true, true }));
 						else
-							loginSuccess = CloseProject(2, true, true);
+							loginSuccess = CloseProject(CloseProjectPrompt.FOR_ACTION, true, true);
 					}
 				}
 

@@ -82,21 +82,21 @@ namespace OfflineHost
 					// be converted back to bool.
 					if (this.InvokeRequired)
 						oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
-							    new object[3] {0, true, true}));
+							    new object[3] {CloseProjectPrompt.NONE, true, true}));
 					else
-						oBool = CloseProject(0, true, true);
+						oBool = CloseProject(CloseProjectPrompt.NONE, true, true);
 				}
 
 				// if system.dat is open close it 
 				if (oBool && !transferData.Put && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0 && 
 					m_CurrentProject.ProjectOpen && m_CurrentProject.Local)
 					{
-						// Both the marshalled and the direct call pass 2 as the first argument.
+						// Both the marshalled and the direct call pass CloseProjectPrompt.FOR_ACTION.
 						if (this.InvokeRequired)
 							oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
-								new object[3] { 2, true, true }));
+								new object[3] { CloseProjectPrompt.FOR_ACTION, true, true }));
 						else					
-							oBool = CloseProject(2, true, true);	
+							oBool = CloseProject(CloseProjectPrompt.FOR_ACTION, true, true);	
 				}
 
 				// check if enough disk space
