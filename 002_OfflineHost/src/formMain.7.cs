@@ -116,33 +116,33 @@ namespace OfflineHost
 		#region Context Menu
 		private void contextMenuLocal_Popup(object sender, System.EventArgs e)
 		{
-			this.contextMenuLocal.MenuItems[1].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
-			this.contextMenuLocal.MenuItems[3].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
+			this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.OPEN].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
+			this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.COPY].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
 			// Paste is enabled only after a copy has recorded a file name.
-			this.contextMenuLocal.MenuItems[4].Enabled = (m_CopyFilename.Length != 0);
-			this.contextMenuLocal.MenuItems[7].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
+			this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.PASTE].Enabled = (m_CopyFilename.Length != 0);
+			this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.RENAME].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
 
-			// The project currently open in the editor must not be changed through menu items 6 to
-			// 8, and item 9 is always disabled for it.
+			// The project currently open in the editor must not be deleted, renamed or have its
+			// version modified, and Upgrade Project is always disabled for it.
 			if (m_CurrentProject.ProjectOpen && m_CurrentProject.Local)
 			{
 				bool enable = (this.listViewLocalProjectList.SelectedIndices.Count > 0 && (this.listViewLocalProjectList.SelectedItems[0].Text != m_CurrentProject.ProjectName));
-				this.contextMenuLocal.MenuItems[6].Enabled = enable;
-				this.contextMenuLocal.MenuItems[7].Enabled = enable;
-				this.contextMenuLocal.MenuItems[8].Enabled = enable;
-				this.contextMenuLocal.MenuItems[9].Enabled = false;
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.DELETE].Enabled = enable;
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.RENAME].Enabled = enable;
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.MODIFYVERSION].Enabled = enable;
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.UPGRADEPROJECT].Enabled = false;
 			}
 			else
 			{
-				this.contextMenuLocal.MenuItems[6].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
-				this.contextMenuLocal.MenuItems[8].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
-				this.contextMenuLocal.MenuItems[9].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.DELETE].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.MODIFYVERSION].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
+				this.contextMenuLocal.MenuItems[ContextMenuLocalIndex.UPGRADEPROJECT].Enabled = (this.listViewLocalProjectList.SelectedIndices.Count > 0);
 			}
 		}
 
 		private void contextMenuRemote_Popup(object sender, System.EventArgs e)
 		{
-			bool get = false, syncTime = false, storeDrivers = false, updateFirmware = false;
+			bool get = false, updateFirmware = false, removeMachine = false, restartMachine = false;
 
 			if (listViewRemoteProjectList.SelectedIndices.Count > 0)
 			{
@@ -150,10 +150,10 @@ namespace OfflineHost
 				RemoteMachineInfo remoteInfo = (RemoteMachineInfo)item.Tag;
 				if (!remoteInfo.Flash)
 				{
-					// Open (get) and restart (updateFirmware) are allowed for a panel only when
+					// Open (get) and restart are allowed for a panel only when
 					// Connected is tsTrue or tsError, as on the toolbar.
 					get = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
-					updateFirmware = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
+					restartMachine = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError);
 				}
 				else
 				{
@@ -166,14 +166,14 @@ namespace OfflineHost
 							Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX])));
 					}
 				}
-				syncTime = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
-				storeDrivers = !remoteInfo.Flash;
+				updateFirmware = (remoteInfo.Connected == Types.TriState.tsTrue || remoteInfo.Connected == Types.TriState.tsError || remoteInfo.Flash);
+				removeMachine = !remoteInfo.Flash;
 			}
 
-			contextMenuRemote.MenuItems[0].Enabled = get;
-			contextMenuRemote.MenuItems[3].Enabled = storeDrivers;
-			contextMenuRemote.MenuItems[5].Enabled = syncTime;
-			contextMenuRemote.MenuItems[6].Enabled = updateFirmware;
+			contextMenuRemote.MenuItems[ContextMenuRemoteIndex.OPEN].Enabled = get;
+			contextMenuRemote.MenuItems[ContextMenuRemoteIndex.REMOVEMACHINE].Enabled = removeMachine;
+			contextMenuRemote.MenuItems[ContextMenuRemoteIndex.UPDATEFIRMWAREFILE].Enabled = updateFirmware;
+			contextMenuRemote.MenuItems[ContextMenuRemoteIndex.RESTARTMACHINE].Enabled = restartMachine;
 		}
 		#endregion
 		//=======================
