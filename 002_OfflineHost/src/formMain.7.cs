@@ -159,10 +159,10 @@ namespace OfflineHost
 				{
 					// A flash card can be read only if it has a Project folder holding the runtime
 					// database file.
-					string projectFile = System.IO.Path.Combine(item.Text, "Project");
-					if (System.IO.Directory.Exists(projectFile))
+					string projectFolder = System.IO.Path.Combine(item.Text, "Project");
+					if (System.IO.Directory.Exists(projectFolder))
 					{
-						get = (System.IO.File.Exists(System.IO.Path.Combine(projectFile,
+						get = (System.IO.File.Exists(System.IO.Path.Combine(projectFolder,
 							Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX])));
 					}
 				}
