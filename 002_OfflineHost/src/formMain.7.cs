@@ -410,7 +410,7 @@ namespace OfflineHost
 							// display an error if the project's version is greater than the remote firmware
 							string pcProjectFirmwareVersion = remoteInfo.FirmwareVersion1 + "." + remoteInfo.FirmwareVersion2 + "." +
 								remoteInfo.FirmwareVersion3 + "." + remoteInfo.FirmwareVersion4;
-							if (Helper.CompareVersions(localItem.SubItems[3].Text, pcProjectFirmwareVersion) > 0)
+							if (Helper.CompareVersions(localItem.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text, pcProjectFirmwareVersion) > 0)
 							{
 								this.MessageBoxShow(
 									String.Format(Helper.GetString(5327),
@@ -684,17 +684,17 @@ namespace OfflineHost
 				// if not flash, wait for FTP to establish connection
 				if (!remoteInfo.Flash)
 				{
-					// Polls for up to 1000 iterations of 10 ms, about 10 seconds, while the status
+					// Polls for up to 1000 iterations of 10 ms, about 10 seconds, while the project
 					// column still shows the placeholder string 5229, which means remote info has
 					// not arrived yet. DoEvents lets the info update reach the list item during
 					// the wait.
-					for (int i = 0; i < 1000 && remoteItem.SubItems[1].Text == Helper.GetString(5229); ++i)
+					for (int i = 0; i < 1000 && remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text == Helper.GetString(5229); ++i)
 					{
 						Application.DoEvents();
 						Thread.Sleep(10);
 					}
 					// if didn't get info, display error
-					if (remoteItem.SubItems[1].Text == Helper.GetString(5229))
+					if (remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text == Helper.GetString(5229))
 					{
 						this.MessageBoxShow(string.Format(Helper.GetString(5309), remoteItem.Text),
 							"Interact Xpress Manager", 
@@ -705,12 +705,12 @@ namespace OfflineHost
 				}
 
 				// display an error message if the remote NS7's is running a higher firmware than Manager
-				if (Helper.CompareVersions(remoteItem.SubItems[4].Text, 
+				if (Helper.CompareVersions(remoteItem.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text, 
 					HIGHEST_FIRMWARE_VERSION) > 0)
 				{
 					if (this.MessageBoxShow(
 							String.Format(Helper.GetString(5326), 
-							remoteItem.SubItems[1].Text),
+							remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text),
 							"Interact Xpress Manager", 
 							MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.OK)
 					{

@@ -71,7 +71,7 @@ namespace OfflineHost
 			{
 				remoteMachineInfo = (RemoteMachineInfo)transferData.RemoteItem.Tag;
 				localProjectName = transferData.LocalProjectName;
-				remoteProjectName = transferData.RemoteItem.SubItems[1].Text;
+				remoteProjectName = transferData.RemoteItem.SubItems[RemoteColumnIndex.PROJECT].Text;
 				remoteProjectNameLRP = transferData.RemoteItem.Text;
 				downloadPath = Path.Combine(m_ProjectPath, remoteProjectName + ".lrp");
 				if (!Directory.Exists(m_ProjectPath))

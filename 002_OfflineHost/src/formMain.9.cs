@@ -39,7 +39,7 @@ namespace OfflineHost
 				
 				machineInfo = (RemoteMachineInfo)transferData.RemoteItem.Tag;
 				localProjectName = transferData.LocalProjectName;
-				remoteIP = transferData.RemoteItem.SubItems[1].Text;
+				remoteIP = transferData.RemoteItem.SubItems[RemoteColumnIndex.PROJECT].Text;
 				remotePath = transferData.RemoteItem.Text;
 
 				// When fetching, the local project file is named after the machine's IP with the
