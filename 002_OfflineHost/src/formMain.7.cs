@@ -373,7 +373,7 @@ namespace OfflineHost
 								}
 								catch (Exception ex)
 								{
-									Helper.LogException(ex, 2, "Unable to obtain driver info");
+									Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to obtain driver info");
 								}
 							}
 						}
@@ -481,7 +481,7 @@ namespace OfflineHost
 			}
 			catch (Exception ex)
 			{
-				Helper.LogException(ex, 2, "Unabled to send project");
+				Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unabled to send project");
 			}
 		}
 		#endregion
@@ -495,7 +495,7 @@ namespace OfflineHost
 			catch (System.Exception e)
 			{
 				this.HandleError(NetworkDataType.CORESTATUS);
-				Helper.LogException(e, 1, "Unable to Resolve for KillOtherClients");
+				Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to Resolve for KillOtherClients");
 			}
 		}
 		#endregion
@@ -645,7 +645,7 @@ namespace OfflineHost
 			}
 			catch (Exception ex)
 			{
-				Helper.LogException(ex, 2, "Unabled to get project");
+				Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unabled to get project");
 				TransferringProject = false;
 			}
 		}
@@ -666,7 +666,7 @@ namespace OfflineHost
 			}
 			catch (Exception ex)
 			{
-				Helper.LogException(ex, 2, "Unabled to get project");
+				Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unabled to get project");
 				TransferringProject = false;
 			}
 		}
@@ -729,7 +729,7 @@ namespace OfflineHost
 			}
 			catch (Exception ex)
 			{
-				Helper.LogException(ex, 2, "Unabled to get project");
+				Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unabled to get project");
 			}
 			TransferringProject = false;
 		}

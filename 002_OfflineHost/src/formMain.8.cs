@@ -160,12 +160,12 @@ namespace OfflineHost
 							}
 							MessageBoxShow(messageBoxText, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						}
-						Helper.LogException(ex, 1, "Unable to login using runtime startup user");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using runtime startup user");
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to login using runtime startup user");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using runtime startup user");
 						retValue = false;
 						return retValue;
 					}
@@ -197,12 +197,12 @@ namespace OfflineHost
 							}
 							MessageBoxShow(messageBoxText, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						}
-						Helper.LogException(ex, 1, "Unable to login using username/password");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using username/password");
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to login using username/password");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using username/password");
 						retValue = false;
 						return retValue;
 					}
@@ -240,12 +240,12 @@ namespace OfflineHost
 								break;
 						}
 						MessageBoxShow(messageBoxText, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to login using username/password");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using username/password");
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to login using username/password");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using username/password");
 						retValue = false;
 						return retValue;
 					}
@@ -266,12 +266,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to change FTP folder to Project");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to Project");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to change FTP folder to Project");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to Project");
 						loginSuccess = false;
 					}
 				}
@@ -288,12 +288,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to change FTP folder to System");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to System");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to change FTP folder to System");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to System");
 						loginSuccess = false;
 					}
 				}
@@ -313,12 +313,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to get file size");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to get file size");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to get file size");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to get file size");
 						loginSuccess = false;
 					}
 
@@ -333,7 +333,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 2, "Unable to get free disk space");
+						Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to get free disk space");
 						spaceRemaining = long.MaxValue;
 					}
 					// A failed free-space query does not refuse the download; a file as big as
@@ -455,20 +455,20 @@ namespace OfflineHost
 							}
 							catch (System.Exception ex)
 							{
-								Helper.LogException(ex, 2, "Unable to set project name");
+								Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to set project name");
 							}
 						}
 					}
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer project");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer project");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer project");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer project");
 						loginSuccess = false;
 					}
 					finally
@@ -504,13 +504,13 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer system.dat");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer system.dat");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer system.dat");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer system.dat");
 						loginSuccess = false;
 					}
 					finally
@@ -533,12 +533,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to change FTP folder to Drivers");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to Drivers");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to change FTP folder to Drivers");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to Drivers");
 						loginSuccess = false;
 					}
 				}
@@ -579,13 +579,13 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer driver");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer driver");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer driver");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer driver");
 						loginSuccess = false;
 					}
 					finally
@@ -610,12 +610,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to change FTP folder to Root");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to Root");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to change FTP folder to Root");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to Root");
 						loginSuccess = false;
 					}
 				}
@@ -634,12 +634,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to get file size");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to get file size");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to get file size");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to get file size");
 						loginSuccess = false;
 					}
 
@@ -690,13 +690,13 @@ namespace OfflineHost
 						// Shown with MessageBox.Show directly rather than MessageBoxShow like
 						// every other step.
 						System.Windows.Forms.MessageBox.Show(this, ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-						Helper.LogException(ex, 1, "Unable to transfer firmware file");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
 						System.Windows.Forms.MessageBox.Show(this, Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-						Helper.LogException(ex, 1, "Unable to transfer firmware file");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
 					finally
@@ -730,13 +730,13 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer firmware file");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer firmware file");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
 					finally
@@ -759,12 +759,12 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to change FTP folder to System");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to System");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
-						Helper.LogException(ex, 1, "Unable to change FTP folder to System");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to change FTP folder to System");
 						loginSuccess = false;
 					}
 				}
@@ -801,13 +801,13 @@ namespace OfflineHost
 					catch (FTPException ex)
 					{
 						MessageBoxShow(ex.Message, "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer firmware file");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
 					catch (System.Exception ex)
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						Helper.LogException(ex, 1, "Unable to transfer firmware file");
+						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
 					finally
@@ -841,13 +841,13 @@ namespace OfflineHost
 				}
 				catch (FTPException ex)
 				{
-					Helper.LogException(ex, 1, "Unable to transfer");
+					Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer");
 					loginSuccess = false;
 				}
 				catch (System.Exception ex)
 				{
 					MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-					Helper.LogException(ex, 1, "Unable to transfer");
+					Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer");
 					loginSuccess = false;
 				}
 
@@ -860,7 +860,7 @@ namespace OfflineHost
 			}
 			catch (System.Exception ex)
 			{
-				Helper.LogException(ex, 2, "FTPTransfer failed");
+				Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "FTPTransfer failed");
 			}
 			return retValue;
 		}
