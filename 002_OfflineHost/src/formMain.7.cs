@@ -408,9 +408,9 @@ namespace OfflineHost
 						if (!remoteInfo.Flash)
 						{
 							// display an error if the project's version is greater than the remote firmware
-							string pcProjectFirmwareVersion = remoteInfo.FirmwareVersion1 + "." + remoteInfo.FirmwareVersion2 + "." +
+							string remoteFirmwareVersion = remoteInfo.FirmwareVersion1 + "." + remoteInfo.FirmwareVersion2 + "." +
 								remoteInfo.FirmwareVersion3 + "." + remoteInfo.FirmwareVersion4;
-							if (Helper.CompareVersions(localItem.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text, pcProjectFirmwareVersion) > 0)
+							if (Helper.CompareVersions(localItem.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text, remoteFirmwareVersion) > 0)
 							{
 								this.MessageBoxShow(
 									String.Format(Helper.GetString(5327),
