@@ -46,12 +46,12 @@ namespace OfflineHost
 			FileStream compressedProjectXCEStream;
 			MD5 md5;
 			string md5Hash;
-			string projectFilePath;
-			string selectProjectCommand;
+			string projectName;
+			string projectDatabasePath;
 			string updateNameSQL;
 			StringBuilder errorString;
 			string tempPath;
-			string compressDirectory;
+			string compressedProject;
 			long kernelLength;
 			FileInfo fi;
 			byte[] asciiBytes;
@@ -428,25 +428,25 @@ namespace OfflineHost
 							File.Copy(ftpWorkingFile, downloadPath, true);
 
 							// fix up project name
-							projectFilePath = Path.GetFileNameWithoutExtension(downloadPath);
+							projectName = Path.GetFileNameWithoutExtension(downloadPath);
 							// A rename failure is only logged; the downloaded file has already
 							// been copied, so the download still counts as successful.
 							try
 							{
-								tempPath = GetFolderPath(".renameworking", projectFilePath);
+								tempPath = GetFolderPath(".renameworking", projectName);
 								if (ExtractProjectFilesAsync(downloadPath, tempPath) == true)
 								{
-									selectProjectCommand = Path.Combine(tempPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
+									projectDatabasePath = Path.Combine(tempPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
 									// Sets the project's internal name to the local file name,
 									// which may have changed on rename. Single quotes are doubled
 									// so a name such as O'Brien stays valid SQL.
-									updateNameSQL = "UPDATE Project SET Name='" + projectFilePath.Replace("'", "''") + "';";
-									m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(selectProjectCommand, updateNameSQL, out errorString);
+									updateNameSQL = "UPDATE Project SET Name='" + projectName.Replace("'", "''") + "';";
+									m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(projectDatabasePath, updateNameSQL, out errorString);
 
-									compressDirectory = CompressProjectFiles(tempPath);
-									if (File.Exists(compressDirectory))
+									compressedProject = CompressProjectFiles(tempPath);
+									if (File.Exists(compressedProject))
 									{
-										File.Copy(compressDirectory, downloadPath, true);
+										File.Copy(compressedProject, downloadPath, true);
 									}
 
 									if (Directory.Exists(tempPath))
