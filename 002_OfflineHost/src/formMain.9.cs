@@ -18,14 +18,14 @@ namespace OfflineHost
 		/// <summary>
 		/// Runs one transfer in the direction given by Put: Put copies to the machine's flash path,
 		/// otherwise from it. Items is a bit set: 1 is the project, 16 the drivers, 256 the
-		/// firmware and 4096 system.dat. Each step runs only while oBool is still true, so the
+		/// firmware and 4096 system.dat. Each step runs only while oContinue is still true, so the
 		/// first failure skips every later step. Returns true only when all requested steps ran and
 		/// the list refresh did not throw.
 		/// </summary>
 		private bool FlashTransfer(TransferData transferData)
 		{
 			bool oSucceeded = false;
-			bool oBool = true;
+			bool oContinue = true;
 
 			try {
 				RemoteMachineInfo machineInfo;
@@ -47,24 +47,24 @@ namespace OfflineHost
 				compressedProjectPath = Path.Combine(m_ProjectPath, remoteIP + ".lrp");
 				remoteProjectPath = Path.Combine(transferData.RemoteItem.Text, "Project");
 
-				if (oBool)
+				if (oContinue)
 				{
 					if (!Directory.Exists(remotePath))
 					{
 						MessageBoxShow(string.Format(Helper.GetString(5336), remotePath), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-						oBool = false;
+						oContinue = false;
 					}
 				}
 
 				// check if project with same name exists
-				if (oBool && !transferData.Put && (transferData.Items & TransferItems.PROJECT) != 0)
+				if (oContinue && !transferData.Put && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					RenameOverwriteProjectResult result = GetProjectAlreadyExists(compressedProjectPath);
 					switch (result.dialogResult)
 					{
 						case Types.TriState.tsFalse:
 						case Types.TriState.tsError:
-							oBool = false;
+							oContinue = false;
 							break;
 						case Types.TriState.tsTrue:
 							compressedProjectPath = result.projectPath;
@@ -73,7 +73,7 @@ namespace OfflineHost
 				}
 
 				// if project is open close it
-				if (oBool && !transferData.Put && (transferData.Items & TransferItems.PROJECT) != 0 &&
+				if (oContinue && !transferData.Put && (transferData.Items & TransferItems.PROJECT) != 0 &&
 					m_CurrentProject.ProjectOpen && m_CurrentProject.Local &&
 					m_CurrentProject.ProjectName == Path.GetFileNameWithoutExtension(compressedProjectPath))
 				{
@@ -81,26 +81,26 @@ namespace OfflineHost
 					// must be marshalled to the UI thread. The Invoke result is boxed and has to
 					// be converted back to bool.
 					if (this.InvokeRequired)
-						oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
+						oContinue = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
 							    new object[3] {CloseProjectPrompt.NONE, true, true}));
 					else
-						oBool = CloseProject(CloseProjectPrompt.NONE, true, true);
+						oContinue = CloseProject(CloseProjectPrompt.NONE, true, true);
 				}
 
 				// if system.dat is open close it 
-				if (oBool && !transferData.Put && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0 && 
+				if (oContinue && !transferData.Put && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0 && 
 					m_CurrentProject.ProjectOpen && m_CurrentProject.Local)
 					{
 						// Both the marshalled and the direct call pass CloseProjectPrompt.FOR_ACTION.
 						if (this.InvokeRequired)
-							oBool = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
+							oContinue = Convert.ToBoolean(this.Invoke(new CloseProjectCaller(CloseProject), 
 								new object[3] { CloseProjectPrompt.FOR_ACTION, true, true }));
 						else					
-							oBool = CloseProject(CloseProjectPrompt.FOR_ACTION, true, true);	
+							oContinue = CloseProject(CloseProjectPrompt.FOR_ACTION, true, true);	
 				}
 
 				// check if enough disk space
-				if (oBool && !transferData.Put)
+				if (oContinue && !transferData.Put)
 				{
 					long projectTotalSize = 0;
 					// Every name in PROJECT_FILENAMES must exist on flash, because FileInfo.Length
@@ -140,7 +140,7 @@ namespace OfflineHost
 				}
 
 				// check if enough disk space to send system
-				if (oBool && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
+				if (oContinue && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					long freeSpace = 0;
 					long sysSize = 0; // kb
@@ -167,7 +167,7 @@ namespace OfflineHost
 				}
 
 				// copy project
-				if (oBool && (transferData.Items & TransferItems.PROJECT) != 0)
+				if (oContinue && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
 					// A single shared scratch folder is used for every project transfer. The
 					// finally block deletes it whether the transfer succeeds or not.
@@ -190,7 +190,7 @@ namespace OfflineHost
 							{
 								// firmware not exists
 								MessageBoxShow(Helper.GetString(5335), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-								oBool = false;
+								oContinue = false;
 							}
 						}
 						else
@@ -223,7 +223,7 @@ namespace OfflineHost
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer project");
-						oBool = false;
+						oContinue = false;
 					}
 					finally
 					{
@@ -233,7 +233,7 @@ namespace OfflineHost
 				}
 
 				// copy drivers
-				if (oBool && transferData.Put && (transferData.Items & TransferItems.DRIVERS) != 0)
+				if (oContinue && transferData.Put && (transferData.Items & TransferItems.DRIVERS) != 0)
 				{
 					try
 					{
@@ -255,12 +255,12 @@ namespace OfflineHost
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer driver");
-						oBool = false;
+						oContinue = false;
 					}
 				}
 
 				// copy firmware
-				if (oBool && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
+				if (oContinue && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
 					string machineSys = Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName);
 					string remoteSys = Path.Combine(remotePath, "nk.bin");
@@ -274,11 +274,11 @@ namespace OfflineHost
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
-						oBool = false;
+						oContinue = false;
 					}
 				}
 
-				if (oBool && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
+				if (oContinue && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
 					m_DontResetStatusMessage = true;
 
@@ -307,7 +307,7 @@ namespace OfflineHost
 					{
 						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
-						oBool = false;
+						oContinue = false;
 					}
 				}
 
@@ -315,7 +315,7 @@ namespace OfflineHost
 				try 
 				{
 					// once completed, add project to listview and GetProjectInfo
-					if (oBool)
+					if (oContinue)
 					{
 						if (transferData.Put)
 						{
@@ -333,7 +333,7 @@ namespace OfflineHost
 				catch (Exception e)
 				{
 					Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer");
-					oBool = false;
+					oContinue = false;
 				}
 				
 				if (oSucceeded)
