@@ -31,7 +31,7 @@ namespace OfflineHost
 				RemoteMachineInfo machineInfo;
 			
 				string localProjectName;
-				string remoteIP;
+				string remoteProjectName;
 				string remotePath;
 				
 				string compressedProjectPath;
@@ -39,12 +39,12 @@ namespace OfflineHost
 				
 				machineInfo = (RemoteMachineInfo)transferData.RemoteItem.Tag;
 				localProjectName = transferData.LocalProjectName;
-				remoteIP = transferData.RemoteItem.SubItems[RemoteColumnIndex.PROJECT].Text;
+				remoteProjectName = transferData.RemoteItem.SubItems[RemoteColumnIndex.PROJECT].Text;
 				remotePath = transferData.RemoteItem.Text;
 
-				// When fetching, the local project file is named after the machine's IP with the
+				// When fetching, the local project file is named after the remote project with the
 				// .lrp extension. GetProjectAlreadyExists may replace this name.
-				compressedProjectPath = Path.Combine(m_ProjectPath, remoteIP + ".lrp");
+				compressedProjectPath = Path.Combine(m_ProjectPath, remoteProjectName + ".lrp");
 				remoteProjectPath = Path.Combine(transferData.RemoteItem.Text, "Project");
 
 				if (oContinue)
@@ -132,7 +132,7 @@ namespace OfflineHost
 					}
 					if (projectTotalSize >= storageFreeSpace)
 					{
-						MessageBoxShow(string.Format(Helper.GetString(5328), remoteIP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(string.Format(Helper.GetString(5328), remoteProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						// Returns directly, so the status text is never updated to the failure
 						// message.
 						return false;
@@ -195,7 +195,7 @@ namespace OfflineHost
 						}
 						else
 						{
-							SetStatusText(string.Format(Helper.GetString(5145), remoteIP, remotePath));
+							SetStatusText(string.Format(Helper.GetString(5145), remoteProjectName, remotePath));
 							// copy project from flash to temp folder
 							CopyProjectFiles(remoteProjectPath, tempFolder, true);
 							try
