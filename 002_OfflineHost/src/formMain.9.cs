@@ -153,9 +153,9 @@ namespace OfflineHost
 						freeSpace /= 1024;
 					}
 					sysSize = 0;
-					FileInfo fi2 = new FileInfo(Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName));
+					FileInfo sysFileInfo = new FileInfo(Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName));
 					// get system file size
-					sysSize = Convert.ToInt64(fi2.Length);
+					sysSize = Convert.ToInt64(sysFileInfo.Length);
 					sysSize /= 1024;
 					// For example, a new image of 20000 kb replacing one of 18000 kb needs 2000
 					// kb, and fails when FreeDiskSpace is 2000 or less.
@@ -262,13 +262,13 @@ namespace OfflineHost
 				// copy firmware
 				if (oContinue && transferData.Put && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
-					string machineSys = Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName);
+					string localSys = Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName);
 					string remoteSys = Path.Combine(remotePath, "nk.bin");
 					try 
 					{
 						SetStatusText(string.Format(Helper.GetString(5152), transferData.SystemFileName, remotePath));
 
-						FileCopyWithProgress(machineSys, remoteSys);
+						FileCopyWithProgress(localSys, remoteSys);
 					}
 					catch (Exception e)
 					{
