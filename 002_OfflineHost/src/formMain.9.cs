@@ -286,22 +286,21 @@ namespace OfflineHost
 					{
 						SetStatusText(string.Format(Helper.GetString(5152), "system.dat", remotePath));
 
-						string mySysDat;
-						string remoteSysDat;
-						// In this branch mySysDat is always the copy source and remoteSysDat the
-						// destination. On a fetch the two names swap roles, so the file on flash
-						// is copied into the application folder.
+						string sourceSysDat;
+						string destSysDat;
+						// On a send the application folder's system.dat is copied to flash; on a
+						// fetch the file on flash is copied into the application folder.
 						if (transferData.Put)
 						{
-							mySysDat = Path.Combine(Application.StartupPath, "system.dat");
-							remoteSysDat = Path.Combine(Path.Combine(remotePath, "System"), "system.dat");
+							sourceSysDat = Path.Combine(Application.StartupPath, "system.dat");
+							destSysDat = Path.Combine(Path.Combine(remotePath, "System"), "system.dat");
 						}
 						else
 						{
-							remoteSysDat = Path.Combine(Application.StartupPath, "system.dat");
-							mySysDat = Path.Combine(Path.Combine(remotePath, "System"), "system.dat");
+							destSysDat = Path.Combine(Application.StartupPath, "system.dat");
+							sourceSysDat = Path.Combine(Path.Combine(remotePath, "System"), "system.dat");
 						}
-						FileCopyWithProgress(mySysDat, remoteSysDat);
+						FileCopyWithProgress(sourceSysDat, destSysDat);
 					}
 					catch (Exception e)
 					{
