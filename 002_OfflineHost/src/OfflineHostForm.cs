@@ -201,12 +201,12 @@ namespace OfflineHost
                         break;
                     case "SetFlashVersion":
                         formMain.m_FlashPlayerVersion = argArray;
-                        Array a = argArray.Split(new char[] { ',' });
+                        Array versionParts = argArray.Split(new char[] { ',' });
                         // Only the first comma-separated part, the major version, is compared. A
                         // part that is not numeric makes Convert.ToInt32 throw, which leaves
                         // m_bIsValidFlashVer unchanged after m_FlashPlayerVersion has already been
                         // set.
-                        if (Convert.ToInt32(a.GetValue(0).ToString()) >= formMain.m_FlashPlayerMinMajorVersion)
+                        if (Convert.ToInt32(versionParts.GetValue(0).ToString()) >= formMain.m_FlashPlayerMinMajorVersion)
                         {
                             formMain.m_bIsValidFlashVer = true;
                         }
