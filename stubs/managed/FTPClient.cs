@@ -1,5 +1,5 @@
 // Stands in for EnterpriseDT.Net.Ftp, which is not available here: only the members
-// OfflineHost calls (formMain.8.cs, formMain.9.cs). The FTP work itself is done by FluentFTP.
+// OfflineHost calls (formMain.FtpTransfer.cs, formMain.FlashAndFirmware.cs). The FTP work itself is done by FluentFTP.
 // Commands the program spells out (CWD, SIZE, SITE) are sent as given, backslashes included;
 // STOR and RETR go through FluentFTP, which writes '\' in their paths as '/'. The callers tell a
 // refused login by its reply code (332, 530): after PASS only 230 (or 202) logs in, any other
