@@ -207,7 +207,7 @@ namespace OfflineHost
         {
             if (statusBar.InvokeRequired == true)
             {
-                statusBar.Invoke(incrementProgressBarDelegate, new object[] { (int)1 });
+                statusBar.Invoke(incrementProgressBarDelegate, new object[] { 1 });
                 return;
             }
             // Marshals with the value 1 when called off the UI thread; on the UI thread it

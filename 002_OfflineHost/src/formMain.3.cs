@@ -47,17 +47,17 @@ namespace OfflineHost
                     IncreaseProgressCount(3);
 
                     bool Okay = false;
-                    if (Prompt == (int)CloseProjectPrompt.NORMAL)
+                    if (Prompt == CloseProjectPrompt.NORMAL)
                     {
                         Okay = (MessageBoxShow(string.Format(Helper.GetString(5317), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK);
                     }
-                    else if (Prompt == (int)CloseProjectPrompt.FOR_ACTION)
+                    else if (Prompt == CloseProjectPrompt.FOR_ACTION)
                     {
                         Okay = (MessageBoxShow(string.Format(Helper.GetString(5318), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK);
                     }
-                    else if (Prompt == (int)CloseProjectPrompt.NONE)
+                    else if (Prompt == CloseProjectPrompt.NONE)
                     {
                         Okay = true;
                     }
@@ -89,7 +89,7 @@ namespace OfflineHost
                                     string Version = "1.5";
                                     try
                                     {
-                                        string DBFile = Path.Combine(ProjectFolderPath, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
+                                        string DBFile = Path.Combine(ProjectFolderPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
                                         string SQL = "SELECT SystemVersion, UserVersion FROM Project;";
                                         StringBuilder Results;
                                         m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(DBFile, SQL, out Results);
@@ -134,7 +134,7 @@ namespace OfflineHost
                                     }
                                     catch (Exception ex)
                                     {
-                                        Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to obtain system version");
+                                        Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to obtain system version");
                                     }
 
                                     // The same version string is what selects the firmware when
@@ -156,7 +156,7 @@ namespace OfflineHost
                             }
                             catch (Exception ex)
                             {
-                                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to delete " + ProjectFolderPath);
+                                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to delete " + ProjectFolderPath);
                             }
                         }
                         else if (m_CurrentProject.Flash)
@@ -172,7 +172,7 @@ namespace OfflineHost
                                     string ExtractedFolderPath = Path.Combine(m_CurrentProject.MachineName, "Project");
 
                                     // Save project as extracted files
-                                    commServer.SaveAs(Path.Combine(ExtractedFolderPath, Define.PROJECT_FILENAMES[(int)Define.DEVICECONFIGDB_NAME_INDEX]));
+                                    commServer.SaveAs(Path.Combine(ExtractedFolderPath, Define.PROJECT_FILENAMES[Define.DEVICECONFIGDB_NAME_INDEX]));
                                     // Detach and close happen only after SaveAs, so edits are
                                     // written before the server window goes away.
                                     commServer.DetachWindow();
@@ -187,7 +187,7 @@ namespace OfflineHost
                             }
                             catch (Exception ex)
                             {
-                                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to delete " + Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName.TrimStart(Path.DirectorySeparatorChar)[0].ToString()));
+                                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to delete " + Path.Combine(FLASHWORKING_DIR, m_CurrentProject.MachineName.TrimStart(Path.DirectorySeparatorChar)[0].ToString()));
                             }
                         }
 
@@ -243,7 +243,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to close project");
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to close project");
             }
 
             return false;
@@ -257,7 +257,7 @@ namespace OfflineHost
         {
             try
             {
-                if (!CloseProject((int)CloseProjectPrompt.FOR_ACTION, true, true))
+                if (!CloseProject(CloseProjectPrompt.FOR_ACTION, true, true))
                 {
                     return;
                 }
@@ -287,7 +287,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to browse for path");
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to browse for path");
             }
         }
 
@@ -407,7 +407,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to obtain project path");
+                    Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to obtain project path");
                 }
 
                 IncrementProgressBar();
@@ -448,7 +448,7 @@ namespace OfflineHost
                     }
                     catch (Exception ex)
                     {
-                        Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to populate local projects");
+                        Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to populate local projects");
                     }
                 }
             }
@@ -595,13 +595,13 @@ namespace OfflineHost
                 ZipEntry zipEntry;
                 while ((zipEntry = zipInputStream.GetNextEntry()) != null)
                 {
-                    if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX] || zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.USERADMINDB_NAME_INDEX])
+                    if (zipEntry.Name == Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX] || zipEntry.Name == Define.PROJECT_FILENAMES[Define.USERADMINDB_NAME_INDEX])
                     {
-                        if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])
+                        if (zipEntry.Name == Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX])
                         {
                             fileStream = File.Create(TempDBFile);
                         }
-                        else if (zipEntry.Name == Define.PROJECT_FILENAMES[(int)Define.USERADMINDB_NAME_INDEX])
+                        else if (zipEntry.Name == Define.PROJECT_FILENAMES[Define.USERADMINDB_NAME_INDEX])
                         {
                             fileStream = File.Create(TempTimestampFile);
                         }
@@ -629,7 +629,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to extract " + ProjectFile);
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to extract " + ProjectFile);
 
                 // Temp files are removed here only when both exist; otherwise they stay behind.
                 if (File.Exists(TempDBFile) && File.Exists(TempTimestampFile))
@@ -716,7 +716,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to obtain project info");
+                    Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to obtain project info");
                     File.Delete(TempDBFile);
                     File.Delete(TempTimestampFile);
                 }
@@ -755,7 +755,7 @@ namespace OfflineHost
                 {
                     // Saving on close writes the pending edits back to the archive before it is
                     // copied or renamed.
-                    if (!CloseProject((int)CloseProjectPrompt.FOR_ACTION, true, true))
+                    if (!CloseProject(CloseProjectPrompt.FOR_ACTION, true, true))
                     {
                         return false;
                     }
@@ -800,7 +800,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to paste project");
+                Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to paste project");
             }
         }
 
@@ -821,7 +821,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to delete project");
+                    Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to delete project");
                 }
             }
         }
@@ -896,7 +896,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to create template");
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to create template");
             }
         }
         #endregion
@@ -979,7 +979,7 @@ namespace OfflineHost
                         string FolderPath = GetFolderPath(".renameworking", NewProjectName);
                         if (ExtractProjectFilesAsync(NewProject, FolderPath))
                         {
-                            string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
+                            string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
                             // Single quotes are doubled so a name such as O'Neil stays valid SQL
                             // text.
                             string SQL = string.Format("UPDATE Project SET Name='{0}';", NewProjectName.Replace("'", "''"));
@@ -1003,7 +1003,7 @@ namespace OfflineHost
                 }
                 catch (Exception ex)
                 {
-                    Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to set project name");
+                    Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to set project name");
                 }
 
                 // The row's Tag must point at the moved file, because later actions open the Tag
@@ -1012,7 +1012,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.CRITICAL, "Unable to rename project from " + OldProjectName + " to " + NewProjectName);
+                Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to rename project from " + OldProjectName + " to " + NewProjectName);
                 e.CancelEdit = true;
             }
         }
@@ -1039,7 +1039,7 @@ namespace OfflineHost
             }
             catch (Exception ex)
             {
-                Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to get version");
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to get version");
             }
         }
 
@@ -1122,7 +1122,7 @@ namespace OfflineHost
                                 string FolderPath = GetFolderPath(".versionworking", ProjectName);
                                 if (ExtractProjectFilesAsync(ProjectPath, FolderPath))
                                 {
-                                    string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX]);
+                                    string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
                                     string SQL;
                                     if (MajorAllowed)
                                     {
@@ -1158,7 +1158,7 @@ namespace OfflineHost
                     }
                     catch (Exception ex)
                     {
-                        Helper.LogException(ex, (int)Define.LOG_LEVEL.WARNING, "Unable to set version");
+                        Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to set version");
                     }
                 }
             }
