@@ -94,7 +94,7 @@ namespace OfflineHost
             }
             catch(Exception exc)
             {
-                Helper.LogException(exc, 1, "Unable to copy project files");
+                Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to copy project files");
             }
         }
         // makes sure the project folders exist
@@ -113,7 +113,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-               Helper.LogException(exc, 1, "Unable to get folder path");
+               Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to get folder path");
             }
             // An empty string signals failure; callers must check for it before using the path.
             return String.Empty;
@@ -334,7 +334,7 @@ namespace OfflineHost
                 }
                 catch (Exception exc)
                 {
-                    Helper.LogException(exc, 1, "Unable to initialize Comm Server.");
+                    Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to initialize Comm Server.");
                 }
                 
                 RegistryKey key = Registry.LocalMachine.CreateSubKey("Software\\TELBEZO Seldelio Automation\\Interact Xpress Manager\\System");
@@ -360,7 +360,7 @@ namespace OfflineHost
 			}
 			catch(Exception e)
 			{
-				Helper.LogException(e, 1, "Unable to initialize variables");
+				Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to initialize variables");
 			}
 
             // create, bind, and activate our udp socket
@@ -383,7 +383,7 @@ namespace OfflineHost
             }
             catch(Exception exc)
             {
-                Helper.LogException(exc, 1, "Unable to initialize broadcast socket");
+                Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to initialize broadcast socket");
 			}
 		}
 
@@ -466,7 +466,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, 2, "Manager Initialization Failed!");
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Manager Initialization Failed!");
                 // The window may close after a failed start-up.
                 m_Initializing = false;
                 // On failure any partly opened state is closed; the arguments are passed as given.
@@ -734,7 +734,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, 1, "Unable to close broadcast socket");
+                Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to close broadcast socket");
             }
 
             // commServer stays null if its construction failed in InitializeApp.
@@ -771,7 +771,7 @@ namespace OfflineHost
 			}
 			catch(Exception exc)
 			{
-				Helper.LogException(exc, 1, "Unable to save added machines");
+				Helper.LogException(exc, Define.LOG_LEVEL.CRITICAL, "Unable to save added machines");
 			}
 			finally
 			{
@@ -792,7 +792,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, 2, "Unable to delete " + TEMPLATE_DIR);
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Unable to delete " + TEMPLATE_DIR);
             }
 
             try
@@ -805,7 +805,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, 2, "Unable to delete " + FLASHWORKING_DIR);
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Unable to delete " + FLASHWORKING_DIR);
             }
         }// DisposeApp()
         
@@ -835,7 +835,7 @@ namespace OfflineHost
             }
             catch (Exception exc)
             {
-                Helper.LogException(exc, 2, "An error occurred during shutdown.");
+                Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "An error occurred during shutdown.");
                 CloseProject(0, false, true);
             }
         }
