@@ -185,7 +185,7 @@ namespace OfflineHost
             // text once and is then cleared.
             if (!m_DontResetStatusMessage)
             {
-                SetStatusText(Helper.GetString(5230));
+                SetStatusText(Helper.GetString(Define.STRINGID_READY));
             }
             else
             {
@@ -437,26 +437,26 @@ namespace OfflineHost
                     IncreaseProgressCount(5);
                     this.Invoke(new MethodInvoker(() => this.Text = "Interact Xpress Manager"));
                     UpdateProjectUI();
-                    ShowStartupSplash(Helper.GetString(5338));
+                    ShowStartupSplash(Helper.GetString(Define.STRINGID_STATUS_LOADING));
 
-                    SetStatusText(Helper.GetString(5104));
+                    SetStatusText(Helper.GetString(Define.STRINGID_CREATINGPROJECTTEMPLATE));
                     CreateProjectTemplate();
                     IncrementProgressBar();
 
-                    SetStatusText(Helper.GetString(5101));
+                    SetStatusText(Helper.GetString(Define.STRINGID_LOADINGLOCALPROJECTLIST));
                     LoadLocalProjectList();
                     IncrementProgressBar();
 
-                    SetStatusText(Helper.GetString(5102));
+                    SetStatusText(Helper.GetString(Define.STRINGID_LOADINGSTOREDMACHINES));
                     m_StoredMachines = new ArrayList();
                     LoadStoredMachines();
                     IncrementProgressBar();
 
-                    SetStatusText(Helper.GetString(5103));
+                    SetStatusText(Helper.GetString(Define.STRINGID_LOADINGREMOTEPROJECTLIST));
                     LoadRemoteProjectList();
                     IncrementProgressBar();
 
-                    SetStatusText(Helper.GetString(5105));
+                    SetStatusText(Helper.GetString(Define.STRINGID_LOADINGWELCOMEPAGE));
                     LoadWelcomePage(TEMPLATE_FIRMWARE_DIR, true);
                     IncrementProgressBar();
                 }
@@ -478,89 +478,89 @@ namespace OfflineHost
         private void Localization()
         {
             // local buttons
-            labelLocalMachine.Text = Helper.GetString(5201);
-            toolBarLocalButtonNew.ToolTipText = Helper.GetString(5202);
-            toolBarLocalButtonOpen.ToolTipText = Helper.GetString(5203);
-            toolBarLocalButtonCopy.ToolTipText = Helper.GetString(5204);
-            toolBarLocalButtonPaste.ToolTipText = Helper.GetString(5205);
-            toolBarLocalButtonDelete.ToolTipText = Helper.GetString(5206);
-            toolBarLocalButtonRename.ToolTipText = Helper.GetString(5208);
-            toolBarLocalButtonModifyVersion.ToolTipText = Helper.GetString(5209);
-            toolBarLocalButtonUpgradeProject.ToolTipText = Helper.GetString(5234);
-            toolBarLocalButtonRefresh.ToolTipText = Helper.GetString(5207);
+            labelLocalMachine.Text = Helper.GetString(Define.STRINGID_LOCAL);
+            toolBarLocalButtonNew.ToolTipText = Helper.GetString(Define.STRINGID_NEW);
+            toolBarLocalButtonOpen.ToolTipText = Helper.GetString(Define.STRINGID_OPEN);
+            toolBarLocalButtonCopy.ToolTipText = Helper.GetString(Define.STRINGID_COPY);
+            toolBarLocalButtonPaste.ToolTipText = Helper.GetString(Define.STRINGID_PASTE);
+            toolBarLocalButtonDelete.ToolTipText = Helper.GetString(Define.STRINGID_DELETE);
+            toolBarLocalButtonRename.ToolTipText = Helper.GetString(Define.STRINGID_RENAME);
+            toolBarLocalButtonModifyVersion.ToolTipText = Helper.GetString(Define.STRINGID_MODIFYVERSION);
+            toolBarLocalButtonUpgradeProject.ToolTipText = Helper.GetString(Define.STRINGID_UPGRADEPROJECT);
+            toolBarLocalButtonRefresh.ToolTipText = Helper.GetString(Define.STRINGID_REFRESH);
             // local menu items
-            menuItemLocalNew.Text = Helper.GetString(5202);
-            menuItemLocalOpen.Text = Helper.GetString(5203);
-            menuItemLocalCopy.Text = Helper.GetString(5204);
-            menuItemLocalPaste.Text = Helper.GetString(5205);
-            menuItemLocalDelete.Text = Helper.GetString(5206);
-            menuItemLocalRename.Text = Helper.GetString(5208);
-            menuItemLocalVersion.Text = Helper.GetString(5209);
-            menuItemLocalUpgrade.Text = Helper.GetString(5234);
-            menuItemLocalRefresh.Text = Helper.GetString(5207);
+            menuItemLocalNew.Text = Helper.GetString(Define.STRINGID_NEW);
+            menuItemLocalOpen.Text = Helper.GetString(Define.STRINGID_OPEN);
+            menuItemLocalCopy.Text = Helper.GetString(Define.STRINGID_COPY);
+            menuItemLocalPaste.Text = Helper.GetString(Define.STRINGID_PASTE);
+            menuItemLocalDelete.Text = Helper.GetString(Define.STRINGID_DELETE);
+            menuItemLocalRename.Text = Helper.GetString(Define.STRINGID_RENAME);
+            menuItemLocalVersion.Text = Helper.GetString(Define.STRINGID_MODIFYVERSION);
+            menuItemLocalUpgrade.Text = Helper.GetString(Define.STRINGID_UPGRADEPROJECT);
+            menuItemLocalRefresh.Text = Helper.GetString(Define.STRINGID_REFRESH);
             // local column headers
-            columnHeaderLocalProject.Text = Helper.GetString(5210);
-            columnHeaderLocalProjectVersion.Text = Helper.GetString(5211);
-            columnHeaderLocalModified.Text = Helper.GetString(5212);
-            columnHeaderLocalFirmwareVersion.Text = Helper.GetString(5492);
+            columnHeaderLocalProject.Text = Helper.GetString(Define.STRINGID_PROJECT);
+            columnHeaderLocalProjectVersion.Text = Helper.GetString(Define.STRINGID_VERSION);
+            columnHeaderLocalModified.Text = Helper.GetString(Define.STRINGID_MODIFIED);
+            columnHeaderLocalFirmwareVersion.Text = Helper.GetString(Define.STRINGID_FIRMWARE);
 
             // remote buttons
-            labelRemoteMachine.Text = Helper.GetString(5217);
-            toolBarRemoteButtonOpen.ToolTipText = Helper.GetString(5203);
-            toolBarRemoteButtonAdd.ToolTipText = Helper.GetString(5214);
-            toolBarRemoteButtonRemove.ToolTipText = Helper.GetString(5215);
-            toolBarRemoteButtonUpdateFirmwareFile.ToolTipText = Helper.GetString(5216);
-            toolBarRemoteButtonRefresh.ToolTipText = Helper.GetString(5207);
+            labelRemoteMachine.Text = Helper.GetString(Define.STRINGID_REMOTE);
+            toolBarRemoteButtonOpen.ToolTipText = Helper.GetString(Define.STRINGID_OPEN);
+            toolBarRemoteButtonAdd.ToolTipText = Helper.GetString(Define.STRINGID_ADDMACHINE);
+            toolBarRemoteButtonRemove.ToolTipText = Helper.GetString(Define.STRINGID_REMOVEMACHINE);
+            toolBarRemoteButtonUpdateFirmwareFile.ToolTipText = Helper.GetString(Define.STRINGID_UPDATEFIRMWARE);
+            toolBarRemoteButtonRefresh.ToolTipText = Helper.GetString(Define.STRINGID_REFRESH);
             // remote menu items
-            menuItemRemoteOpen.Text = Helper.GetString(5203);
-            menuItemRemoteAddMachine.Text = Helper.GetString(5214);
-            menuItemRemoteRemoveMachine.Text = Helper.GetString(5215);
-            menuItemRemoteUpdateFirmwareFile.Text = Helper.GetString(5216);
-            menuItemRemoteUpdateDrivers.Text = Helper.GetString(5482);
-            menuItemRemoteRestartMachine.Text = Helper.GetString(5236);
-            menuItemRemoteRefresh.Text = Helper.GetString(5207);
+            menuItemRemoteOpen.Text = Helper.GetString(Define.STRINGID_OPEN);
+            menuItemRemoteAddMachine.Text = Helper.GetString(Define.STRINGID_ADDMACHINE);
+            menuItemRemoteRemoveMachine.Text = Helper.GetString(Define.STRINGID_REMOVEMACHINE);
+            menuItemRemoteUpdateFirmwareFile.Text = Helper.GetString(Define.STRINGID_UPDATEFIRMWARE);
+            menuItemRemoteUpdateDrivers.Text = Helper.GetString(Define.STRINGID_UPDATEDRIVERS);
+            menuItemRemoteRestartMachine.Text = Helper.GetString(Define.STRINGID_RESTARTMACHINE);
+            menuItemRemoteRefresh.Text = Helper.GetString(Define.STRINGID_REFRESH);
             // remote column headers
-            columnHeaderRemoteMachine.Text = Helper.GetString(5213);
-            columnHeaderRemoteProject.Text = Helper.GetString(5210);
-            columnHeaderRemoteProjectVersion.Text = Helper.GetString(5211);
-            columnHeaderRemoteModified.Text = Helper.GetString(5212);
-            columnHeaderRemoteFirmwareVersion.Text = Helper.GetString(5492);
+            columnHeaderRemoteMachine.Text = Helper.GetString(Define.STRINGID_MACHINE);
+            columnHeaderRemoteProject.Text = Helper.GetString(Define.STRINGID_PROJECT);
+            columnHeaderRemoteProjectVersion.Text = Helper.GetString(Define.STRINGID_VERSION);
+            columnHeaderRemoteModified.Text = Helper.GetString(Define.STRINGID_MODIFIED);
+            columnHeaderRemoteFirmwareVersion.Text = Helper.GetString(Define.STRINGID_FIRMWARE);
             // tooltips
             ToolTip toolTip = new ToolTip();
-            toolTip.SetToolTip(buttonSend, Helper.GetString(5223));
-            toolTip.SetToolTip(buttonGet, Helper.GetString(5224));
+            toolTip.SetToolTip(buttonSend, Helper.GetString(Define.STRINGID_SEND));
+            toolTip.SetToolTip(buttonGet, Helper.GetString(Define.STRINGID_GET));
             // menus
-            cmdSettings.Text = Helper.GetString(5235);
-            cmdHelp.Text = Helper.GetString(5403);
-            cmdDisplay.Text = Helper.GetString(5451);
-            cmdClose.Text = Helper.GetString(5220);
+            cmdSettings.Text = Helper.GetString(Define.STRINGID_SETTINGS);
+            cmdHelp.Text = Helper.GetString(Define.STRINGID_HELP);
+            cmdDisplay.Text = Helper.GetString(Define.STRINGID_DISPLAY);
+            cmdClose.Text = Helper.GetString(Define.STRINGID_CLOSE);
             // display;
-            mnuDispSmall.Text = Helper.GetString(5485);
-            mnuDispMed.Text = Helper.GetString(5486);
-            mnuDispLarge.Text = Helper.GetString(5487);
+            mnuDispSmall.Text = Helper.GetString(Define.STRINGID_DISP_SMALL);
+            mnuDispMed.Text = Helper.GetString(Define.STRINGID_DISP_MEDIUM);
+            mnuDispLarge.Text = Helper.GetString(Define.STRINGID_DISP_LARGE);
             // help
-            mnuHelpAbout.Text = Helper.GetString(5452);
-            mnuHelpUG.Text = Helper.GetString(5453);
-            mnuHelpManager.Text = Helper.GetString(5469);
-            mnuHelpShell.Text = Helper.GetString(5490);
-            mnuHelpCommServer.Text = Helper.GetString(5489);
-            mnuHelpTS.Text = Helper.GetString(5470);
+            mnuHelpAbout.Text = Helper.GetString(Define.STRINGID_ABOUT);
+            mnuHelpUG.Text = Helper.GetString(Define.STRINGID_HELP_USERGUIDE);
+            mnuHelpManager.Text = Helper.GetString(Define.STRINGID_HELP_MANAGER);
+            mnuHelpShell.Text = Helper.GetString(Define.STRINGID_HELP_XPRESS);
+            mnuHelpCommServer.Text = Helper.GetString(Define.STRINGID_HELP_COMMSERVER);
+            mnuHelpTS.Text = Helper.GetString(Define.STRINGID_HELP_TECHSUP);
             // settings
-            mnuSettPromptUp.Text = Helper.GetString(5445);
-            mnuSettLocalProjectPath.Text = Helper.GetString(5488);
-            mnuCloseProj.Text = Helper.GetString(5454);
-            mnuCloseExit.Text = Helper.GetString(5455);
+            mnuSettPromptUp.Text = Helper.GetString(Define.STRINGID_PROMPTFORUPGRADE);
+            mnuSettLocalProjectPath.Text = Helper.GetString(Define.STRINGID_LOCAL_PROJECT_PATH);
+            mnuCloseProj.Text = Helper.GetString(Define.STRINGID_CLOSEPROJECT);
+            mnuCloseExit.Text = Helper.GetString(Define.STRINGID_EXITMANAGER);
 
-            folderBrowserDialogLocalProjectPath.Description = Helper.GetString(5301);
+            folderBrowserDialogLocalProjectPath.Description = Helper.GetString(Define.STRINGID_SELECTPROJECTPATH);
             // status bar Panel Button
-            statusBar.PanelsButtonText = Helper.GetString(5402);
+            statusBar.PanelsButtonText = Helper.GetString(Define.STRINGID_CANCEL);
 
             //comm server tab page
-            commError.Text = Helper.GetString(5458);
-            commErrorInfo.Text = Helper.GetString(5459);
-            commErrorInfo.Text = commErrorInfo.Text + "\n" + Helper.GetString(5460);
-            commErrorInfo.Text = commErrorInfo.Text + "\n" + Helper.GetString(5461);
-            tbpComm.Text = Helper.GetString(5474);
+            commError.Text = Helper.GetString(Define.STRINGID_COMMSETUPERROR);
+            commErrorInfo.Text = Helper.GetString(Define.STRINGID_COMMSETUPERRORINFO1);
+            commErrorInfo.Text = commErrorInfo.Text + "\n" + Helper.GetString(Define.STRINGID_COMMSETUPERRORINFO2);
+            commErrorInfo.Text = commErrorInfo.Text + "\n" + Helper.GetString(Define.STRINGID_COMMSETUPERRORINFO3);
+            tbpComm.Text = Helper.GetString(Define.STRINGID_COMM);
         }
         #endregion Localization
 
@@ -602,7 +602,7 @@ namespace OfflineHost
                 UnLockMainMenu(true);
                 m_Initializing = false;
                 mnuCloseProj.Visible = false;
-                SetStatusText(Helper.GetString(5342));
+                SetStatusText(Helper.GetString(Define.STRINGID_STATUS_FLASHPLAYERNOTINSTALLED));
                 url = Application.StartupPath + "\\OfflineStartupSplash.html?StatusTextStr=" + "&bGetFlashVersion=False" + "&bShowGetFlashPage=True" + "&bShowGetProxyBypassPage=False";
                 Navigate(url, true);
             }
@@ -636,7 +636,7 @@ namespace OfflineHost
                         UnLockMainMenu(true);
                         m_Initializing = false;
                         mnuCloseProj.Visible = false;
-                        SetStatusText(Helper.GetString(5343));
+                        SetStatusText(Helper.GetString(Define.STRINGID_STATUS_PROXYOVERRIDE));
                         string url = Application.StartupPath + "\\OfflineStartupSplash.html?StatusTextStr=" + "&bGetFlashVersion=False" + "&bShowGetFlashPage=False" + "&bShowGetProxyBypassPage=True";
                         Navigate(url, true);
                         key.Close();
@@ -862,11 +862,11 @@ namespace OfflineHost
         private void LoadWelcomePage(string FirmwareDir, bool Template)
         {
             IncreaseProgressCount(2);
-            SetStatusText(Helper.GetString(5111));
+            SetStatusText(Helper.GetString(Define.STRINGID_STARTWEBSERVER));
             InitWebServer(FirmwareDir);
             IncrementProgressBar();
 
-            SetStatusText(Helper.GetString(5105));
+            SetStatusText(Helper.GetString(Define.STRINGID_LOADINGWELCOMEPAGE));
             // The welcome page is only loaded if the web server started. The progress step is
             // counted either way.
             if (m_httpRunning)

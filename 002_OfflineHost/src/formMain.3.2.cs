@@ -56,7 +56,7 @@ namespace OfflineHost
 			}
 			catch
 			{
-				MessageBoxShow(Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 		}
 

@@ -49,12 +49,12 @@ namespace OfflineHost
                     bool Okay = false;
                     if (Prompt == CloseProjectPrompt.NORMAL)
                     {
-                        Okay = (MessageBoxShow(string.Format(Helper.GetString(5317), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
+                        Okay = (MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_SUREYOUWANTTOCLOSE), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK);
                     }
                     else if (Prompt == CloseProjectPrompt.FOR_ACTION)
                     {
-                        Okay = (MessageBoxShow(string.Format(Helper.GetString(5318), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
+                        Okay = (MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_MUSTBECLOSED), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                             MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK);
                     }
                     else if (Prompt == CloseProjectPrompt.NONE)
@@ -65,8 +65,8 @@ namespace OfflineHost
                     if (Okay)
                     {
                         // First shutdown core if it's running...
-                        ShowStartupSplash(Helper.GetString(5341));
-                        SetStatusText(Helper.GetString(5148));
+                        ShowStartupSplash(Helper.GetString(Define.STRINGID_STATUS_CLOSINGCURRENTPROJECT));
+                        SetStatusText(Helper.GetString(Define.STRINGID_SHUTDOWNSERVER));
                         Application.DoEvents();
                         ShutdownAsync();
 
@@ -78,7 +78,7 @@ namespace OfflineHost
                             string ProjectFolderPath = GetFolderPath(".working", m_CurrentProject.ProjectName);
                             if (Save)
                             {
-                                SetStatusText(Helper.GetString(5149));
+                                SetStatusText(Helper.GetString(Define.STRINGID_SAVEPROJECT));
                                 // A failed store must not lose the working copy: the project is
                                 // reopened for editing from the same folder and the close is
                                 // abandoned, so the folder is not deleted below.
@@ -194,7 +194,7 @@ namespace OfflineHost
                         // Reset core back to template project...
                         if (ReturnToWelcome)
                         {
-                            SetStatusText(Helper.GetString(5105));
+                            SetStatusText(Helper.GetString(Define.STRINGID_LOADINGWELCOMEPAGE));
                         }
                         // The core's project and web paths are pointed back at the template
                         // whether or not the welcome page is shown.
@@ -262,7 +262,7 @@ namespace OfflineHost
                     return;
                 }
 
-                folderBrowserDialogLocalProjectPath.Description = Helper.GetString(5301) + "\n" + string.Format(Helper.GetString(5302), m_ProjectPath);
+                folderBrowserDialogLocalProjectPath.Description = Helper.GetString(Define.STRINGID_SELECTPROJECTPATH) + "\n" + string.Format(Helper.GetString(Define.STRINGID_CURRENTPROJECTPATH), m_ProjectPath);
                 if (Directory.Exists(m_ProjectPath))
                 {
                     folderBrowserDialogLocalProjectPath.SelectedPath = m_ProjectPath;
@@ -318,7 +318,7 @@ namespace OfflineHost
                     // built again from it.
                     ProjectPath = Path.Combine(m_ProjectPath, formNewProject.ProjectName + ".lrp");
 
-                    SetStatusText(Helper.GetString(5112));
+                    SetStatusText(Helper.GetString(Define.STRINGID_SAVEPROJECTTEMPLATE));
 
                     // The new archive is stored from the template folder, so CreateProjectTemplate
                     // must have filled TEMPLATE_DIR first.
@@ -339,7 +339,7 @@ namespace OfflineHost
                             listViewLocalProjectList.EnsureVisible(NewProject.Index);
                             listViewLocalProjectList.Items[NewProject.Index].Selected = true;
 
-                            SetStatusText(Helper.GetString(5113));
+                            SetStatusText(Helper.GetString(Define.STRINGID_OPENINGPROJECT));
                             // Editing acts on the selected row, which is why the new project is
                             // selected first.
                             EditLocalProject();
@@ -386,7 +386,7 @@ namespace OfflineHost
 
                 IncreaseProgressCount(2);
 
-                SetStatusText(Helper.GetString(5114));
+                SetStatusText(Helper.GetString(Define.STRINGID_RETRIVEPROJECTPATH));
 
                 try
                 {
@@ -429,7 +429,7 @@ namespace OfflineHost
 
                     try
                     {
-                        SetStatusText(Helper.GetString(5115));
+                        SetStatusText(Helper.GetString(Define.STRINGID_EXTRACTPROJECTINFORMATION));
 
                         string[] Files = Directory.GetFiles(m_ProjectPath, "*.lrp");
                         // One progress step is added per file, plus the final step after the loop.
@@ -437,7 +437,7 @@ namespace OfflineHost
 
                         foreach (string ProjectFile in Files)
                         {
-                            SetStatusText(string.Format(Helper.GetString(5116), ProjectFile));
+                            SetStatusText(string.Format(Helper.GetString(Define.STRINGID_EXTRACTPROJECTINFORMATIONFOR), ProjectFile));
 
                             AddProjectToLocalList(ProjectFile, false, false);
 
@@ -507,9 +507,9 @@ namespace OfflineHost
                 NewProject.Tag = project;
                 // Three placeholder columns (project version, modified date, firmware version) are
                 // filled later by GetProjectInfoFromLocal.
-                NewProject.SubItems.Add(Helper.GetString(5229));
-                NewProject.SubItems.Add(Helper.GetString(5229));
-                NewProject.SubItems.Add(Helper.GetString(5229));
+                NewProject.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
+                NewProject.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
+                NewProject.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
                 listViewLocalProjectList.Items.Add(NewProject);
 
                 // A row that matches the project open for local editing gets the editing icon and
@@ -764,7 +764,7 @@ namespace OfflineHost
                 {
                     if (IsProjectOpenInAnotherInstance(ProjectName))
                     {
-                        MessageBoxShow(string.Format(Helper.GetString(5303), ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK,
+                        MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_OPENINANOTHERINSTANCE), ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK,
                             MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                         return false;
                     }
@@ -810,7 +810,7 @@ namespace OfflineHost
         /// </summary>
         private void DeleteProject()
         {
-            if (listViewLocalProjectList.SelectedIndices.Count > 0 && MessageBoxShow(string.Format(Helper.GetString(5304), listViewLocalProjectList.SelectedItems[0].Text),
+            if (listViewLocalProjectList.SelectedIndices.Count > 0 && MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_DELETEPROMPT), listViewLocalProjectList.SelectedItems[0].Text),
                 "Interact Xpress Manager", MessageBoxButtons.OKCancel,
                 MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
             {
@@ -851,7 +851,7 @@ namespace OfflineHost
                 string HighestFirmwareAssembly = string.Empty;
                 if (!ExtractFirmware(HIGHEST_FIRMWARE_VERSION, TEMPLATE_DIR, ref HighestFirmwareAssembly))
                 {
-                    MessageBoxShow(Helper.GetString(5321), "Interact Xpress Manager",
+                    MessageBoxShow(Helper.GetString(Define.STRINGID_FIRMWAREDOESNOTEXIST), "Interact Xpress Manager",
                         MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     // Exit only queues shutdown; the code below still runs and any failure is
                     // caught and logged.
@@ -873,17 +873,17 @@ namespace OfflineHost
 
 
                     // Init...
-                    SetStatusText(Helper.GetString(5117));
+                    SetStatusText(Helper.GetString(Define.STRINGID_INITIALIZETEMPLATE));
                     CoreModule.Call_InitCore();
                     IncrementProgressBar();
 
                     // Prolog...
-                    SetStatusText(Helper.GetString(5120));
+                    SetStatusText(Helper.GetString(Define.STRINGID_CREATETEMPLATE));
                     CoreModule.Call_StartCore();
                     IncrementProgressBar();
 
                     // Midlog...
-                    SetStatusText(Helper.GetString(5121));
+                    SetStatusText(Helper.GetString(Define.STRINGID_STORETEMPLATE));
                     // Starting and then stopping the core is what writes the template project; the
                     // order must stay.
                     CoreModule.Call_StopCore();
@@ -1054,7 +1054,7 @@ namespace OfflineHost
             {
                 return "0001";
             }
-            else if (version == Helper.GetString(5229) || 
+            else if (version == Helper.GetString(Define.STRINGID_UNAVAILABLE) || 
                 (version.Length > 0 && version[0] == '-'))
             {
                 return HIGHEST_FIRMWARE_VERSION.Replace(".", "_");
