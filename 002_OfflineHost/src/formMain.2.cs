@@ -470,7 +470,7 @@ namespace OfflineHost
                 // The window may close after a failed start-up.
                 m_Initializing = false;
                 // On failure any partly opened state is closed; the arguments are passed as given.
-                CloseProject(0, false, true);
+                CloseProject(CloseProjectPrompt.NONE, false, true);
                 return;
             }
         }
@@ -711,7 +711,7 @@ namespace OfflineHost
 
 			// cleanup has to be done before the program exit event so that I's don't conflict on Closing()
 
-			if (!CloseProject(0, true, false))
+			if (!CloseProject(CloseProjectPrompt.NONE, true, false))
 			{
 				e.Cancel = true;
 				return;
@@ -836,7 +836,7 @@ namespace OfflineHost
             catch (Exception exc)
             {
                 Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "An error occurred during shutdown.");
-                CloseProject(0, false, true);
+                CloseProject(CloseProjectPrompt.NONE, false, true);
             }
         }
         void ShutdownWebServer()
@@ -893,7 +893,7 @@ namespace OfflineHost
         private void buttonClose_Click(object sender, System.EventArgs e)
         {
             // Closes the current project; the arguments are passed as given.
-            CloseProject(0, true, true);
+            CloseProject(CloseProjectPrompt.NONE, true, true);
         }
         #endregion buttonClose_Click
     }
