@@ -434,7 +434,7 @@ namespace OfflineHost
                     // Five steps follow, each calling IncrementProgressBar once, so the bar
                     // reaches its maximum exactly. LoadWelcomePage adds its own 2 and increments
                     // twice more.
-                    IncreaseProgressCount(5);
+                    IncreaseProgressCount(ProgressSteps.ACTIVATE);
                     this.Invoke(new MethodInvoker(() => this.Text = "Interact Xpress Manager"));
                     UpdateProjectUI();
                     ShowStartupSplash(Helper.GetString(Define.STRINGID_STATUS_LOADING));
@@ -861,7 +861,7 @@ namespace OfflineHost
         #region welcome page
         private void LoadWelcomePage(string FirmwareDir, bool Template)
         {
-            IncreaseProgressCount(2);
+            IncreaseProgressCount(ProgressSteps.LOAD_WELCOME);
             SetStatusText(Helper.GetString(Define.STRINGID_STARTWEBSERVER));
             InitWebServer(FirmwareDir);
             IncrementProgressBar();

@@ -44,7 +44,7 @@ namespace OfflineHost
                     atomicAction.ReinitProgressBar = reinitProgressBarDelegate;
                     atomicAction.Start();
 
-                    IncreaseProgressCount(3);
+                    IncreaseProgressCount(ProgressSteps.CLOSE_PROJECT);
 
                     bool Okay = false;
                     if (Prompt == CloseProjectPrompt.NORMAL)
@@ -303,7 +303,7 @@ namespace OfflineHost
                 atomicAction.ReinitProgressBar = reinitProgressBarDelegate;
                 atomicAction.Start();
 
-                IncreaseProgressCount(2);
+                IncreaseProgressCount(ProgressSteps.NEW_PROJECT);
 
                 string ProjectPath = Path.Combine(m_ProjectPath, "New Project.lrp");
                 // Adjusts the default path so it does not clash with an existing archive.
@@ -384,7 +384,7 @@ namespace OfflineHost
                 atomicAction.ReinitProgressBar = reinitProgressBarDelegate;
                 atomicAction.Start();
 
-                IncreaseProgressCount(2);
+                IncreaseProgressCount(ProgressSteps.LOAD_LOCAL_LIST);
 
                 SetStatusText(Helper.GetString(Define.STRINGID_RETRIVEPROJECTPATH));
 
@@ -846,7 +846,7 @@ namespace OfflineHost
 
                 // Matches the three IncrementProgressBar calls below plus the steps counted by
                 // ExtractFirmware.
-                IncreaseProgressCount(5); // Number of steps inside this method
+                IncreaseProgressCount(ProgressSteps.CREATE_TEMPLATE); // Number of steps inside this method
 
                 string HighestFirmwareAssembly = string.Empty;
                 if (!ExtractFirmware(HIGHEST_FIRMWARE_VERSION, TEMPLATE_DIR, ref HighestFirmwareAssembly))
