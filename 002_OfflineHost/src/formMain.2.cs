@@ -372,7 +372,7 @@ namespace OfflineHost
                 // The OFFLINEHOST_BROADCAST setting replaces the broadcast address (a test points it
                 // at 127.0.0.1).
                 string broadcastAddress = Environment.GetEnvironmentVariable("OFFLINEHOST_BROADCAST");
-                m_BroadcastRemoteEndPoint = new IPEndPoint(String.IsNullOrEmpty(broadcastAddress) ? IPAddress.Broadcast : IPAddress.Parse(broadcastAddress), 6939);
+                m_BroadcastRemoteEndPoint = new IPEndPoint(String.IsNullOrEmpty(broadcastAddress) ? IPAddress.Broadcast : IPAddress.Parse(broadcastAddress), Define.PORT_BROADCAST_CORE);
                 m_BroadcastSocket = new Socket(m_BroadcastLocalEndPoint.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                 m_BroadcastSocket.Bind(m_BroadcastLocalEndPoint);
                 // The Broadcast option must be set before sending to the broadcast address, or the
