@@ -260,7 +260,7 @@ namespace OfflineHost
                 try
                 {
                     // A failure to size the browser is ignored so that startup continues.
-                    SetBrowserDimensions(0);
+                    SetBrowserDimensions((int)EnumBrowserSize.S57);
                 }
                 catch
                 {

@@ -69,17 +69,17 @@ namespace OfflineHost
 
 		private void mnuDispSmall_Click(object sender, System.EventArgs e)
 		{
-			SetBrowserDimensions(0);
+			SetBrowserDimensions((int)EnumBrowserSize.S57);
 		}
 
 		private void mnuDispMed_Click(object sender, System.EventArgs e)
 		{
-			SetBrowserDimensions(1);
+			SetBrowserDimensions((int)EnumBrowserSize.S8);
 		}
 
 		private void mnuDispLarge_Click(object sender, System.EventArgs e)
 		{
-			SetBrowserDimensions(2);
+			SetBrowserDimensions((int)EnumBrowserSize.S104);
 		}
 
 		private void mnuSettPromptUp_Click(object sender, System.EventArgs e)
