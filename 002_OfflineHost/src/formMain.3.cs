@@ -684,22 +684,22 @@ namespace OfflineHost
                         // shows as "3.0.2".
                         if (Convert.ToInt32(VerAttrib5.Value) > 0)
                         {
-                            item.SubItems[3].Text = VerAttrib3.Value + "." + VerAttrib4.Value + "." + VerAttrib5.Value;
+                            item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = VerAttrib3.Value + "." + VerAttrib4.Value + "." + VerAttrib5.Value;
                         }
                         else
                         {
-                            item.SubItems[3].Text = VerAttrib3.Value + "." + VerAttrib4.Value;
+                            item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = VerAttrib3.Value + "." + VerAttrib4.Value;
                         }
                     }
                     else
                     {
                         // Older projects always show firmware "1.5"; ModifyProjectVersion relies
                         // on that text.
-                        item.SubItems[3].Text = "1.5";
+                        item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = "1.5";
                     }
 
                     // Get project version...
-                    item.SubItems[1].Text = SystemVerAttrib.Value + "." + UserVerAttrib.Value;
+                    item.SubItems[LocalColumnIndex.PROJECT_VERSION].Text = SystemVerAttrib.Value + "." + UserVerAttrib.Value;
 
                     // Get modified date...
                     DateTimeFormatInfo formatInfo = new DateTimeFormatInfo();
@@ -707,7 +707,7 @@ namespace OfflineHost
                     DateTime LocalizedModified = LastModified.ToLocalTime();
                     // The timestamp is converted to local time and shown in short date and short
                     // time form.
-                    item.SubItems[2].Text = LocalizedModified.ToString(formatInfo.ShortDatePattern + " " + formatInfo.ShortTimePattern);
+                    item.SubItems[LocalColumnIndex.MODIFIED].Text = LocalizedModified.ToString(formatInfo.ShortDatePattern + " " + formatInfo.ShortTimePattern);
 
                     File.Delete(TempDBFile);
                     File.Delete(TempTimestampFile);
@@ -1085,11 +1085,11 @@ namespace OfflineHost
 
                 formModifyVersion modifyVersion = new formModifyVersion();
                 modifyVersion.ProjectName = ProjectName;
-                modifyVersion.CurrentVersion = Project.SubItems[1].Text;
-                modifyVersion.ModifiedDateTime = Project.SubItems[2].Text;
+                modifyVersion.CurrentVersion = Project.SubItems[LocalColumnIndex.PROJECT_VERSION].Text;
+                modifyVersion.ModifiedDateTime = Project.SubItems[LocalColumnIndex.MODIFIED].Text;
                 // Older "1.5" projects keep only a user (minor) version, so the major field is
                 // disabled and only UserVersion is written.
-                if (Project.SubItems[3].Text == "1.5")
+                if (Project.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text == "1.5")
                 {
                     modifyVersion.EnableMajorVersion = false;
                     MajorAllowed = true;
@@ -1103,7 +1103,7 @@ namespace OfflineHost
                 int Minor = 0;
                 // The dialog starts from the version shown in the list; unreadable text falls back
                 // to 1.0.
-                GetVersions(Project.SubItems[1].Text, ref Major, ref Minor);
+                GetVersions(Project.SubItems[LocalColumnIndex.PROJECT_VERSION].Text, ref Major, ref Minor);
                 modifyVersion.NewVersionMajor = Major;
                 modifyVersion.NewVersionMinor= Minor;
 
