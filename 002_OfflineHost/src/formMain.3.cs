@@ -1081,7 +1081,7 @@ namespace OfflineHost
                 ListViewItem Project = listViewLocalProjectList.SelectedItems[0];
 
                 string ProjectName = Project.Text;
-                bool MajorAllowed = false;
+                bool UserVersionOnly = false;
 
                 formModifyVersion modifyVersion = new formModifyVersion();
                 modifyVersion.ProjectName = ProjectName;
@@ -1092,7 +1092,7 @@ namespace OfflineHost
                 if (Project.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text == "1.5")
                 {
                     modifyVersion.EnableMajorVersion = false;
-                    MajorAllowed = true;
+                    UserVersionOnly = true;
                 }
                 else
                 {
@@ -1124,7 +1124,7 @@ namespace OfflineHost
                                 {
                                     string DBFile = Path.Combine(FolderPath, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]);
                                     string SQL;
-                                    if (MajorAllowed)
+                                    if (UserVersionOnly)
                                     {
                                         SQL = string.Format("UPDATE Project SET UserVersion={0};", modifyVersion.NewVersionMinor);
                                     }
