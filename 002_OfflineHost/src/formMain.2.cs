@@ -576,9 +576,9 @@ namespace OfflineHost
                 FireWall.Initialize();
 
                 // Add our process to the firewall list
-                string ComputerName = Application.StartupPath + "\\OfflineHost.exe";
-                FireWall.AddApplication(ComputerName, "Interact Xpress Manager");
-                FireWall.SetAppEnabled(ComputerName, true);
+                string ApplicationPath = Application.StartupPath + "\\OfflineHost.exe";
+                FireWall.AddApplication(ApplicationPath, "Interact Xpress Manager");
+                FireWall.SetAppEnabled(ApplicationPath, true);
             }
             catch
             {
