@@ -747,26 +747,26 @@ namespace OfflineHost
 
             
             // save added machines to file
-            XmlTextWriter commTagValuesXml = null;
+            XmlTextWriter xmlTextWriter = null;
 			try
 			{
                 // Every stored machine is written with its name and core port. The writer is
                 // closed in finally even when writing fails partway.
-                commTagValuesXml = new XmlTextWriter(STORED_MACHINE_FILE, System.Text.Encoding.UTF8);
-                commTagValuesXml.Formatting = Formatting.Indented;
-                commTagValuesXml.WriteStartDocument(false);
-                commTagValuesXml.WriteStartElement("Machines");
+                xmlTextWriter = new XmlTextWriter(STORED_MACHINE_FILE, System.Text.Encoding.UTF8);
+                xmlTextWriter.Formatting = Formatting.Indented;
+                xmlTextWriter.WriteStartDocument(false);
+                xmlTextWriter.WriteStartElement("Machines");
 				for (int i = 0; i < m_StoredMachines.Count; i++)
 				{
                     RemoteMachineInfo machine = (RemoteMachineInfo)m_StoredMachines[i];
-                    commTagValuesXml.WriteStartElement("Machine");
-                    commTagValuesXml.WriteAttributeString("Name", machine.MachineName);
-                    commTagValuesXml.WriteAttributeString("CorePort", machine.CorePort.ToString()); 
-                    commTagValuesXml.WriteEndElement();
+                    xmlTextWriter.WriteStartElement("Machine");
+                    xmlTextWriter.WriteAttributeString("Name", machine.MachineName);
+                    xmlTextWriter.WriteAttributeString("CorePort", machine.CorePort.ToString()); 
+                    xmlTextWriter.WriteEndElement();
                     
 				}
-                commTagValuesXml.WriteEndElement();
-                commTagValuesXml.Flush();
+                xmlTextWriter.WriteEndElement();
+                xmlTextWriter.Flush();
 
 			}
 			catch(Exception exc)
@@ -775,8 +775,8 @@ namespace OfflineHost
 			}
 			finally
 			{
-				if ( null != commTagValuesXml )
-                    commTagValuesXml.Close();
+				if ( null != xmlTextWriter )
+                    xmlTextWriter.Close();
             }
             //Close down asynchronously so OnExit has a chance to get processed 
             ShutdownAsync();
