@@ -347,12 +347,12 @@ namespace OfflineHost
                     {
                         key.CreateSubKey("1.6.3");
                     }
-                    foreach (string strs in key.GetSubKeyNames())
+                    foreach (string version in key.GetSubKeyNames())
                     {
                         // carefully perform this comparison
-                        if (Helper.CompareVersions(strs, HIGHEST_FIRMWARE_VERSION) > 0)
+                        if (Helper.CompareVersions(version, HIGHEST_FIRMWARE_VERSION) > 0)
                         {
-                            HIGHEST_FIRMWARE_VERSION = strs;
+                            HIGHEST_FIRMWARE_VERSION = version;
                         }
                     }
                     key.Close();
