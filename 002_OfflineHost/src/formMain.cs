@@ -261,14 +261,14 @@ namespace OfflineHost {
             InitializeComponent();
 
             //Initialize browser page
-            object URL = 0;
-            object Secure = string.Empty;
+            object Flags = 0;
+            object TargetFrameName = string.Empty;
+            object PostData = string.Empty;
             object Headers = string.Empty;
-            object Target = string.Empty;
             // A navigation must happen before Document is read: the browser has no document object
             // until it has navigated, so the cast below would fail without this call. The first
             // ref argument is the navigation flags, 0 for none; the others are empty.
-            webBrowser.Navigate("about:blank", ref URL, ref Secure, ref Headers, ref Target);
+            webBrowser.Navigate("about:blank", ref Flags, ref TargetFrameName, ref PostData, ref Headers);
 
             // The document is cast to ICustomDoc so this form can register itself as the
             // IDocHostUIHandler. That lets the form take part in the host UI callbacks the
