@@ -35,7 +35,7 @@ namespace OfflineHost
                 // answered.
                 if (m.WParam.ToInt32() == XPRESS_WPARAM && this.Handle != m.LParam)
                 {
-                    // Access mask passed as given to OpenEvent for the named event.
+                    // Access mask passed to OpenEvent for the named event.
                     uint access = 0x1F0003;
                     Microsoft.Win32.SafeHandles.SafeWaitHandle swh = null;
                     // The event is opened by name, so it must already have been created by the
@@ -469,7 +469,7 @@ namespace OfflineHost
                 Helper.LogException(exc, Define.LOG_LEVEL.WARNING, "Manager Initialization Failed!");
                 // The window may close after a failed start-up.
                 m_Initializing = false;
-                // On failure any partly opened state is closed; the arguments are passed as given.
+                // On failure any partly opened state is closed.
                 CloseProject(CloseProjectPrompt.NONE, false, true);
                 return;
             }
@@ -892,7 +892,7 @@ namespace OfflineHost
         #region buttonClose_Click
         private void buttonClose_Click(object sender, System.EventArgs e)
         {
-            // Closes the current project; the arguments are passed as given.
+            // Closes the current project.
             CloseProject(CloseProjectPrompt.NONE, true, true);
         }
         #endregion buttonClose_Click
