@@ -480,9 +480,8 @@ namespace OfflineHost
         {
             if (this.InvokeRequired)
             {
-                AddProjectToLocalListDelegate invoker = addProjectToLocalListDelegate;
                 // Marshals to the UI thread and returns the item created there.
-                return (ListViewItem)this.Invoke(invoker, new object[] { project, CheckForDuplicates, selectNew });
+                return (ListViewItem)this.Invoke(addProjectToLocalListDelegate, new object[] { project, CheckForDuplicates, selectNew });
             }
             else
             {
@@ -552,8 +551,7 @@ namespace OfflineHost
         {
             if (this.InvokeRequired)
             {
-                UpdateProjectInfoFromLocalDelegate invoker = updateProjectInfoFromLocalDelegate;
-                return (bool)this.Invoke(invoker, new object[] { listIndex });
+                return (bool)this.Invoke(updateProjectInfoFromLocalDelegate, new object[] { listIndex });
             }
             else
             {
@@ -570,8 +568,7 @@ namespace OfflineHost
         {
             if (this.InvokeRequired)
             {
-                GetProjectInfoFromLocalDelegate invoker = getProjectInfoFromLocalDelegate;
-                return (bool)this.Invoke(invoker, new object[] { item });
+                return (bool)this.Invoke(getProjectInfoFromLocalDelegate, new object[] { item });
             }
 
             bool ExtractSuccessful = false;
