@@ -674,18 +674,18 @@ namespace OfflineHost
                         AttribColl = xmlDoc.DocumentElement.ChildNodes[0].Attributes;
                         SystemVerAttrib = (XmlAttribute)AttribColl.GetNamedItem("ProjectVersion1"); ;
                         UserVerAttrib = (XmlAttribute)AttribColl.GetNamedItem("ProjectVersion2");
-                        XmlAttribute VerAttrib3 = (XmlAttribute)AttribColl.GetNamedItem("FirmwareVersion1");
-                        XmlAttribute VerAttrib4 = (XmlAttribute)AttribColl.GetNamedItem("FirmwareVersion2");
-                        XmlAttribute VerAttrib5 = (XmlAttribute)AttribColl.GetNamedItem("FirmwareVersion3");
+                        XmlAttribute FirmwareVer1Attrib = (XmlAttribute)AttribColl.GetNamedItem("FirmwareVersion1");
+                        XmlAttribute FirmwareVer2Attrib = (XmlAttribute)AttribColl.GetNamedItem("FirmwareVersion2");
+                        XmlAttribute FirmwareVer3Attrib = (XmlAttribute)AttribColl.GetNamedItem("FirmwareVersion3");
                         // Firmware 3, 0, 0 shows as "3.0"; with a non-zero third part, 3, 0, 2
                         // shows as "3.0.2".
-                        if (Convert.ToInt32(VerAttrib5.Value) > 0)
+                        if (Convert.ToInt32(FirmwareVer3Attrib.Value) > 0)
                         {
-                            item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = VerAttrib3.Value + "." + VerAttrib4.Value + "." + VerAttrib5.Value;
+                            item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = FirmwareVer1Attrib.Value + "." + FirmwareVer2Attrib.Value + "." + FirmwareVer3Attrib.Value;
                         }
                         else
                         {
-                            item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = VerAttrib3.Value + "." + VerAttrib4.Value;
+                            item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text = FirmwareVer1Attrib.Value + "." + FirmwareVer2Attrib.Value;
                         }
                     }
                     else
