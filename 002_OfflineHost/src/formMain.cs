@@ -124,7 +124,8 @@ namespace OfflineHost {
         private System.Windows.Forms.Label commErrorInfo;
         private System.ComponentModel.IContainer components;
         /// <summary>
-        /// Unsigned counter for request IDs; being a uint it can't go negative, and it starts at 0.
+        /// Window message id registered as "XpressCommRequest" in InitializeApp, which WndProc
+        /// answers; 0 until then.
         /// </summary>
         private uint xpressCommRequestID = 0;
         private MenuItem mnuHelpManager;
