@@ -1,5 +1,5 @@
 // Stands in for MsHtmHstInterop, the interop assembly of MSHTML's hosting interfaces. The program
-// implements IDocHostUIHandler (formMain.2.2.cs fixes the signatures) and hands it to the document
+// implements IDocHostUIHandler (formMain.DocHostUIHandler.cs fixes the signatures) and hands it to the document
 // through ICustomDoc.SetUIHandler (formMain.cs); AxSHDocVw.AxWebBrowser calls back only GetExternal.
 // The other types appear in those signatures only; the program reads none of their members.
 using System;
