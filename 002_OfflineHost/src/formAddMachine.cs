@@ -328,15 +328,15 @@ namespace OfflineHost
 				return;
 			}
 			m_AlreadyActivated = true;
-			buttonOK.Text = Helper.GetString(5401);
-			buttonCancel.Text = Helper.GetString(5402);
-			buttonHelp.Text = Helper.GetString(5403);
-			buttonFind.Text = Helper.GetString(5404);
-			labelMachine.Text = string.Format(Helper.GetString(5405), "Interact Xpress");
-			labelCorePort.Text = string.Format(Helper.GetString(5406), "Interact Xpress");
-			radioButtonIPAddress.Text = Helper.GetString(5407);
-			radioButtonMachineName.Text = Helper.GetString(5408);
-			this.Text = Helper.GetString(5214);
+			buttonOK.Text = Helper.GetString(Define.STRINGID_OK);
+			buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+			buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
+			buttonFind.Text = Helper.GetString(Define.STRINGID_FIND);
+			labelMachine.Text = string.Format(Helper.GetString(Define.STRINGID_LITTLEROCKMACHINE), "Interact Xpress");
+			labelCorePort.Text = string.Format(Helper.GetString(Define.STRINGID_LITTLEROCKPORT), "Interact Xpress");
+			radioButtonIPAddress.Text = Helper.GetString(Define.STRINGID_IPADDRESS);
+			radioButtonMachineName.Text = Helper.GetString(Define.STRINGID_MACHINENAME);
+			this.Text = Helper.GetString(Define.STRINGID_ADDMACHINE);
 			// Checking the IP option raises CheckedChanged only when its state changes, so
 			// EnableControls is also called directly.
 			radioButtonIPAddress.Checked = true;
@@ -390,7 +390,7 @@ namespace OfflineHost
 			try {
 				System.Windows.Forms.Help.ShowHelp(this, @"Help\Manager\cs\addmachine.html");
 			} catch {
-				MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 	}
