@@ -162,20 +162,20 @@ namespace OfflineHost
 		{
 			if(ProjectName.Length <= 0)
 			{
-				MessageBox.Show(Helper.GetString(5329), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(Helper.GetString(Define.STRINGID_PROJECTNAMEEMPTY), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return false;
 			}
 
 			if(ProjectName.Length > 64)
 			{
-				MessageBox.Show(string.Format(Helper.GetString(5330), 64), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(string.Format(Helper.GetString(Define.STRINGID_PROJECTNAMETOOLONG), 64), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return false;
 			}
 			
 			// Keep this set in step with the list shown in the message below.
 			if(ProjectName.IndexOfAny(new char[] {'/', '\\', ':', '*', '?', '<', '>', '|', '"'}) >= 0)
 			{
-				MessageBox.Show(string.Format(Helper.GetString(5331), "/\\:*?<>|\""), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(string.Format(Helper.GetString(Define.STRINGID_PROJECTNAMEINVALIDCHAR), "/\\:*?<>|\""), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return false;
 			}
 
@@ -183,7 +183,7 @@ namespace OfflineHost
 			// empty ProjectPath makes this a relative path checked against the current directory.
 			if(File.Exists(Path.Combine(ProjectPath, ProjectName + ".lrp"))) 
 			{
-				MessageBox.Show(Helper.GetString(5333), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(Helper.GetString(Define.STRINGID_PROJECTNAMEEXISTS), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
 			}
 
@@ -201,11 +201,11 @@ namespace OfflineHost
 
 			m_AlreadyActivated = true;
 
-			buttonOK.Text = Helper.GetString(5401);
-			buttonCancel.Text = Helper.GetString(5402);
+			buttonOK.Text = Helper.GetString(Define.STRINGID_OK);
+			buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
 
-			labelMessage.Text = Helper.GetString(5413);
-			this.Text = Helper.GetString(5414);
+			labelMessage.Text = Helper.GetString(Define.STRINGID_NEWPROJECTMESSAGE);
+			this.Text = Helper.GetString(Define.STRINGID_NEWPROJECT);
 			// The caller may preset ProjectName before showing the dialog; this assignment also
 			// raises TextChanged, which syncs the OK button's enabled state.
 			textBoxProjectName.Text = ProjectName;
