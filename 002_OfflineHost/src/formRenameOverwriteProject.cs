@@ -202,14 +202,14 @@ namespace OfflineHost
 
 			m_AlreadyActivated = true;
 
-			buttonOverwrite.Text	= Helper.GetString(5419);
-			buttonRename.Text		= Helper.GetString(5208);
-			buttonCancel.Text		= Helper.GetString(5402);
-			buttonHelp.Text			= Helper.GetString(5403);
+			buttonOverwrite.Text	= Helper.GetString(Define.STRINGID_OVERWRITE);
+			buttonRename.Text		= Helper.GetString(Define.STRINGID_RENAME);
+			buttonCancel.Text		= Helper.GetString(Define.STRINGID_CANCEL);
+			buttonHelp.Text			= Helper.GetString(Define.STRINGID_HELP);
 
-			labelMessage.Text		= string.Format( Helper.GetString(5418), ProjectPath );
+			labelMessage.Text		= string.Format( Helper.GetString(Define.STRINGID_ALREADYEXISTSMESSAGE), ProjectPath );
 
-			this.Text				= Helper.GetString(5420);
+			this.Text				= Helper.GetString(Define.STRINGID_ALREADYEXISTS);
 		}
 
 		private void buttonOverwrite_Click(object sender, System.EventArgs e)
@@ -257,7 +257,7 @@ namespace OfflineHost
 			catch
 			{
 				MessageBox.Show( this, 
-								Helper.GetString(5457), 
+								Helper.GetString(Define.STRINGID_HELPDNE), 
 								"Interact Xpress Manager", 
 								MessageBoxButtons.OK, 
 								MessageBoxIcon.Warning );
