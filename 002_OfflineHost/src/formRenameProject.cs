@@ -184,11 +184,11 @@ namespace OfflineHost
 
 			this.m_AlreadyActivated = true;
 
-			this.buttonOK.Text = Helper.GetString(5401);
-			this.buttonCancel.Text = Helper.GetString(5402);
-			this.buttonHelp.Text = Helper.GetString(5403);
-			this.labelProjectNameName.Text = Helper.GetString(5421);
-			this.Text = Helper.GetString(5422);
+			this.buttonOK.Text = Helper.GetString(Define.STRINGID_OK);
+			this.buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+			this.buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
+			this.labelProjectNameName.Text = Helper.GetString(Define.STRINGID_NEWPROJECTNAME);
+			this.Text = Helper.GetString(Define.STRINGID_RENAMEPROJECT);
 
 			// Only the bare name is shown; the folder and the .lrp extension are added back when
 			// OK is pressed.
@@ -228,7 +228,7 @@ namespace OfflineHost
 			}
 			catch
 			{
-				MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 	}
