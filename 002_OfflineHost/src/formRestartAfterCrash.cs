@@ -191,13 +191,13 @@ namespace OfflineHost
 				return;
 			m_AlreadyActivated = true;
 
-			this.buttonResume.Text = Helper.GetString(5423);
-			this.buttonRevert.Text = Helper.GetString(5424);
-			this.buttonHelp.Text = Helper.GetString(5403);
+			this.buttonResume.Text = Helper.GetString(Define.STRINGID_RESUME);
+			this.buttonRevert.Text = Helper.GetString(Define.STRINGID_REVERT);
+			this.buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
 			// Texts are filled in on first activation, not in the constructor, so ProjectName must
 			// be set before the dialog is shown. It becomes format argument {0}.
-			this.labelMessage.Text = String.Format(Helper.GetString(5425), this.ProjectName);
-			this.Text = Helper.GetString(5426);
+			this.labelMessage.Text = String.Format(Helper.GetString(Define.STRINGID_RESTARTAFTERCRASHMESSAGE), this.ProjectName);
+			this.Text = Helper.GetString(Define.STRINGID_RESTARTAFTERCRASH);
 		}
 
 		private void buttonHelp_Click(object sender, System.EventArgs e)
@@ -209,7 +209,7 @@ namespace OfflineHost
 			}
 			catch
 			{
-				MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}	
 		}
 	}
