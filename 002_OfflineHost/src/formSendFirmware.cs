@@ -292,17 +292,17 @@ namespace OfflineHost
 
 			m_AlreadyActivated = true;
 
-			buttonOK.Text			= Helper.GetString(5223);
-			buttonCancel.Text		= Helper.GetString(5402);
-			buttonHelp.Text			= Helper.GetString(5403);
+			buttonOK.Text			= Helper.GetString(Define.STRINGID_SEND);
+			buttonCancel.Text		= Helper.GetString(Define.STRINGID_CANCEL);
+			buttonHelp.Text			= Helper.GetString(Define.STRINGID_HELP);
 
-			labelSystemName.Text		= Helper.GetString(5447);
-			labelSendSystem.Text		= Helper.GetString(5448);
-			labelUsername.Text			= Helper.GetString(5415);
-			labelPassword.Text			= Helper.GetString(5416);
-			checkBoxRemoteStartupUser.Text	= Helper.GetString(5428);
+			labelSystemName.Text		= Helper.GetString(Define.STRINGID_SYSTEM);
+			labelSendSystem.Text		= Helper.GetString(Define.STRINGID_SENDSYSTEMTO);
+			labelUsername.Text			= Helper.GetString(Define.STRINGID_USERNAME);
+			labelPassword.Text			= Helper.GetString(Define.STRINGID_PASSWORD);
+			checkBoxRemoteStartupUser.Text	= Helper.GetString(Define.STRINGID_CONNECTUSINGREMOTESTARTUPUSER);
 
-			this.Text				= Helper.GetString(5216);
+			this.Text				= Helper.GetString(Define.STRINGID_UPDATEFIRMWARE);
 
 			// The caller's defaults go in first. Selecting a machine below may replace them with
 			// that machine's stored login.
@@ -396,7 +396,7 @@ namespace OfflineHost
 			if( fileNames.Count == 0 )
 			{
 				MessageBox.Show(
-					string.Format( Helper.GetString(5325), info.MachineName ),
+					string.Format( Helper.GetString(Define.STRINGID_MACHINEFULLYUPGRADED), info.MachineName ),
 					"Interact Xpress Manager", 
 					MessageBoxButtons.OK, 
 					MessageBoxIcon.Exclamation );
@@ -475,7 +475,7 @@ namespace OfflineHost
 			catch
 			{
 				MessageBox.Show( this, 
-								Helper.GetString(5457),
+								Helper.GetString(Define.STRINGID_HELPDNE),
 								"Interact Xpress Manager",
 								MessageBoxButtons.OK,
 								MessageBoxIcon.Warning );
