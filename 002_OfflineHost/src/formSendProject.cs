@@ -361,22 +361,22 @@ namespace OfflineHost
 			m_AlreadyActivated		= true;
 
 			// Retrieve localized strings
-			buttonOK.Text			= Helper.GetString(5223);
-			buttonCancel.Text		= Helper.GetString(5402);
-			buttonHelp.Text			= Helper.GetString(5403);
-			labelProjectName.Text	= Helper.GetString(5210);
-			labelSendProject.Text	= Helper.GetString(5427);
-			labelUsername.Text		= Helper.GetString(5415);
-			labelPassword.Text		= Helper.GetString(5416);
-			checkBoxRemoteStartupUser.Text = Helper.GetString(5428);
-			groupBoxOptions.Text	= Helper.GetString(5429);
-			checkBoxCompleteProject.Text = Helper.GetString(5430);
-			checkBoxApplicationFiles.Text = Helper.GetString(5431);
-			checkBoxUserAdmin.Text	= Helper.GetString(5432);
-			checkBoxCommDrivers.Text = Helper.GetString(5433);
-			checkBoxAlarmLog.Text	= Helper.GetString(5484);
+			buttonOK.Text			= Helper.GetString(Define.STRINGID_SEND);
+			buttonCancel.Text		= Helper.GetString(Define.STRINGID_CANCEL);
+			buttonHelp.Text			= Helper.GetString(Define.STRINGID_HELP);
+			labelProjectName.Text	= Helper.GetString(Define.STRINGID_PROJECT);
+			labelSendProject.Text	= Helper.GetString(Define.STRINGID_SENDPROJECTTO);
+			labelUsername.Text		= Helper.GetString(Define.STRINGID_USERNAME);
+			labelPassword.Text		= Helper.GetString(Define.STRINGID_PASSWORD);
+			checkBoxRemoteStartupUser.Text = Helper.GetString(Define.STRINGID_CONNECTUSINGREMOTESTARTUPUSER);
+			groupBoxOptions.Text	= Helper.GetString(Define.STRINGID_OPTIONS);
+			checkBoxCompleteProject.Text = Helper.GetString(Define.STRINGID_SENDCOMPLETEPROJECT);
+			checkBoxApplicationFiles.Text = Helper.GetString(Define.STRINGID_APPLICATIONFILES);
+			checkBoxUserAdmin.Text	= Helper.GetString(Define.STRINGID_USERADMINFILES);
+			checkBoxCommDrivers.Text = Helper.GetString(Define.STRINGID_DRIVERFILES);
+			checkBoxAlarmLog.Text	= Helper.GetString(Define.STRINGID_ALARMLOG);
 
-			Text					= Helper.GetString(5434);
+			Text					= Helper.GetString(Define.STRINGID_SENDPROJECT);
 
 			labelProjectValue.Text	= Project;
 			textBoxUsername.Text	= Username;
@@ -606,7 +606,7 @@ namespace OfflineHost
 			catch
 			{
 				// Any failure while opening help is reported only as a message box.
-				MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 	}
