@@ -205,28 +205,28 @@ namespace OfflineHost
 				return;
 			m_AlreadyActivated = true;
 
-			this.buttonWriteBackup.Text = Helper.GetString(5435);
-			this.buttonRetry.Text = Helper.GetString(5436);
-			this.buttonCancel.Text = Helper.GetString(5402);
-			this.buttonHelp.Text = Helper.GetString(5403);
+			this.buttonWriteBackup.Text = Helper.GetString(Define.STRINGID_WRITEBACKUP);
+			this.buttonRetry.Text = Helper.GetString(Define.STRINGID_RETRY);
+			this.buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+			this.buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
 
 			// ProjectPath fills {0} and BackupPath fills {1}, so both must be set before the
 			// dialog is first shown. A looked-up string containing braces would make String.Format
 			// throw.
-			string Format = Helper.GetString(5462);
+			string Format = Helper.GetString(Define.STRINGID_UNABLETOSAVEMESSAGE1);
 			Format += "\n";
-			Format += Helper.GetString(5463);
+			Format += Helper.GetString(Define.STRINGID_UNABLETOSAVEMESSAGE2);
 			Format += "\n\n\t{0}\n\n";
-			Format += Helper.GetString(5464);
+			Format += Helper.GetString(Define.STRINGID_UNABLETOSAVEMESSAGE3);
 			Format += "\n";
-			Format += Helper.GetString(5465);
+			Format += Helper.GetString(Define.STRINGID_UNABLETOSAVEMESSAGE4);
 			Format += "\n";
-			Format += Helper.GetString(5466);
+			Format += Helper.GetString(Define.STRINGID_UNABLETOSAVEMESSAGE5);
 			Format += "\n\n\t{1}\n\n";
-			Format += Helper.GetString(5467);
+			Format += Helper.GetString(Define.STRINGID_UNABLETOSAVEMESSAGE6);
 			
 			this.labelMessage.Text = String.Format(Format, ProjectPath, BackupPath);
-			this.Text = Helper.GetString(5438);
+			this.Text = Helper.GetString(Define.STRINGID_UNABLETOSAVE);
 			}
 
 		private void buttonWriteBackup_Click(object sender, System.EventArgs e)
@@ -257,7 +257,7 @@ namespace OfflineHost
 			}
 			catch
 			{
-				MessageBox.Show(this,Helper.GetString(5457),"Interact Xpress Manager",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+				MessageBox.Show(this,Helper.GetString(Define.STRINGID_HELPDNE),"Interact Xpress Manager",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 		}
 	}
