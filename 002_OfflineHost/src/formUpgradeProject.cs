@@ -260,13 +260,13 @@ namespace OfflineHost
                 return;
             m_AlreadyActivated = true;
 
-            buttonUpgrade.Text = Helper.GetString(5442);
-            buttonDoNotUpgrade.Text = Helper.GetString(5443);
-            buttonCancel.Text = Helper.GetString(5402);
-            buttonHelp.Text = Helper.GetString(5403);
-            labelAvailableVersions.Text = Helper.GetString(5446);
+            buttonUpgrade.Text = Helper.GetString(Define.STRINGID_UPGRADENOW);
+            buttonDoNotUpgrade.Text = Helper.GetString(Define.STRINGID_DONOTUPGRADE);
+            buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+            buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
+            labelAvailableVersions.Text = Helper.GetString(Define.STRINGID_AVAILABLEVERSIONS);
 
-            this.Text = Helper.GetString(5234);
+            this.Text = Helper.GetString(Define.STRINGID_UPGRADEPROJECT);
 
             bool PromptFwUpgrade = true;
             
@@ -282,8 +282,8 @@ namespace OfflineHost
 
             if(m_UpgradeProjectType == UpgradeProjectType.UPT_ONLOAD)
             {
-                labelMessage.Text = String.Format(Helper.GetString(5439), ProjectName);
-                checkBoxPrompt.Text = Helper.GetString(5444);
+                labelMessage.Text = String.Format(Helper.GetString(Define.STRINGID_UPGRADEPROJECTONLOAD), ProjectName);
+                checkBoxPrompt.Text = Helper.GetString(Define.STRINGID_DONOTPROMPTFORUPGRADE);
                 // The check box means "don't prompt", so it shows the inverse of the stored flag,
                 // and OkClose inverts it back.
                 checkBoxPrompt.Checked = !PromptFwUpgrade;
@@ -291,12 +291,12 @@ namespace OfflineHost
             }
             else if (m_UpgradeProjectType == UpgradeProjectType.UPT_MANUALLY)
             {
-                labelMessage.Text = String.Format(Helper.GetString(5440), ProjectName);
+                labelMessage.Text = String.Format(Helper.GetString(Define.STRINGID_UPGRADEPROJECTMANUALLY), ProjectName);
                 checkBoxPrompt.Visible = false;
             }
             else if (m_UpgradeProjectType == UpgradeProjectType.UPT_FORCED)
             {
-                labelMessage.Text = String.Format(Helper.GetString(5441), ProjectName, ProjectName);
+                labelMessage.Text = String.Format(Helper.GetString(Define.STRINGID_UPGRADEPROJECTFORCED), ProjectName, ProjectName);
                 checkBoxPrompt.Visible = false;
             }
             
@@ -428,7 +428,7 @@ namespace OfflineHost
             }
             catch
             {
-                MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
 		}
         #endregion
