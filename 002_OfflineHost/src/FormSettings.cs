@@ -177,11 +177,11 @@ namespace OfflineHost
 				return;
 			this.m_AlreadyActivated = true;
 
-			this.buttonOK.Text = Helper.GetString(5401);
-			this.buttonCancel.Text = Helper.GetString(5402);
-			this.buttonHelp.Text = Helper.GetString(5403);
+			this.buttonOK.Text = Helper.GetString(Define.STRINGID_OK);
+			this.buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+			this.buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
 
-			this.Text = Helper.GetString(5235);
+			this.Text = Helper.GetString(Define.STRINGID_SETTINGS);
 
 			// Prompting stays on when the settings key does not exist yet.
 			bool promptForUpgrade = true;
@@ -193,7 +193,7 @@ namespace OfflineHost
 				promptForUpgrade = Convert.ToBoolean(rk.GetValue("PromptForUpgrade", true));
 				rk.Close();
 			}
-			this.checkBoxPrompt.Text = Helper.GetString(5445);
+			this.checkBoxPrompt.Text = Helper.GetString(Define.STRINGID_PROMPTFORUPGRADE);
 			this.checkBoxPrompt.Checked = promptForUpgrade;
 		}
 
