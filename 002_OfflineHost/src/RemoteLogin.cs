@@ -218,16 +218,16 @@ namespace OfflineHost
             m_AlreadyActivated = true;
 
             // These controls don't autoresize after being translated
-            buttonOK.Text = Helper.GetString(5401);
-            buttonCancel.Text = Helper.GetString(5402);
-            buttonHelp.Text = Helper.GetString(5403);
+            buttonOK.Text = Helper.GetString(Define.STRINGID_OK);
+            buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+            buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
 
             // Translate screen labels
-            labelUsername.Text = Helper.GetString(5415);
-            labelPassword.Text = Helper.GetString(5416);
+            labelUsername.Text = Helper.GetString(Define.STRINGID_USERNAME);
+            labelPassword.Text = Helper.GetString(Define.STRINGID_PASSWORD);
 
             // Translate screen
-            this.Text = Helper.GetString(5417);
+            this.Text = Helper.GetString(Define.STRINGID_REMOTELOGIN);
 
             // Copied here rather than in the constructor because callers assign Username and
             // Password after construction but before the form is shown.
@@ -280,7 +280,7 @@ namespace OfflineHost
             }		
             catch
             {
-                MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); 	
+                MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); 	
             }  		
         }
     }
