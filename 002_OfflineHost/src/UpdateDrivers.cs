@@ -374,17 +374,17 @@ namespace OfflineHost
             m_AlreadyActivated = true;
 
             // These controls don't autoresize after being translated
-            buttonOK.Text = Helper.GetString(5223);
-            buttonCancel.Text = Helper.GetString(5402);
-            buttonHelp.Text = Helper.GetString(5403);
+            buttonOK.Text = Helper.GetString(Define.STRINGID_SEND);
+            buttonCancel.Text = Helper.GetString(Define.STRINGID_CANCEL);
+            buttonHelp.Text = Helper.GetString(Define.STRINGID_HELP);
 
             // Translate screen labels
-            labelSendDrivers.Text = Helper.GetString(5483);
-            labelUsername.Text = Helper.GetString(5415);
-            labelPassword.Text = Helper.GetString(5416);
-            checkBoxRemoteStartupUser.Text = Helper.GetString(5428);
+            labelSendDrivers.Text = Helper.GetString(Define.STRINGID_SENDDRIVERSTO);
+            labelUsername.Text = Helper.GetString(Define.STRINGID_USERNAME);
+            labelPassword.Text = Helper.GetString(Define.STRINGID_PASSWORD);
+            checkBoxRemoteStartupUser.Text = Helper.GetString(Define.STRINGID_CONNECTUSINGREMOTESTARTUPUSER);
             // Translate screen
-            this.Text = Helper.GetString(5482);
+            this.Text = Helper.GetString(Define.STRINGID_UPDATEDRIVERS);
 
             textBoxUsername.Text = Username;
             textBoxPassword.Text = Password;
@@ -530,7 +530,7 @@ namespace OfflineHost
             }
             catch
             {
-                MessageBox.Show(this, Helper.GetString(5457), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); 
+                MessageBox.Show(this, Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); 
             }  
         }
     }
