@@ -116,7 +116,7 @@ namespace OfflineHost
             catch(Exception ex)
             {
 
-                Helper.LogException(ex, 2, "Unable to read CE Driver version information: " + ex.Message);
+                Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to read CE Driver version information: " + ex.Message);
             }
             
 

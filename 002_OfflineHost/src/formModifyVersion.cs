@@ -316,7 +316,7 @@ namespace OfflineHost
 				NewVersionMajor = Convert.ToInt32(numericUpDownNewVersionMajorValue.Value);
 				NewVersionMinor = Convert.ToInt32(numericUpDownNewVersionMinorValue.Value);
 			} catch(Exception ex) {
-				Helper.LogException(ex, 2, "Unable to convert version");
+				Helper.LogException(ex, Define.LOG_LEVEL.WARNING, "Unable to convert version");
 			}
 
 			// DialogResult is set before Close so that ShowDialog returns OK to the caller.
