@@ -166,9 +166,9 @@ namespace OfflineHost
 				return false;
 			}
 
-			if(ProjectName.Length > 64)
+			if(ProjectName.Length > Define.PROJECT_MAX_LENGTH)
 			{
-				MessageBox.Show(string.Format(Helper.GetString(Define.STRINGID_PROJECTNAMETOOLONG), 64), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(string.Format(Helper.GetString(Define.STRINGID_PROJECTNAMETOOLONG), Define.PROJECT_MAX_LENGTH), "Interact Xpress Manager" , MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return false;
 			}
 			
