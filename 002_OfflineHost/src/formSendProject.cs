@@ -465,12 +465,12 @@ namespace OfflineHost
 				}
 				else
 				{
-					textBoxUsername.Enabled			= !(bool)checkBoxRemoteStartupUser.Checked;
-					textBoxPassword.Enabled			= !(bool)checkBoxRemoteStartupUser.Checked;
+					textBoxUsername.Enabled			= !checkBoxRemoteStartupUser.Checked;
+					textBoxPassword.Enabled			= !checkBoxRemoteStartupUser.Checked;
 
 					checkBoxRemoteStartupUser.Enabled	= true;
 
-					if ((textBoxUsername.Enabled && textBoxUsername.Text.Length > 0) || (checkBoxRemoteStartupUser.Enabled && (bool)checkBoxRemoteStartupUser.Checked))
+					if ((textBoxUsername.Enabled && textBoxUsername.Text.Length > 0) || (checkBoxRemoteStartupUser.Enabled && checkBoxRemoteStartupUser.Checked))
 					{
 						buttonOK.Enabled				= true;
 					}
