@@ -50,7 +50,7 @@ namespace OfflineHost
 			RemoteMachineList		= new ArrayList();
 			SelectedRemoteMachine	= -1;
 			// Five slots: 0 app files, 1 user admin, 2 and 3 comm drivers, 4 alarm log.
-			ProjectComponents		= new bool[5];
+			ProjectComponents		= new bool[Define.PROJECT_COMPONENT_COUNT];
 		}
 
 		protected override void Dispose( bool disposing )
@@ -417,7 +417,7 @@ namespace OfflineHost
 			{
 				// Complete project sets all five components, including slot 3, which has no
 				// checkbox of its own.
-				for (int i = 0; i < 5; ++i)
+				for (int i = 0; i < Define.PROJECT_COMPONENT_COUNT; ++i)
 				{
 					ProjectComponents[i] = true;
 				}
@@ -533,7 +533,7 @@ namespace OfflineHost
 					bool	bAll = true;
 
 					// Loop through options to determine if all project options are checked.
-					for (int i = 0; i < 5; ++i)
+					for (int i = 0; i < Define.PROJECT_COMPONENT_COUNT; ++i)
 					{
 						if (rmi.ProjectComponents[i] == false)
 						{
