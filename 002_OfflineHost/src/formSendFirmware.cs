@@ -310,9 +310,8 @@ namespace OfflineHost
 			textBoxPassword.Text		= Password;
 			checkBoxRemoteStartupUser.Checked = UseRemoteStartupUser;
 
-			foreach( object obj in RemoteMachineList )
+			foreach( ListViewItem item in RemoteMachineList )
 			{
-				ListViewItem item = (ListViewItem)obj;
 				comboBoxRemoteMachineList.Items.Add( item.Text );
 			}
 
