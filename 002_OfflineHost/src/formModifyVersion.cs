@@ -538,8 +538,6 @@ namespace OfflineHost
 		/// <param name="nHeight"></param>
 		/// <returns></returns>
 		private Point[] border_Get(int nLeftEdge, int nTopEdge, int nWidth, int nHeight) {
-			Point[] bl;
-
 			// 12 corner value
 			int nRight = nWidth;
 			int nBottom = nHeight;
@@ -560,14 +558,13 @@ namespace OfflineHost
 												   new Point(0, 1),
 												   new Point(1, 1)
 											   };
-			bl = borderline;
 			// Offset changes the Point in place only because each array element is itself a
 			// variable. Copying it into a local first would drop the shift.
-			for (int nIndex = 0; nIndex < bl.Length; nIndex++) {
+			for (int nIndex = 0; nIndex < borderline.Length; nIndex++) {
 				/* Offset according to the requested edges */
-				bl[nIndex].Offset(nLeftEdge, nTopEdge);
+				borderline[nIndex].Offset(nLeftEdge, nTopEdge);
 			}/*End of for*/
-			return bl;
+			return borderline;
 		}
 
 		/// <summary>
