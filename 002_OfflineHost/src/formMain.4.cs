@@ -291,7 +291,7 @@ namespace OfflineHost
 						//Do we need to sync?
 						if(Directory.Exists(WorkingDir))
 						{
-							if(File.Exists(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[(int)Define.PROJECTDB_NAME_INDEX])))
+							if(File.Exists(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX])))
 							{
 								//Offer to sync
 								if(File.Exists(Path.Combine(m_ProjectPath, projectName + ".lrp")))
@@ -422,8 +422,7 @@ namespace OfflineHost
 		#region Extract Project Files
 		private bool ExtractProjectFilesAsync(string ProjectFileName, string ExtractDir)
 		{
-			bool ret = ExtractProjectFiles(ProjectFileName, ExtractDir);
-			return ret;
+			return ExtractProjectFiles(ProjectFileName, ExtractDir);
 		}
 		
 		private bool ExtractProjectFiles(string ProjectFileName, string ExtractDir)
@@ -902,7 +901,7 @@ namespace OfflineHost
 					if(commServer.Attached)
 					{
 						//Write everything back to the file
-						commServer.SaveAs(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[(int)Define.DEVICECONFIGDB_NAME_INDEX]));
+						commServer.SaveAs(Path.Combine(WorkingDir, Define.PROJECT_FILENAMES[Define.DEVICECONFIGDB_NAME_INDEX]));
 						commServer.DetachWindow();
 						commServer.Close();
 					}
