@@ -449,25 +449,25 @@ namespace OfflineHost
 
 				//Extract the project
 				zipStream = new ZipInputStream(File.OpenRead(ProjectFileName));
-				ZipEntry humpty;
-				while(null != (humpty =  zipStream.GetNextEntry()))
+				ZipEntry zipEntry;
+				while(null != (zipEntry =  zipStream.GetNextEntry()))
 				{
 					// Entries with an empty name are skipped; entries that fail to extract are
 					// only logged, so a true result does not mean every file was written.
-					if(humpty.Name != string.Empty)
+					if(zipEntry.Name != string.Empty)
 					{
-						FileStream dumpty = null;
+						FileStream fileOut = null;
 						try
 						{
-							string FullDumptyName = Path.Combine(ExtractDir, humpty.Name);
+							string EntryPath = Path.Combine(ExtractDir, zipEntry.Name);
 							// Entry names come from the archive, so a name with ".." or a rooted
 							// path could resolve outside ExtractDir; such an entry is rejected,
 							// logged and skipped, and extraction of the other entries goes on.
-							if(!IsPathInsideFolder(ExtractDir, FullDumptyName))
+							if(!IsPathInsideFolder(ExtractDir, EntryPath))
 							{
 								throw new IOException("Entry lies outside the extraction folder");
 							}
-							dumpty = System.IO.File.Create(FullDumptyName);
+							fileOut = System.IO.File.Create(EntryPath);
 							int size = 2048;
 							byte[] data = new byte[2048];
 							while(true)
@@ -475,7 +475,7 @@ namespace OfflineHost
 								size = zipStream.Read(data, 0, data.Length);
 								if(size > 0)
 								{
-									dumpty.Write(data, 0, size);
+									fileOut.Write(data, 0, size);
 								}
 								else
 								{
@@ -485,13 +485,13 @@ namespace OfflineHost
 						}
 						catch(Exception ex)
 						{
-							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract " + humpty.Name);
+							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract " + zipEntry.Name);
 						}
 						finally
 						{
-							if(null != dumpty)
+							if(null != fileOut)
 							{
-								dumpty.Close();
+								fileOut.Close();
 							}
 						}
 					}
@@ -812,29 +812,29 @@ namespace OfflineHost
 			try
 			{
 				zipStream = new ZipInputStream(File.OpenRead(Virtual_OfflineSystem_BIN));
-				ZipEntry humpty;
-				while(null != (humpty =  zipStream.GetNextEntry()))
+				ZipEntry zipEntry;
+				while(null != (zipEntry =  zipStream.GetNextEntry()))
 				{
-					if(humpty.Name != string.Empty) {
-						FileStream dumpty = null;
+					if(zipEntry.Name != string.Empty) {
+						FileStream fileOut = null;
 						try
 						{
-							string FullDumptyName = Path.Combine(FirmwareDir, humpty.Name);
-							if(!IsPathInsideFolder(FirmwareDir, FullDumptyName))
+							string EntryPath = Path.Combine(FirmwareDir, zipEntry.Name);
+							if(!IsPathInsideFolder(FirmwareDir, EntryPath))
 							{
 								throw new IOException("Entry lies outside the firmware folder");
 							}
-							string DumptyPath = Path.GetDirectoryName(FullDumptyName);
-							if(!Directory.Exists(DumptyPath))
+							string EntryDir = Path.GetDirectoryName(EntryPath);
+							if(!Directory.Exists(EntryDir))
 							{
-								Directory.CreateDirectory(DumptyPath);
+								Directory.CreateDirectory(EntryDir);
 							}
-							string Dumpty = Path.GetFileName(FullDumptyName);
+							string EntryFileName = Path.GetFileName(EntryPath);
 							// Entries whose name ends in a separator have no file name and only
 							// create their directory.
-							if(Dumpty.Length > 0)
+							if(EntryFileName.Length > 0)
 							{
-								dumpty = File.Create(FullDumptyName);
+								fileOut = File.Create(EntryPath);
 								int size = 2048;
 								byte[] data = new byte[2048];
 								while(true)
@@ -842,7 +842,7 @@ namespace OfflineHost
 									size = zipStream.Read(data, 0, data.Length);
 									if(size > 0)
 									{
-										dumpty.Write(data, 0, size);
+										fileOut.Write(data, 0, size);
 									}
 									else
 									{
@@ -853,12 +853,12 @@ namespace OfflineHost
 						}
 						catch(Exception ex)
 						{
-							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract " + humpty.Name);
+							Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract " + zipEntry.Name);
 						}
 						finally
 						{
-							if(null != dumpty) {
-								dumpty.Close();
+							if(null != fileOut) {
+								fileOut.Close();
 							}
 						}
 					}
@@ -1003,19 +1003,19 @@ namespace OfflineHost
 					{
 						string FileName = Define.PROJECT_FILENAMES[i];
 						SetStatusText(String.Format(Helper.GetString(5130), FileName));
-						FileStream dumpty = null;
+						FileStream fileIn = null;
 						try
 						{
-							dumpty = System.IO.File.OpenRead(Path.Combine(WorkingDir, FileName));
+							fileIn = System.IO.File.OpenRead(Path.Combine(WorkingDir, FileName));
 							// Whole file read into memory so size and CRC can be set on the entry
 							// before it is written.
-							byte[] buffer = new byte[dumpty.Length];
-							dumpty.Read(buffer, 0, buffer.Length);
+							byte[] buffer = new byte[fileIn.Length];
+							fileIn.Read(buffer, 0, buffer.Length);
 							Crc32 crc32 = new Crc32();
 							crc32.Update(buffer);
 							ZipEntry ze = new ZipEntry(FileName);
 							ze.DateTime = DateTime.Now;
-							ze.Size = dumpty.Length;
+							ze.Size = fileIn.Length;
 							ze.Crc = crc32.Value;
 							zipStream.PutNextEntry(ze);
 							zipStream.Write(buffer, 0, buffer.Length);
@@ -1030,9 +1030,9 @@ namespace OfflineHost
 						}
 						finally
 						{
-							if(null != dumpty)
+							if(null != fileIn)
 							{
-								dumpty.Close();
+								fileIn.Close();
 							}
 						}
 					}
