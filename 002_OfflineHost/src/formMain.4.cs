@@ -716,11 +716,11 @@ namespace OfflineHost
 						}
 
 						string TempName = CompressProjectFiles(WorkingFolder);
-						string ProjectName = Path.Combine(m_ProjectPath, m_CurrentProject.ProjectName + ".lrp");
+						string ProjectFileName = Path.Combine(m_ProjectPath, m_CurrentProject.ProjectName + ".lrp");
 						if(File.Exists(TempName))
 						{
 							//Copy it into place
-							File.Copy(TempName, ProjectName, true);
+							File.Copy(TempName, ProjectFileName, true);
 						}
 						InitCore();
 						UpdateProjectInfoFromLocal(m_CurrentProject.Index);
