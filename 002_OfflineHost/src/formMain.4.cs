@@ -34,7 +34,7 @@ namespace OfflineHost
 				//if it a new project version already, don't allow upgrade
 				if(Helper.CompareVersions(item.SubItems[3].Text, HIGHEST_FIRMWARE_VERSION) >= 0)
 				{
-					MessageBoxShow(string.Format(Helper.GetString(5322), ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+					MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_PROJECTFULLYUPGRADED), ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 					return;
 				}
 				formUpgradeProject upgradeForm = new formUpgradeProject();
@@ -144,11 +144,11 @@ namespace OfflineHost
 				// Reserves progress steps ahead of the increments below so the bar's total
 				// matches.
 				IncreaseProgressCount(4);
-				SetStatusText(Helper.GetString(5126));
+				SetStatusText(Helper.GetString(Define.STRINGID_INITIALIZEDATABASE));
 				m_CurrentOfflineCoreModule.Call_InitCore();
 				IncrementProgressBar();
 				
-				SetStatusText(Helper.GetString(5151));
+				SetStatusText(Helper.GetString(Define.STRINGID_STARTTHEDATABASE));
 				if(m_CurrentOfflineCoreModule.Call_StartCore())
 				{
 					IncrementProgressBar();
@@ -174,11 +174,11 @@ namespace OfflineHost
 				}
 
 				IncreaseProgressCount(3);
-				SetStatusText(Helper.GetString(5146));
+				SetStatusText(Helper.GetString(Define.STRINGID_INITIALIZEWEBSERVER));
 				OfflineServer.InitServer(FirmwareDir);
 				IncrementProgressBar();
 				
-				SetStatusText(Helper.GetString(5111));
+				SetStatusText(Helper.GetString(Define.STRINGID_STARTWEBSERVER));
 				if(OfflineServer.StartWebServer())
 				{
 					IncrementProgressBar();
@@ -220,7 +220,7 @@ namespace OfflineHost
 			{
 				if((listViewLocalProjectList.SelectedItems.Count == 0) && (bFromWeb == false))
 				{
-					MessageBoxShow(Helper.GetString(5307), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBoxShow(Helper.GetString(Define.STRINGID_SELECTPROJECT), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					return;
 				}
 
@@ -247,7 +247,7 @@ namespace OfflineHost
 
 						if(bFound == false)
 						{
-							MessageBoxShow(Helper.GetString(5456), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+							MessageBoxShow(Helper.GetString(Define.STRINGID_PROJECTDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 							return;
 						}
 					}
@@ -262,7 +262,7 @@ namespace OfflineHost
 						return;
 					}
 					
-					SetStatusText(Helper.GetString(5122));
+					SetStatusText(Helper.GetString(Define.STRINGID_CLOSEPREVIOUSPROJECT));
 
 					//Make sure we can do the edit
 					if(!CanProceedForAction())
@@ -277,12 +277,12 @@ namespace OfflineHost
 						return;
 					}
 
-					ShowStartupSplash(Helper.GetString(5339));
+					ShowStartupSplash(Helper.GetString(Define.STRINGID_STATUS_OPENINGLOCALPROJECT));
 					IncrementProgressBar();
 					
 					//Check for previous work
 					//This previous working code could be overwritten by a Local Edit when using Upgrade Manager
-					SetStatusText(Helper.GetString(5123));
+					SetStatusText(Helper.GetString(Define.STRINGID_SYNCINGWITHPREVIOUSWORK));
 
 					// Lets the splash and status text paint before the blocking file work below.
 					System.Windows.Forms.Application.DoEvents();
@@ -444,7 +444,7 @@ namespace OfflineHost
 			ZipInputStream zipStream = null;
 			try
 			{
-				SetStatusText(Helper.GetString(5124));
+				SetStatusText(Helper.GetString(Define.STRINGID_EXTRACTPROJECTFILES));
 				IncreaseProgressCount(1);
 
 				//Extract the project
@@ -504,7 +504,7 @@ namespace OfflineHost
 			catch(Exception ex)
 			{
 				Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to extract project " + ProjectFileName);
-				MessageBoxShow(string.Format(Helper.GetString(5305), Path.GetFileNameWithoutExtension(ProjectFileName)), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_INVALIDPROJECT), Path.GetFileNameWithoutExtension(ProjectFileName)), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 			}
 			finally
 			{
@@ -579,7 +579,7 @@ namespace OfflineHost
 					string Virtual_OfflineSystem_BIN = Path.Combine(VIRTUALSYSTEM_DIR, "OfflineSystem_" + VersionID + ".bin");
 					if(!File.Exists(Virtual_OfflineSystem_BIN))
 					{
-						MessageBoxShow(Helper.GetString(5321), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_FIRMWAREDOESNOTEXIST), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						CloseProject(CloseProjectPrompt.NONE, false, true);
 						return;
 					}
@@ -667,7 +667,7 @@ namespace OfflineHost
 				else
 				{
 					//You can't have a numerically lower version than what this xpress supports
-					MessageBoxShow(string.Format(Helper.GetString(5320), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_NOAVAILABLEFIRMWARE), m_CurrentProject.ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					CloseProject(CloseProjectPrompt.NONE, false, true);
 					return;
 				}
@@ -683,7 +683,7 @@ namespace OfflineHost
 				{
 					//This would only happen if the .bin got tampered -> BIN -> reopen Upgrade Manager (when reopen, couldn't find the BIN so it downloaded it again)
 					//Work Around, when it happens, close the project
-					MessageBoxShow(Helper.GetString(5321), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBoxShow(Helper.GetString(Define.STRINGID_FIRMWAREDOESNOTEXIST), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					CloseProject(CloseProjectPrompt.NONE, false, true);
 					return;
 				}
@@ -699,7 +699,7 @@ namespace OfflineHost
 
 				m_CurrentHMISystemModModule.LoadLibrary(FirmwareDir, m_CurrentProject.ProjectName, WorkingFolder, VirtualRegistryPath);
 
-				SetStatusText(Helper.GetString(5126));
+				SetStatusText(Helper.GetString(Define.STRINGID_INITIALIZEDATABASE));
 				InitCore();
 				IncrementProgressBar();
 
@@ -733,7 +733,7 @@ namespace OfflineHost
 					m_ProjectVersion = VersionToUse;
 				}
 
-				SetStatusText(Helper.GetString(5111));
+				SetStatusText(Helper.GetString(Define.STRINGID_STARTWEBSERVER));
 				InitWebServer(FirmwareDir);
 				IncrementProgressBar();
 	
@@ -759,7 +759,7 @@ namespace OfflineHost
 				else
 					ShowCommTab();
 
-				SetStatusText(Helper.GetString(5128));
+				SetStatusText(Helper.GetString(Define.STRINGID_LOADPROJECT));
 				if(m_httpRunning && m_coreRunning)
 				{
 					string PortWeb;
@@ -913,7 +913,7 @@ namespace OfflineHost
 					string ProjectFileName = Path.Combine(m_ProjectPath, ProjectName + ".lrp");
 					string BackupFileName = Path.Combine(PROJECTBACKUP_DIR, ProjectName + ".lrp");
 
-					SetStatusText(Helper.GetString(5129));
+					SetStatusText(Helper.GetString(Define.STRINGID_SAVINGPROJECT));
 
 					// Loops until the copy succeeds or the user cancels; choosing OK writes a
 					// backup copy and then the save is retried, a fresh auto-named backup path
@@ -1002,7 +1002,7 @@ namespace OfflineHost
 					if(ProjectComponents[i])
 					{
 						string FileName = Define.PROJECT_FILENAMES[i];
-						SetStatusText(String.Format(Helper.GetString(5130), FileName));
+						SetStatusText(String.Format(Helper.GetString(Define.STRINGID_COMPRESSINGFILE), FileName));
 						FileStream fileIn = null;
 						try
 						{

@@ -429,11 +429,11 @@ namespace OfflineHost
                                     if (nDesignerClients > 0)
                                     {
                                         m_KillOtherClients = Types.QuadState.qsFalse;
-                                        MessageBoxShow(String.Format(Helper.GetString(5475), objectState.m_Item.Text), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                                        MessageBoxShow(String.Format(Helper.GetString(Define.STRINGID_DESIGNCLIENTSCONNECTED), objectState.m_Item.Text), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                                     }
                                     else if (isConnected)
                                     {
-                                        if (MessageBoxShow(String.Format(Helper.GetString(5476), objectState.m_Item.Text), "Interact Xpress Manager", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                                        if (MessageBoxShow(String.Format(Helper.GetString(Define.STRINGID_RUNCLIENTSCONNECTED), objectState.m_Item.Text), "Interact Xpress Manager", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                                         {
                                             m_KillOtherClients = Types.QuadState.qsTrue;
                                         }
@@ -834,10 +834,10 @@ namespace OfflineHost
             RemoteMachineInfo remoteMachineInfo = (RemoteMachineInfo)item.Tag;
             remoteMachineInfo.PreviousProjectName = item.SubItems[1].Text;
 
-            item.SubItems[1].Text = Helper.GetString(5229);
-            item.SubItems[2].Text = Helper.GetString(5229);
-            item.SubItems[4].Text = Helper.GetString(5229);
-            item.SubItems[3].Text = Helper.GetString(5229);
+            item.SubItems[1].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[2].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[4].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[3].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
             item.ImageIndex = 3;
 
             try
@@ -1143,7 +1143,7 @@ namespace OfflineHost
                     listViewRemoteProjectList.Items.Clear();
                 }
 
-                SetStatusText(Helper.GetString(5131));
+                SetStatusText(Helper.GetString(Define.STRINGID_LOADSTOREDMACHINES));
 
                 // add the machines we have stored (or are associated with an opened project)
                 for (int i = 0; i < m_StoredMachines.Count; ++i)
@@ -1155,7 +1155,7 @@ namespace OfflineHost
                 }
 
                 IncrementProgressBar();
-                SetStatusText(Helper.GetString(5132));
+                SetStatusText(Helper.GetString(Define.STRINGID_DISCOVERREMOTEMACHINES));
 
                 // start listening to the broadcast socket
                 try
@@ -1175,7 +1175,7 @@ namespace OfflineHost
                 }
 
                 IncrementProgressBar();
-                SetStatusText(Helper.GetString(5133));
+                SetStatusText(Helper.GetString(Define.STRINGID_LOADLOCALSTORAGE));
 
                 // look for flash projects by looking at all the removable drives
                 try
@@ -1236,10 +1236,10 @@ namespace OfflineHost
             remoteMachineInfo.Flash = true;
             remoteMachineInfo.FreeDiskSpace = Convert.ToInt64(freeSpace) / 1024;
             listViewItem.Tag = remoteMachineInfo;
-            listViewItem.SubItems.Add(Helper.GetString(5229));
-            listViewItem.SubItems.Add(Helper.GetString(5229));
-            listViewItem.SubItems.Add(Helper.GetString(5229));
-            listViewItem.SubItems.Add(Helper.GetString(5229));
+            listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
+            listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
+            listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
+            listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
             listViewItem.ImageIndex = 4;
 
             listViewRemoteProjectList.Items.Add(listViewItem);

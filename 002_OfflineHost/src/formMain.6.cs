@@ -146,7 +146,7 @@ namespace OfflineHost
                         // If the entry previously showed the placeholder string, there was no real
                         // earlier name to compare. In that case the newly read name is compared
                         // instead.
-                        if (rmi.PreviousProjectName == Helper.GetString(5229))
+                        if (rmi.PreviousProjectName == Helper.GetString(Define.STRINGID_UNAVAILABLE))
                             bNamesMatch = (m_CurrentProject.ProjectName == item.SubItems[1].Text);
                         else
                             bNamesMatch = (m_CurrentProject.ProjectName == rmi.PreviousProjectName);
@@ -187,7 +187,7 @@ namespace OfflineHost
         private void RemoveStoredMachine()
         {
             if (listViewRemoteProjectList.SelectedIndices.Count > 0)
-                if (MessageBoxShow(string.Format(Helper.GetString(5306), listViewRemoteProjectList.SelectedItems[0].Text), "Interact Xpress Manager", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
+                if (MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_REMOVEREMOTE), listViewRemoteProjectList.SelectedItems[0].Text), "Interact Xpress Manager", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
                 {
                     RemoteMachineInfo rmi = (RemoteMachineInfo)listViewRemoteProjectList.SelectedItems[0].Tag;
                     // Only entries flagged as stored are taken out of m_StoredMachines. Discovered
@@ -215,7 +215,7 @@ namespace OfflineHost
             {
                 if (listViewRemoteProjectList.SelectedItems.Count == 0 && bFromWeb == false)
                 {
-                    MessageBoxShow(Helper.GetString(5307), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                    MessageBoxShow(Helper.GetString(Define.STRINGID_SELECTPROJECT), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                     return;
                 }
                 using(AtomicAction aa = new AtomicAction())
@@ -253,7 +253,7 @@ namespace OfflineHost
                         // opened or closed.
                         if(iCount == 0)
                         {
-                            MessageBoxShow(Helper.GetString(5456), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                            MessageBoxShow(Helper.GetString(Define.STRINGID_PROJECTDNE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                             return;
                         }
                     }
@@ -267,12 +267,12 @@ namespace OfflineHost
                     if(IsRemoteProjectAlreadyOpen(ActionProjectName, ActionMachineName))
                         return;
                     
-                    SetStatusText(Helper.GetString(5122));
+                    SetStatusText(Helper.GetString(Define.STRINGID_CLOSEPREVIOUSPROJECT));
                     // The current project must close successfully before any state is overwritten.
                     // If the user cancels the close, the remote open is dropped.
                     if(CloseProject(2, true, false) == false)
                         return;
-                    ShowStartupSplash(Helper.GetString(5340));
+                    ShowStartupSplash(Helper.GetString(Define.STRINGID_STATUS_OPENINGREMOTEPROJECT));
                     IncrementProgressBar();
                     Application.DoEvents();
                     m_CurrentProject.ProjectName = ActionProjectName;
