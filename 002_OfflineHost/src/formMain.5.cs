@@ -71,7 +71,7 @@ namespace OfflineHost
                 }
                 catch (Exception exception)
                 {
-                    Helper.LogException(exception, 1, "Invalid broadcast response");
+                    Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Invalid broadcast response");
                 }
 
                 // look for another response
@@ -86,7 +86,7 @@ namespace OfflineHost
                 {
                     if (m_BroadcastSocketReady)
                     {
-                        Helper.LogException(objectDisposedException, 1, "Unable to EndReceiveFrom for broadcast");
+                        Helper.LogException(objectDisposedException, Define.LOG_LEVEL.CRITICAL, "Unable to EndReceiveFrom for broadcast");
                     }
                 }
 
@@ -94,7 +94,7 @@ namespace OfflineHost
             catch (Exception exception)
             {
 
-                Helper.LogException(exception, 1, "Unable to EndReceiveFrom for broadcast");
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to EndReceiveFrom for broadcast");
             }
 
         }
@@ -150,7 +150,7 @@ namespace OfflineHost
 
                 HandleError(type);
 
-                Helper.LogException(exception, 1, "Unable to BeginWrite for " + type + " for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to BeginWrite for " + type + " for " + remoteMachineInfo.MachineName);
             }
 
         }
@@ -174,7 +174,7 @@ namespace OfflineHost
                 HandleError(objectState.m_Type);
 
                 RemoteMachineInfo remoteMachineInfo = (RemoteMachineInfo)objectState.m_Item.Tag;
-                Helper.LogException(exception, 1, "Unable to EndWrite for project info for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to EndWrite for project info for " + remoteMachineInfo.MachineName);
             }
 
         }
@@ -218,7 +218,7 @@ namespace OfflineHost
 
                 HandleError(type);
 
-                Helper.LogException(exception, 1, "Unable to BeginRead for " + type + " for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to BeginRead for " + type + " for " + remoteMachineInfo.MachineName);
 
             }
 
@@ -596,7 +596,7 @@ namespace OfflineHost
                 HandleError(objectState.m_Type);
                 objectState.m_NetworkStream.Close();
 
-                Helper.LogException(exception, 1, "Unable to EndRead for project info for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to EndRead for project info for " + remoteMachineInfo.MachineName);
 
             }
         }
@@ -621,7 +621,7 @@ namespace OfflineHost
             {
                 HandleError(type);
 
-                Helper.LogException(exception, 1, "Unable to BeginResolve for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to BeginResolve for " + remoteMachineInfo.MachineName);
             }
         }
 
@@ -657,7 +657,7 @@ namespace OfflineHost
             {
                 HandleError(objectState.m_Type);
 
-                Helper.LogException(exception, 1, "Unable to EndResolve for " + objectState.m_Type);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to EndResolve for " + objectState.m_Type);
             }
 
         }
@@ -710,7 +710,7 @@ namespace OfflineHost
                 HandleError(objectState.m_Type);
                 objectState.m_Socket.Close();
 
-                Helper.LogException(exception, 1, "Unable to EndConnect for " + objectState.m_Type);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to EndConnect for " + objectState.m_Type);
 
             }
 
@@ -850,7 +850,7 @@ namespace OfflineHost
             catch (Exception exception)
             {
 
-                Helper.LogException(exception, 1, "Unable to GetProjectInfoFromRemote for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to GetProjectInfoFromRemote for " + remoteMachineInfo.MachineName);
 
             }
 
@@ -871,7 +871,7 @@ namespace OfflineHost
             catch (Exception exception)
             {
 
-                Helper.LogException(exception, 1, "Unable to GetSystemInfoFromRemote for " + remoteMachineInfo.MachineName);
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to GetSystemInfoFromRemote for " + remoteMachineInfo.MachineName);
 
             }
 
@@ -965,8 +965,8 @@ namespace OfflineHost
             catch (Exception exception)
             {
 
-                Helper.LogMessage(3, "AddRemoteMachineProjectInfoToList - Address: " + remoteMachineInfo.MachineName + " ProjectInfo: " + ProjectInfo);
-                Helper.LogException(exception, 2, "Invalid project info");
+                Helper.LogMessage(Define.LOG_LEVEL.INFO, "AddRemoteMachineProjectInfoToList - Address: " + remoteMachineInfo.MachineName + " ProjectInfo: " + ProjectInfo);
+                Helper.LogException(exception, Define.LOG_LEVEL.WARNING, "Invalid project info");
 
             }
         }
@@ -1045,7 +1045,7 @@ namespace OfflineHost
             catch (Exception exception)
             {
 
-                Helper.LogException(exception, 2, "Invalid system info");
+                Helper.LogException(exception, Define.LOG_LEVEL.WARNING, "Invalid system info");
 
             }
 
@@ -1100,7 +1100,7 @@ namespace OfflineHost
             catch (Exception exception)
             {
 
-                Helper.LogException(exception, 1, "Unable to load stored machines");
+                Helper.LogException(exception, Define.LOG_LEVEL.CRITICAL, "Unable to load stored machines");
 
             }
             finally
@@ -1170,7 +1170,7 @@ namespace OfflineHost
                 catch (Exception exception)
                 {
 
-                    Helper.LogException(exception, 2, "Unable BeginSendTo for broadcast");
+                    Helper.LogException(exception, Define.LOG_LEVEL.WARNING, "Unable BeginSendTo for broadcast");
 
                 }
 
@@ -1198,7 +1198,7 @@ namespace OfflineHost
                 catch (Exception exception)
                 {
 
-                    Helper.LogException(exception, 2, "Unable to get flash information");
+                    Helper.LogException(exception, Define.LOG_LEVEL.WARNING, "Unable to get flash information");
 
                 }
 
