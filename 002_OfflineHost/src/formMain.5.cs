@@ -111,16 +111,16 @@ namespace OfflineHost
                 string stringRequest = String.Empty;
                 switch (type)
                 {
-                    case 0:
+                    case NetworkDataType.PROJECTINFO:
                         stringRequest = "<project.info />";
                         break;
-                    case 3:
+                    case NetworkDataType.CORESTATUS:
                         stringRequest = "<core.status />";
                         break;
-                    case 6:
+                    case NetworkDataType.SYSTEMINFO:
                         stringRequest = "<sys.info />";
                         break;
-                    case 9:
+                    case NetworkDataType.RESTART:
                         if (remoteMachineInfo.UseRemoteStartupUser) stringRequest = String.Format("<sys.reboot username='{0}' password='{1}' />", "$OFFLINE$", "$OFFLINE$");
                         else stringRequest = String.Format("<sys.reboot username='{0}' password='{1}' />", System.Security.SecurityElement.Escape(remoteMachineInfo.RemoteUsername), System.Security.SecurityElement.Escape(remoteMachineInfo.RemotePassword));
                         break;
@@ -286,7 +286,7 @@ namespace OfflineHost
                         switch (objectState.m_Type)
                         {
                             #region getxml.encoding
-                            case 1:
+                            case NetworkDataType.PROJECTINFO_BEFORE_MUNGLE:
 
                                 bool isBad;
 
@@ -309,8 +309,8 @@ namespace OfflineHost
                                 }
                                 if (!isBad)
                                 {
-                                    SendData(0, objectState.m_Item, objectState.m_NetworkStream);
-                                    ListenForData(2, objectState.m_Item, objectState.m_NetworkStream);
+                                    SendData(NetworkDataType.PROJECTINFO, objectState.m_Item, objectState.m_NetworkStream);
+                                    ListenForData(NetworkDataType.PROJECTINFO_AFTER_MUNGLE, objectState.m_Item, objectState.m_NetworkStream);
                                 }
                                 else
                                 {
@@ -320,7 +320,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region getxml.projectInfo
-                            case 2:
+                            case NetworkDataType.PROJECTINFO_AFTER_MUNGLE:
 
                                 bool isXml;
 
@@ -356,7 +356,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region getxml.coreStatus
-                            case 4:
+                            case NetworkDataType.CORESTATUS_BEFORE_MUNGLE:
 
                                 isBad = false;
 
@@ -377,8 +377,8 @@ namespace OfflineHost
                                 }
                                 if (!isBad)
                                 {
-                                    SendData(3, objectState.m_Item, objectState.m_NetworkStream);
-                                    ListenForData(5, objectState.m_Item, objectState.m_NetworkStream);
+                                    SendData(NetworkDataType.CORESTATUS, objectState.m_Item, objectState.m_NetworkStream);
+                                    ListenForData(NetworkDataType.CORESTATUS_AFTER_MUNGLE, objectState.m_Item, objectState.m_NetworkStream);
                                 }
                                 else
                                 {
@@ -388,7 +388,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region getxml.coreStatus2
-                            case 5:
+                            case NetworkDataType.CORESTATUS_AFTER_MUNGLE:
 
                                 isXml = false;
 
@@ -455,7 +455,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region getxml.systemInfo
-                            case 7:
+                            case NetworkDataType.SYSTEMINFO_BEFORE_MUNGLE:
 
                                 isBad = false;
 
@@ -476,8 +476,8 @@ namespace OfflineHost
                                 }
                                 if (!isBad)
                                 {
-                                    SendData(6, objectState.m_Item, objectState.m_NetworkStream);
-                                    ListenForData(8, objectState.m_Item, objectState.m_NetworkStream);
+                                    SendData(NetworkDataType.SYSTEMINFO, objectState.m_Item, objectState.m_NetworkStream);
+                                    ListenForData(NetworkDataType.SYSTEMINFO_AFTER_MUNGLE, objectState.m_Item, objectState.m_NetworkStream);
                                 }
                                 else
                                 {
@@ -487,7 +487,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region getxml.systemInfo2
-                            case 8:
+                            case NetworkDataType.SYSTEMINFO_AFTER_MUNGLE:
 
                                 isXml = false;
 
@@ -521,7 +521,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region sysrebootx.encoding
-                            case 10:
+                            case NetworkDataType.RESTART_BEFORE_MUNGLE:
 
                                 isBad = false;
 
@@ -542,8 +542,8 @@ namespace OfflineHost
                                 }
                                 if (!isBad)
                                 {
-                                    SendData(9, objectState.m_Item, objectState.m_NetworkStream);
-                                    ListenForData(11, objectState.m_Item, objectState.m_NetworkStream);
+                                    SendData(NetworkDataType.RESTART, objectState.m_Item, objectState.m_NetworkStream);
+                                    ListenForData(NetworkDataType.RESTART_AFTER_MUNGLE, objectState.m_Item, objectState.m_NetworkStream);
                                 }
                                 else
                                 {
@@ -553,7 +553,7 @@ namespace OfflineHost
                                 break;
                             #endregion
                             #region sysreboot.owner
-                            case 11:
+                            case NetworkDataType.RESTART_AFTER_MUNGLE:
 
                                 isXml = false;
 
@@ -682,20 +682,20 @@ namespace OfflineHost
                 switch (objectState.m_Type)
                 {
 
-                    case 0:
-                        nextHearingType = 1;
+                    case NetworkDataType.PROJECTINFO:
+                        nextHearingType = NetworkDataType.PROJECTINFO_BEFORE_MUNGLE;
                         break;
 
-                    case 3:
-                        nextHearingType = 4;
+                    case NetworkDataType.CORESTATUS:
+                        nextHearingType = NetworkDataType.CORESTATUS_BEFORE_MUNGLE;
                         break;
 
-                    case 6:
-                        nextHearingType = 7;
+                    case NetworkDataType.SYSTEMINFO:
+                        nextHearingType = NetworkDataType.SYSTEMINFO_BEFORE_MUNGLE;
                         break;
 
-                    case 9:
-                        nextHearingType = 10;
+                    case NetworkDataType.RESTART:
+                        nextHearingType = NetworkDataType.RESTART_BEFORE_MUNGLE;
                         break;
 
                 }
@@ -720,14 +720,14 @@ namespace OfflineHost
         {
             switch (type)
             {
-                case 0:
-                case 1:
-                case 2:
+                case NetworkDataType.PROJECTINFO:
+                case NetworkDataType.PROJECTINFO_BEFORE_MUNGLE:
+                case NetworkDataType.PROJECTINFO_AFTER_MUNGLE:
                     break;
 
-                case 3:
-                case 4:
-                case 5:
+                case NetworkDataType.CORESTATUS:
+                case NetworkDataType.CORESTATUS_BEFORE_MUNGLE:
+                case NetworkDataType.CORESTATUS_AFTER_MUNGLE:
                     m_KillOtherClients = Types.QuadState.qsError;
                     break;
             }
@@ -844,7 +844,7 @@ namespace OfflineHost
             {
 
                 // resolve the address
-                Resolve(0, item);
+                Resolve(NetworkDataType.PROJECTINFO, item);
 
             }
             catch (Exception exception)
@@ -865,7 +865,7 @@ namespace OfflineHost
             {
 
                 // resolve the address
-                Resolve(6, item);
+                Resolve(NetworkDataType.SYSTEMINFO, item);
 
             }
             catch (Exception exception)
