@@ -1173,7 +1173,7 @@ namespace OfflineHost
 				// After the broadcast is sent, the same shared socket is armed to receive one
 				// reply of up to 1024 bytes into a fresh state object, handled by
 				// ListenForBroadcastCallback.
-				m_BroadcastSocket.BeginReceiveFrom(receiveState.m_ResponseBytes, 0, 1024, SocketFlags.None, ref responseReceiver, new AsyncCallback(ListenForBroadcastCallback), receiveState);
+				m_BroadcastSocket.BeginReceiveFrom(receiveState.m_ResponseBytes, 0, Define.RESPONSE_BUFFER_SIZE, SocketFlags.None, ref responseReceiver, new AsyncCallback(ListenForBroadcastCallback), receiveState);
 			}
 			catch(Exception ex)
 			{

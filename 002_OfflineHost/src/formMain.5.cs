@@ -76,7 +76,7 @@ namespace OfflineHost
 
                 // look for another response
                 broadcastRemoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
-                transferSocket.BeginReceiveFrom(objectState.m_ResponseBytes, 0, 1024, SocketFlags.None, ref broadcastRemoteEndPoint, new AsyncCallback(ListenForBroadcastCallback), objectState);
+                transferSocket.BeginReceiveFrom(objectState.m_ResponseBytes, 0, Define.RESPONSE_BUFFER_SIZE, SocketFlags.None, ref broadcastRemoteEndPoint, new AsyncCallback(ListenForBroadcastCallback), objectState);
 
             }
             catch (ObjectDisposedException objectDisposedException)
@@ -210,7 +210,7 @@ namespace OfflineHost
                 objectState.m_Item = item;
 
                 // listen for data
-                networkStream.BeginRead(objectState.m_ResponseBytes, 0, 1024, new AsyncCallback(ListenForDataCallback), objectState);
+                networkStream.BeginRead(objectState.m_ResponseBytes, 0, Define.RESPONSE_BUFFER_SIZE, new AsyncCallback(ListenForDataCallback), objectState);
 
             }
             catch (Exception exception)
@@ -247,7 +247,7 @@ namespace OfflineHost
                     }
 
                     // resize the response
-                    if (response.m_Counter > 0) response.m_ResponseBytes = Helper.ResizeByteArray(response.m_ResponseBytes, 1024);
+                    if (response.m_Counter > 0) response.m_ResponseBytes = Helper.ResizeByteArray(response.m_ResponseBytes, Define.RESPONSE_BUFFER_SIZE);
 
                     // copy in the new data
                     int nBytesResponsesReceived = objectState.m_NetworkStream.EndRead(ar);
@@ -271,7 +271,7 @@ namespace OfflineHost
                         ReadWriteStateObject nextObjectState = new ReadWriteStateObject(objectState.m_NetworkStream);
                         nextObjectState.m_Type = objectState.m_Type;
                         nextObjectState.m_Item = objectState.m_Item;
-                        objectState.m_NetworkStream.BeginRead(nextObjectState.m_ResponseBytes, 0, 1024, new AsyncCallback(ListenForDataCallback), nextObjectState);
+                        objectState.m_NetworkStream.BeginRead(nextObjectState.m_ResponseBytes, 0, Define.RESPONSE_BUFFER_SIZE, new AsyncCallback(ListenForDataCallback), nextObjectState);
 
                     }
                     else
