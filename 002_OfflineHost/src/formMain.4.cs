@@ -143,7 +143,7 @@ namespace OfflineHost
 				
 				// Reserves progress steps ahead of the increments below so the bar's total
 				// matches.
-				IncreaseProgressCount(4);
+				IncreaseProgressCount(ProgressSteps.INIT_CORE);
 				SetStatusText(Helper.GetString(Define.STRINGID_INITIALIZEDATABASE));
 				m_CurrentOfflineCoreModule.Call_InitCore();
 				IncrementProgressBar();
@@ -173,7 +173,7 @@ namespace OfflineHost
 					return true;
 				}
 
-				IncreaseProgressCount(3);
+				IncreaseProgressCount(ProgressSteps.INIT_WEBSERVER);
 				SetStatusText(Helper.GetString(Define.STRINGID_INITIALIZEWEBSERVER));
 				OfflineServer.InitServer(FirmwareDir);
 				IncrementProgressBar();
@@ -230,7 +230,7 @@ namespace OfflineHost
 					scopedEnabled.ReinitProgressBar = reinitProgressBarDelegate;
 					scopedEnabled.Start();
 
-					IncreaseProgressCount(2);
+					IncreaseProgressCount(ProgressSteps.INIT_LOCAL_EDIT);
 
 					if(bFromWeb)
 					{
@@ -445,7 +445,7 @@ namespace OfflineHost
 			try
 			{
 				SetStatusText(Helper.GetString(Define.STRINGID_EXTRACTPROJECTFILES));
-				IncreaseProgressCount(1);
+				IncreaseProgressCount(ProgressSteps.EXTRACT_PROJECT_FILES);
 
 				//Extract the project
 				zipStream = new ZipInputStream(File.OpenRead(ProjectFileName));
@@ -563,7 +563,7 @@ namespace OfflineHost
 				string WorkingFolder = m_WorkingFolder;
 				string CurrentVersion = m_ProjectVersion;
 
-				IncreaseProgressCount(5);
+				IncreaseProgressCount(ProgressSteps.LOCAL_EDIT);
 
 				bool UpgradeTemplate = false;
 				// Default used only when the project's own template is missing and the forced
@@ -891,7 +891,7 @@ namespace OfflineHost
 					scopedEnabled.ReinitProgressBar = reinitProgressBarDelegate;
 					scopedEnabled.Start();
 
-					IncreaseProgressCount(1);
+					IncreaseProgressCount(ProgressSteps.STORE_PROJECT);
 
 					//If comm server is attached save the current workspace back
 					//to .working/Comm

@@ -1132,7 +1132,7 @@ namespace OfflineHost
 
                 atomicAction.Start();
 
-                IncreaseProgressCount(3);
+                IncreaseProgressCount(ProgressSteps.LOAD_REMOTE_LIST);
 
                 if (this.InvokeRequired)
                 {

@@ -224,7 +224,7 @@ namespace OfflineHost
                     aa.ReinitProgressBar = reinitProgressBarDelegate;
                     aa.Start();
                     // Start Atomic Operation
-                    IncreaseProgressCount(1);
+                    IncreaseProgressCount(ProgressSteps.INIT_REMOTE_EDIT);
                     String ActionProjectName = "";
                     String ActionMachineName = "";
                     String ActionIPAddress = "";
