@@ -32,14 +32,14 @@ namespace OfflineHost
 				string ProjectName = item.Text;
 				string FilePath = item.Tag.ToString();
 				//if it a new project version already, don't allow upgrade
-				if(Helper.CompareVersions(item.SubItems[3].Text, HIGHEST_FIRMWARE_VERSION) >= 0)
+				if(Helper.CompareVersions(item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text, HIGHEST_FIRMWARE_VERSION) >= 0)
 				{
 					MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_PROJECTFULLYUPGRADED), ProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 					return;
 				}
 				formUpgradeProject upgradeForm = new formUpgradeProject();
 				upgradeForm.ProjectName = ProjectName;
-				upgradeForm.Version = item.SubItems[3].Text;
+				upgradeForm.Version = item.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text;
 				upgradeForm.m_UpgradeProjectType = OfflineHost.formUpgradeProject.UpgradeProjectType.UPT_MANUALLY;
 				DialogResult result;
 				if (this.InvokeRequired)
@@ -326,7 +326,7 @@ namespace OfflineHost
 										SetEditingIcon();
 										UpdateProjectUI();
 
-										StartLocalEditAsync(WorkingDir, listViewLocalProjectList.Items[m_CurrentProject.Index].SubItems[3].Text);
+										StartLocalEditAsync(WorkingDir, listViewLocalProjectList.Items[m_CurrentProject.Index].SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text);
 										if (bFromWeb == false)
 										{
 											//Save most recent list
@@ -395,7 +395,7 @@ namespace OfflineHost
 						SetEditingIcon();
 						UpdateProjectUI();
 
-						StartLocalEditAsync(WorkingDir, listViewLocalProjectList.SelectedItems[0].SubItems[3].Text);
+						StartLocalEditAsync(WorkingDir, listViewLocalProjectList.SelectedItems[0].SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text);
 					
 						if (bFromWeb == false)
 						{

@@ -832,12 +832,12 @@ namespace OfflineHost
 
             // get the remote machine info
             RemoteMachineInfo remoteMachineInfo = (RemoteMachineInfo)item.Tag;
-            remoteMachineInfo.PreviousProjectName = item.SubItems[1].Text;
+            remoteMachineInfo.PreviousProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
 
-            item.SubItems[1].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
-            item.SubItems[2].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
-            item.SubItems[4].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
-            item.SubItems[3].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[RemoteColumnIndex.PROJECT].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[RemoteColumnIndex.PROJECT_VERSION].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
+            item.SubItems[RemoteColumnIndex.MODIFIED].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
             item.ImageIndex = 3;
 
             try
@@ -901,7 +901,7 @@ namespace OfflineHost
                 item.Text = xmlAttribute.Value;
 
                 xmlAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("name");
-                item.SubItems[1].Text = xmlAttribute.Value;
+                item.SubItems[RemoteColumnIndex.PROJECT].Text = xmlAttribute.Value;
 
                 XmlAttribute moduleVer1 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("projectVer1");
                 XmlAttribute moduleVer2 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("projectVer2");
@@ -915,14 +915,14 @@ namespace OfflineHost
 
                 if ((Convert.ToInt32(moduleVer1.Value) >= 0) && (Convert.ToInt32(moduleVer2.Value) >= 0))
                 {
-                    item.SubItems[2].Text = moduleVer1.Value + "." + moduleVer2.Value;
+                    item.SubItems[RemoteColumnIndex.PROJECT_VERSION].Text = moduleVer1.Value + "." + moduleVer2.Value;
                 }
 
                 xmlAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("modified");
                 DateTimeFormatInfo dateTimeFormatInfo = new DateTimeFormatInfo();
                 DateTime dateTimeUtc = DateTime.Parse(xmlAttribute.Value);
                 DateTime dateTimeLocal = dateTimeUtc.ToLocalTime();
-                item.SubItems[3].Text = dateTimeLocal.ToString(dateTimeFormatInfo.ShortDatePattern + " " + dateTimeFormatInfo.ShortTimePattern);
+                item.SubItems[RemoteColumnIndex.MODIFIED].Text = dateTimeLocal.ToString(dateTimeFormatInfo.ShortDatePattern + " " + dateTimeFormatInfo.ShortTimePattern);
 
                 remoteMachineInfo.Connected = Types.TriState.tsTrue;
 
@@ -931,7 +931,7 @@ namespace OfflineHost
                     bool projectNameMatches = false;
                     if (remoteMachineInfo.PreviousProjectName.Length == 0)
                     {
-                        projectNameMatches = (m_CurrentProject.ProjectName == item.SubItems[1].Text);
+                        projectNameMatches = (m_CurrentProject.ProjectName == item.SubItems[RemoteColumnIndex.PROJECT].Text);
                     }
                     else
                     {
@@ -942,7 +942,7 @@ namespace OfflineHost
                     {
                         item.ImageIndex = 1;
                         m_CurrentProject.Index = item.Index;
-                        m_CurrentProject.ProjectName = item.SubItems[1].Text;
+                        m_CurrentProject.ProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
                         UpdateProjectUI();
                     }
                     else
@@ -954,7 +954,7 @@ namespace OfflineHost
                 {
                     item.ImageIndex = 2;
                 }
-                remoteMachineInfo.PreviousProjectName = item.SubItems[1].Text;
+                remoteMachineInfo.PreviousProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
 
                 // crude but very effective
                 CheckForDuplicates(item);
@@ -1034,11 +1034,11 @@ namespace OfflineHost
 
                 if (remoteMachineInfo.FirmwareVersion3 > 0)
                 {
-                    item.SubItems[4].Text = remoteMachineInfo.FirmwareVersion1 + "." + remoteMachineInfo.FirmwareVersion2 + "." + remoteMachineInfo.FirmwareVersion3;
+                    item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = remoteMachineInfo.FirmwareVersion1 + "." + remoteMachineInfo.FirmwareVersion2 + "." + remoteMachineInfo.FirmwareVersion3;
                 }
                 else
                 {
-                    item.SubItems[4].Text = remoteMachineInfo.FirmwareVersion1 + "." + remoteMachineInfo.FirmwareVersion2;
+                    item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = remoteMachineInfo.FirmwareVersion1 + "." + remoteMachineInfo.FirmwareVersion2;
                 }
 
             }

@@ -85,14 +85,14 @@ namespace OfflineHost
                     // The old Name column text is saved before it is overwritten below. The
                     // open-project check further down compares against this previous name, which
                     // lets a project stay matched after its list entry is refreshed.
-                    rmi.PreviousProjectName = item.SubItems[1].Text;
+                    rmi.PreviousProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
                     String sActionPath = "SELECT Name, SystemVersion, UserVersion FROM Project;";   // T035
                     m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sActionPath, out sbLocal);
                     XmlDocument XmlDocLocal = new XmlDocument();
                     XmlDocLocal.LoadXml(sbLocal.ToString());
                     XmlAttributeCollection XmlAttrCollectionLocal = XmlDocLocal.DocumentElement.ChildNodes[0].Attributes;
                     XmlAttribute xattName = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("Name");
-                    item.SubItems[1].Text = xattName.Value;
+                    item.SubItems[RemoteColumnIndex.PROJECT].Text = xattName.Value;
                     XmlAttribute xattSV = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("SystemVersion");
 
                     XmlAttribute xattUV = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("UserVersion");
@@ -118,16 +118,16 @@ namespace OfflineHost
                         // The third firmware part is shown only when it is above zero. For
                         // example, 2, 1, 3 gives "2.1.3", while 2, 1, 0 gives "2.1".
                         if (Convert.ToInt32(xattFV3.Value) > 0)
-                            item.SubItems[4].Text = xattFV1.Value + "." + xattFV2.Value + "." + xattFV3.Value;
+                            item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = xattFV1.Value + "." + xattFV2.Value + "." + xattFV3.Value;
                         else
-                            item.SubItems[4].Text = xattFV1.Value + "." + xattFV2.Value;
+                            item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = xattFV1.Value + "." + xattFV2.Value;
                     }
                     else // pre-1.7
-                        item.SubItems[4].Text = "1.5";
+                        item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = "1.5";
                     // In the newer layout xattSV and xattUV were reassigned to ProjectVersion1 and
                     // ProjectVersion2, so this line shows whichever pair applies. For example, 3
                     // and 4 display as "3.4".
-                    item.SubItems[2].Text = xattSV.Value + "." + xattUV.Value;                      
+                    item.SubItems[RemoteColumnIndex.PROJECT_VERSION].Text = xattSV.Value + "." + xattUV.Value;                      
 
                     // A new DateTimeFormatInfo is the invariant format, not the user's culture.
                     // The column therefore always uses the invariant short date and short time
@@ -136,7 +136,7 @@ namespace OfflineHost
 
                     DateTime dt = GetLocalModifiedDate(sDB, sDB2);
                     DateTime dtLocal = dt.ToLocalTime();
-                    item.SubItems[3].Text = dtLocal.ToString(dtInfo.ShortDatePattern + " " + dtInfo.ShortTimePattern);
+                    item.SubItems[RemoteColumnIndex.MODIFIED].Text = dtLocal.ToString(dtInfo.ShortDatePattern + " " + dtInfo.ShortTimePattern);
 
                     // The open-project state is only resynced when the open project is a flash
                     // copy taken from this very entry's path.
@@ -147,7 +147,7 @@ namespace OfflineHost
                         // earlier name to compare. In that case the newly read name is compared
                         // instead.
                         if (rmi.PreviousProjectName == Helper.GetString(Define.STRINGID_UNAVAILABLE))
-                            bNamesMatch = (m_CurrentProject.ProjectName == item.SubItems[1].Text);
+                            bNamesMatch = (m_CurrentProject.ProjectName == item.SubItems[RemoteColumnIndex.PROJECT].Text);
                         else
                             bNamesMatch = (m_CurrentProject.ProjectName == rmi.PreviousProjectName);
 
@@ -158,7 +158,7 @@ namespace OfflineHost
                         {
                             item.ImageIndex = 1;
                             m_CurrentProject.Index = item.Index;
-                            m_CurrentProject.ProjectName = item.SubItems[1].Text;
+                            m_CurrentProject.ProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
                             UpdateProjectUI();
                         }
                     }
@@ -258,7 +258,7 @@ namespace OfflineHost
                         }
                     }
 
-                    ActionProjectName = listViewRemoteProjectList.SelectedItems[0].SubItems[1].Text;
+                    ActionProjectName = listViewRemoteProjectList.SelectedItems[0].SubItems[RemoteColumnIndex.PROJECT].Text;
                     ActionMachineName = listViewRemoteProjectList.SelectedItems[0].Text;
                     rmi = (RemoteMachineInfo)listViewRemoteProjectList.SelectedItems[0].Tag;
                     ActionIPAddress = rmi.ipAddress.ToString();                                             // IP Address
@@ -306,7 +306,7 @@ namespace OfflineHost
                         string sLocalDir = System.IO.Path.Combine(ActionMachineName, "Project");
                         // A flash copy is edited from its local Project folder, and the firmware
                         // version column is passed along with it.
-                        StartLocalEditAsync(sLocalDir, listViewRemoteProjectList.SelectedItems[0].SubItems[4].Text); // do async as an exception might need to be thrown
+                        StartLocalEditAsync(sLocalDir, listViewRemoteProjectList.SelectedItems[0].SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text); // do async as an exception might need to be thrown
                     }
                     else
                     {
