@@ -770,14 +770,14 @@ namespace OfflineHost
                     if (isError)
                     {
 
-                        if (item.ImageIndex == 2)
+                        if (item.ImageIndex == ProjectStatusImageIndex.CONNECTED)
                         {
-                            item.ImageIndex = 5;
+                            item.ImageIndex = ProjectStatusImageIndex.WARNING;
                         }
 
-                        if (listViewRemoteProjectList.Items[i].ImageIndex == 2)
+                        if (listViewRemoteProjectList.Items[i].ImageIndex == ProjectStatusImageIndex.CONNECTED)
                         {
-                            listViewRemoteProjectList.Items[i].ImageIndex = 5;
+                            listViewRemoteProjectList.Items[i].ImageIndex = ProjectStatusImageIndex.WARNING;
                         }
 
                         remoteMachineInfo.Connected = Types.TriState.tsError;
@@ -812,7 +812,7 @@ namespace OfflineHost
             listViewItem.SubItems.Add(String.Empty);
             listViewItem.SubItems.Add(String.Empty);
             listViewItem.SubItems.Add(String.Empty);
-            listViewItem.ImageIndex = 3;
+            listViewItem.ImageIndex = ProjectStatusImageIndex.DISCONNECTED;
 
             listViewRemoteProjectList.Items.Add(listViewItem);
 
@@ -838,7 +838,7 @@ namespace OfflineHost
             item.SubItems[RemoteColumnIndex.PROJECT_VERSION].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
             item.SubItems[RemoteColumnIndex.FIRMWARE_VERSION].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
             item.SubItems[RemoteColumnIndex.MODIFIED].Text = Helper.GetString(Define.STRINGID_UNAVAILABLE);
-            item.ImageIndex = 3;
+            item.ImageIndex = ProjectStatusImageIndex.DISCONNECTED;
 
             try
             {
@@ -940,19 +940,19 @@ namespace OfflineHost
 
                     if (projectNameMatches)
                     {
-                        item.ImageIndex = 1;
+                        item.ImageIndex = ProjectStatusImageIndex.EDITING;
                         m_CurrentProject.Index = item.Index;
                         m_CurrentProject.ProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
                         UpdateProjectUI();
                     }
                     else
                     {
-                        item.ImageIndex = 2;
+                        item.ImageIndex = ProjectStatusImageIndex.CONNECTED;
                     }
                 }
                 else
                 {
-                    item.ImageIndex = 2;
+                    item.ImageIndex = ProjectStatusImageIndex.CONNECTED;
                 }
                 remoteMachineInfo.PreviousProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
 
@@ -1240,7 +1240,7 @@ namespace OfflineHost
             listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
             listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
             listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
-            listViewItem.ImageIndex = 4;
+            listViewItem.ImageIndex = ProjectStatusImageIndex.REMOVEABLE;
 
             listViewRemoteProjectList.Items.Add(listViewItem);
 

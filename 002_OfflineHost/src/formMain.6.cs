@@ -156,7 +156,7 @@ namespace OfflineHost
                         // disk may differ from the one first shown.
                         if (bNamesMatch == true)
                         {
-                            item.ImageIndex = 1;
+                            item.ImageIndex = ProjectStatusImageIndex.EDITING;
                             m_CurrentProject.Index = item.Index;
                             m_CurrentProject.ProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
                             UpdateProjectUI();
@@ -459,12 +459,12 @@ namespace OfflineHost
             if (Enable == true && listViewLocalProjectList.SelectedIndices.Count > 0)
             {
                 buttonSend.Enabled = true;
-                buttonSend.ImageIndex = 0;
+                buttonSend.ImageIndex = TransferImageIndex.SEND_ENABLED;
             }
             else
             {
                 buttonSend.Enabled = false;
-                buttonSend.ImageIndex = 2;
+                buttonSend.ImageIndex = TransferImageIndex.SEND_DISABLED;
             }
         }
         private void UpdateGetEnabled(bool Enable)
@@ -491,12 +491,12 @@ namespace OfflineHost
             if (bGet == true)
             {
                 buttonGet.Enabled = true;
-                buttonGet.ImageIndex = 1;
+                buttonGet.ImageIndex = TransferImageIndex.GET_ENABLED;
             }
             else
             {
                 buttonGet.Enabled = false;
-                buttonGet.ImageIndex = 3;
+                buttonGet.ImageIndex = TransferImageIndex.GET_DISABLED;
             }
         }
         private void SetEditingIcon()
@@ -513,9 +513,9 @@ namespace OfflineHost
                 if (m_CurrentProject.Index >= 0)
                 {
                     if (m_CurrentProject.Local == true)
-                        listViewLocalProjectList.Items[m_CurrentProject.Index].ImageIndex = 1;
+                        listViewLocalProjectList.Items[m_CurrentProject.Index].ImageIndex = ProjectStatusImageIndex.EDITING;
                     else
-                        listViewRemoteProjectList.Items[m_CurrentProject.Index].ImageIndex = 1;
+                        listViewRemoteProjectList.Items[m_CurrentProject.Index].ImageIndex = ProjectStatusImageIndex.EDITING;
                 }
             }
             catch (Exception exc)
@@ -541,7 +541,7 @@ namespace OfflineHost
                     {
                         foreach (ListViewItem item in listViewLocalProjectList.Items)
                         {
-                            item.ImageIndex = 0;
+                            item.ImageIndex = ProjectStatusImageIndex.LOCAL;
                         }
                     }
                     else
@@ -550,14 +550,14 @@ namespace OfflineHost
                         {
                             RemoteMachineInfo rmi = (RemoteMachineInfo)item.Tag;
                             if (rmi.Flash == true)
-                                item.ImageIndex = 4;
+                                item.ImageIndex = ProjectStatusImageIndex.REMOVEABLE;
                             else
                             {
                                 switch (rmi.Connected)
                                 {
-                                    case Types.TriState.tsTrue: item.ImageIndex = 2; break;
-                                    case Types.TriState.tsFalse: item.ImageIndex = 3; break;
-                                    case Types.TriState.tsError: item.ImageIndex = 5; break;
+                                    case Types.TriState.tsTrue: item.ImageIndex = ProjectStatusImageIndex.CONNECTED; break;
+                                    case Types.TriState.tsFalse: item.ImageIndex = ProjectStatusImageIndex.DISCONNECTED; break;
+                                    case Types.TriState.tsError: item.ImageIndex = ProjectStatusImageIndex.WARNING; break;
                                 }
                             }
                         }
