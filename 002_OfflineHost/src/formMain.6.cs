@@ -805,16 +805,16 @@ namespace OfflineHost
                 // changes which action a button runs.
                 switch (e.Button.ImageIndex)
                 {
-                    case 0: NewProject(); break;
-                    case 1: EditLocalProject(); break;
-                    case 2: CopyProject(); break;
-                    case 3: PasteProject(); break;
-                    case 4: DeleteProject(); break;
-                    case 12: StartRenameProject();  break;
-                    case 13: ModifyProjectVersion(); break;
-                    case 14: UpgradeProject(); break;
-                    case 5: LoadLocalProjectList(); break;
-                    case 8:
+                    case ToolbarImageIndex.NEW: NewProject(); break;
+                    case ToolbarImageIndex.OPEN: EditLocalProject(); break;
+                    case ToolbarImageIndex.COPY: CopyProject(); break;
+                    case ToolbarImageIndex.PASTE: PasteProject(); break;
+                    case ToolbarImageIndex.DELETE: DeleteProject(); break;
+                    case ToolbarImageIndex.RENAME: StartRenameProject();  break;
+                    case ToolbarImageIndex.MODIFYVERSION: ModifyProjectVersion(); break;
+                    case ToolbarImageIndex.UPGRADEPROJECT: UpgradeProject(); break;
+                    case ToolbarImageIndex.REFRESH: LoadLocalProjectList(); break;
+                    case ToolbarImageIndex.SETTINGS:
                         formSettings form = new formSettings();
                         form.ShowDialog(this);
                         break;
@@ -831,13 +831,13 @@ namespace OfflineHost
             {
                 switch (e.Button.ImageIndex)
                 {
-                    case 1: EditRemoteProject(); break;
-                    case 6: AddStoredMachine(); break;
-                    case 7: RemoveStoredMachine(); break;
-                    case 11: RestartMachine(); break;
-                    case 10: UpdateDrivers(); break;
-                    case 9: UpdateSystem(); break;
-                    case 5: LoadRemoteProjectList(); break;
+                    case ToolbarImageIndex.OPEN: EditRemoteProject(); break;
+                    case ToolbarImageIndex.ADDMACHINE: AddStoredMachine(); break;
+                    case ToolbarImageIndex.REMOVEMACHINE: RemoveStoredMachine(); break;
+                    case ToolbarImageIndex.RESTARTMACHINE: RestartMachine(); break;
+                    case ToolbarImageIndex.UPDATEDRIVERS: UpdateDrivers(); break;
+                    case ToolbarImageIndex.UPDATEFIRMWAREFILE: UpdateSystem(); break;
+                    case ToolbarImageIndex.REFRESH: LoadRemoteProjectList(); break;
                 }
             }
             catch (Exception exc)
