@@ -70,8 +70,8 @@ namespace OfflineHost
                 this.Invoke(getProjectInfoFromFlashDelegate, new object[] { item });
                 return;
             }
-            String sDB = System.IO.Path.Combine(item.Text, System.IO.Path.Combine("Project", Define.PROJECT_FILENAMES[0]));
-            String sDB2 = System.IO.Path.Combine(item.Text, System.IO.Path.Combine("Project", Define.PROJECT_FILENAMES[1]));
+            String sDB = System.IO.Path.Combine(item.Text, System.IO.Path.Combine("Project", Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]));
+            String sDB2 = System.IO.Path.Combine(item.Text, System.IO.Path.Combine("Project", Define.PROJECT_FILENAMES[Define.USERADMINDB_NAME_INDEX]));
             // A missing project file silently leaves the entry unchanged. Parse and query failures
             // are logged as warnings and never rethrown, so a bad flash copy cannot stop a list
             // refresh.
@@ -270,7 +270,7 @@ namespace OfflineHost
                     SetStatusText(Helper.GetString(Define.STRINGID_CLOSEPREVIOUSPROJECT));
                     // The current project must close successfully before any state is overwritten.
                     // If the user cancels the close, the remote open is dropped.
-                    if(CloseProject(2, true, false) == false)
+                    if(CloseProject(CloseProjectPrompt.FOR_ACTION, true, false) == false)
                         return;
                     ShowStartupSplash(Helper.GetString(Define.STRINGID_STATUS_OPENINGREMOTEPROJECT));
                     IncrementProgressBar();
@@ -413,7 +413,7 @@ namespace OfflineHost
                         // project file.
                         String sDir = System.IO.Path.Combine(item.Text, "Project");
                         if (System.IO.Directory.Exists(sDir) == true)
-                            bOpen = System.IO.File.Exists(System.IO.Path.Combine(sDir, Define.PROJECT_FILENAMES[0]));
+                            bOpen = System.IO.File.Exists(System.IO.Path.Combine(sDir, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]));
                     }
                     bFirmware = (rmi.Connected == Types.TriState.tsTrue || rmi.Connected == Types.TriState.tsError || rmi.Flash == true);
                     // Flash copies cannot be removed from here. Only network machines can.
@@ -485,7 +485,7 @@ namespace OfflineHost
                 {
                     string sDir = System.IO.Path.Combine(item.Text, "Project");
                     if (System.IO.Directory.Exists(sDir) == true)
-                        bGet = System.IO.File.Exists(System.IO.Path.Combine(sDir, Define.PROJECT_FILENAMES[0]));
+                        bGet = System.IO.File.Exists(System.IO.Path.Combine(sDir, Define.PROJECT_FILENAMES[Define.PROJECTDB_NAME_INDEX]));
                 }
             }
             if (bGet == true)
