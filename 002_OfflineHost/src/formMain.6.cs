@@ -644,21 +644,21 @@ namespace OfflineHost
             {
                 // The fallback values apply only to missing values inside a key that exists. If
                 // the key itself is absent, the form keeps its designer layout.
-                int iLeft = Convert.ToInt32(rk.GetValue("Left", 200));
-                int iTop = Convert.ToInt32(rk.GetValue("Top", 200));
-                int iWidth = Convert.ToInt32(rk.GetValue("Width", 850));
-                int iHeight = Convert.ToInt32(rk.GetValue("Height", 750));
+                int iLeft = Convert.ToInt32(rk.GetValue("Left", Define.DEFAULT_WINDOWPLACEMENT_LEFT));
+                int iTop = Convert.ToInt32(rk.GetValue("Top", Define.DEFAULT_WINDOWPLACEMENT_TOP));
+                int iWidth = Convert.ToInt32(rk.GetValue("Width", Define.DEFAULT_WINDOWPLACEMENT_WIDTH));
+                int iHeight = Convert.ToInt32(rk.GetValue("Height", Define.DEFAULT_WINDOWPLACEMENT_HEIGHT));
                 this.Bounds = new System.Drawing.Rectangle(iLeft, iTop, iWidth, iHeight);
                 // The state must be stored as an int. Unboxing any other registry type to
                 // FormWindowState throws.
-                this.WindowState = (FormWindowState)rk.GetValue("WindowState", 0);
+                this.WindowState = (FormWindowState)rk.GetValue("WindowState", Define.DEFAULT_WINDOWPLACEMENT_WINDOWSTATE);
                 rk.Close();
             }
             rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\TELBEZO Seldelio Automation\\Interact Xpress Manager\\Panel\\Remote");
             if (rk != null)
             {
-                int iWidth = Convert.ToInt32(rk.GetValue("Width", 400));
-                int iHeight = Convert.ToInt32(rk.GetValue("Height", 300));
+                int iWidth = Convert.ToInt32(rk.GetValue("Width", Define.DEFAULT_PANEL_REMOTE_WIDTH));
+                int iHeight = Convert.ToInt32(rk.GetValue("Height", Define.DEFAULT_PANEL_REMOTE_HEIGHT));
                 panelRemote.Size = new System.Drawing.Size(iWidth, iHeight);
                 bool bCollapsed = Convert.ToBoolean(rk.GetValue("Collapsed", false));
                 // ToggleState is called only when the saved collapsed state differs from the
@@ -673,8 +673,8 @@ namespace OfflineHost
             rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\TELBEZO Seldelio Automation\\Interact Xpress Manager\\Panel\\Replication");
             if (rk != null)
             {
-                int iWidth = Convert.ToInt32(rk.GetValue("Width", 850));
-                int iHeight = Convert.ToInt32(rk.GetValue("Height", 300));
+                int iWidth = Convert.ToInt32(rk.GetValue("Width", Define.DEFAULT_PANEL_REPLICATION_WIDTH));
+                int iHeight = Convert.ToInt32(rk.GetValue("Height", Define.DEFAULT_PANEL_REPLICATION_HEIGHT));
                 panelReplication.Size = new System.Drawing.Size(iWidth, iHeight);
                 bool bCollapsed = Convert.ToBoolean(rk.GetValue("Collapsed", false));
                 if ((splitterReplication.IsCollapsed == true && bCollapsed == false) ||
