@@ -796,8 +796,7 @@ namespace OfflineHost
 
             if (this.InvokeRequired)
             {
-                AddRemoteMachineToListDelegate addRemoteMachineToListDelegate = this.addRemoteMachineToListDelegate;
-                this.Invoke(addRemoteMachineToListDelegate, new object[] { MachineName, CorePort, StoredMachine });
+                this.Invoke(this.addRemoteMachineToListDelegate, new object[] { MachineName, CorePort, StoredMachine });
                 return;
             }
 
@@ -825,8 +824,7 @@ namespace OfflineHost
 
             if (this.InvokeRequired)
             {
-                GetProjectInfoFromRemoteDelegate getProjectInfoFromRemoteDelegate = this.getProjectInfoFromRemoteDelegate;
-                this.Invoke(getProjectInfoFromRemoteDelegate, new object[] { item });
+                this.Invoke(this.getProjectInfoFromRemoteDelegate, new object[] { item });
                 return;
             }
 
@@ -1222,8 +1220,7 @@ namespace OfflineHost
 
             if (this.InvokeRequired)
             {
-                AddProjectToListFlashDelegate addProjectToListFlashDelegate = this.addProjectToListFlashDelegate;
-                return (ListViewItem)this.Invoke(addProjectToListFlashDelegate, new object[] { driveName, freeSpace });
+                return (ListViewItem)this.Invoke(this.addProjectToListFlashDelegate, new object[] { driveName, freeSpace });
             }
 
             if (!driveName.EndsWith("\\"))
@@ -1234,7 +1231,7 @@ namespace OfflineHost
             ListViewItem listViewItem = new ListViewItem(driveName);
             RemoteMachineInfo remoteMachineInfo = new RemoteMachineInfo();
             remoteMachineInfo.Flash = true;
-            remoteMachineInfo.FreeDiskSpace = Convert.ToInt64(freeSpace) / 1024;
+            remoteMachineInfo.FreeDiskSpace = freeSpace / 1024;
             listViewItem.Tag = remoteMachineInfo;
             listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
             listViewItem.SubItems.Add(Helper.GetString(Define.STRINGID_UNAVAILABLE));
