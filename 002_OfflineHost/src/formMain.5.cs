@@ -416,15 +416,15 @@ namespace OfflineHost
                                     xmlDocument.LoadXml(projectInfoString);
                                     XmlAttributeCollection xmlAttributeCollection = xmlDocument.DocumentElement.Attributes;
 
-                                    XmlAttribute xmlAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("clients");
-                                    XmlAttribute xmlAttribute2 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("designerClient");
-                                    XmlAttribute xmlAttribute3 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("runtimeClients");
-                                    XmlAttribute xmlAttribute4 = (XmlAttribute)xmlAttributeCollection.GetNamedItem("isConnected");
+                                    XmlAttribute clientsAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("clients");
+                                    XmlAttribute designerClientAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("designerClient");
+                                    XmlAttribute runtimeClientsAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("runtimeClients");
+                                    XmlAttribute isConnectedAttribute = (XmlAttribute)xmlAttributeCollection.GetNamedItem("isConnected");
 
-                                    Convert.ToInt32(xmlAttribute.Value);
-                                    int nDesignerClients = Convert.ToInt32(xmlAttribute2.Value);
-                                    Convert.ToInt32(xmlAttribute3.Value);
-                                    bool isConnected = (Convert.ToInt32(xmlAttribute4.Value) != 0);
+                                    Convert.ToInt32(clientsAttribute.Value);
+                                    int nDesignerClients = Convert.ToInt32(designerClientAttribute.Value);
+                                    Convert.ToInt32(runtimeClientsAttribute.Value);
+                                    bool isConnected = (Convert.ToInt32(isConnectedAttribute.Value) != 0);
 
                                     if (nDesignerClients > 0)
                                     {
