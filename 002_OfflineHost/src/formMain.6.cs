@@ -24,25 +24,25 @@ namespace OfflineHost
             DateTime dt;
             DateTime dt2;
             StringBuilder sbLocal = null;
-            String sActionPath = "SELECT ModifiedDate FROM System;";   // T1208
+            String sQuery = "SELECT ModifiedDate FROM System;";   // T1208
 
             // Each query result comes back as XML. Only the first row's ModifiedDate attribute is
             // read, and an empty result or a missing attribute throws here, so the caller must
             // catch.
-            m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sActionPath, out sbLocal);
+            m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sQuery, out sbLocal);
             XmlDocument XmlDocLocal = new XmlDocument();
             XmlDocLocal.LoadXml(sbLocal.ToString());
             XmlAttributeCollection XmlAttrCollectionLocal = XmlDocLocal.DocumentElement.ChildNodes[0].Attributes;
-            XmlAttribute xattPath = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("ModifiedDate");
-            dt = DateTime.Parse(xattPath.Value);
+            XmlAttribute xattModifiedDate = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("ModifiedDate");
+            dt = DateTime.Parse(xattModifiedDate.Value);
             
             // The same XmlDocument is reloaded for the second file. LoadXml replaces its whole
             // content, so nothing from the first query carries over.
-            m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB2, sActionPath, out sbLocal);
+            m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB2, sQuery, out sbLocal);
             XmlDocLocal.LoadXml(sbLocal.ToString());
             XmlAttrCollectionLocal = XmlDocLocal.DocumentElement.ChildNodes[0].Attributes;
-            xattPath = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("ModifiedDate");
-            dt2 = DateTime.Parse(xattPath.Value);
+            xattModifiedDate = (XmlAttribute)XmlAttrCollectionLocal.GetNamedItem("ModifiedDate");
+            dt2 = DateTime.Parse(xattModifiedDate.Value);
 
             // The later of the two project files' ModifiedDate values wins, so a change saved in
             // either file shows as the project's modified time. On a tie the first file's value is
@@ -86,8 +86,8 @@ namespace OfflineHost
                     // open-project check further down compares against this previous name, which
                     // lets a project stay matched after its list entry is refreshed.
                     rmi.PreviousProjectName = item.SubItems[RemoteColumnIndex.PROJECT].Text;
-                    String sActionPath = "SELECT Name, SystemVersion, UserVersion FROM Project;";   // T035
-                    m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sActionPath, out sbLocal);
+                    String sQuery = "SELECT Name, SystemVersion, UserVersion FROM Project;";   // T035
+                    m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sQuery, out sbLocal);
                     XmlDocument XmlDocLocal = new XmlDocument();
                     XmlDocLocal.LoadXml(sbLocal.ToString());
                     XmlAttributeCollection XmlAttrCollectionLocal = XmlDocLocal.DocumentElement.ChildNodes[0].Attributes;
@@ -102,8 +102,8 @@ namespace OfflineHost
                     // the firmware column is set to "1.5".
                     if (Convert.ToInt32(xattSV.Value) == -1) // 1.7 or later
                     {
-                        sActionPath = "SELECT ProjectVersion1, ProjectVersion2, FirmwareVersion1, FirmwareVersion2, FirmwareVersion3 FROM Project;";   // T035
-                        m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sActionPath, out sbLocal);
+                        sQuery = "SELECT ProjectVersion1, ProjectVersion2, FirmwareVersion1, FirmwareVersion2, FirmwareVersion3 FROM Project;";   // T035
+                        m_TemplateHMISystemModModule.Call_DAT_ExecuteSQL(sDB, sQuery, out sbLocal);
                         // The document and the old attribute collection are emptied before the
                         // second query result is loaded, so no stale attribute can be picked up.
                         XmlDocLocal.RemoveAll();
