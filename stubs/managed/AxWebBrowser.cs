@@ -1,5 +1,5 @@
 // Stands in for the Internet Explorer ActiveX control as OfflineHost hosts it (AxSHDocVw.AxWebBrowser,
-// SHDocVw.tagREADYSTATE; formMain.cs, formMain.StartupShutdown.cs, formMain.6.cs, OfflineHostForm.cs). Mono has no
+// SHDocVw.tagREADYSTATE; formMain.cs, formMain.StartupShutdown.cs, formMain.RemoteEditAndUI.cs, OfflineHostForm.cs). Mono has no
 // ActiveX, so this is a plain Control: it renders nothing but the address it was sent to, reports
 // the document complete, and raises DocumentComplete. It also stands for IE's Flash plug-in: on a
 // page whose query string holds bGetFlashVersion=True it calls, as the page's script would,

@@ -1,4 +1,4 @@
-// Stands in for NJFLib.Controls.CollapsibleSplitter (formMain.Designer.cs, formMain.6.cs): a
+// Stands in for NJFLib.Controls.CollapsibleSplitter (formMain.Designer.cs, formMain.RemoteEditAndUI.cs): a
 // Splitter that hides and shows ControlToHide on ToggleState() or when it is clicked without being
 // dragged.
 using System;
