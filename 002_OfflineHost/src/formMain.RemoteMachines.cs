@@ -243,7 +243,7 @@ namespace OfflineHost
                     Response response;
                     lock (m_MapAddressToResponseLock)
                     {
-                        response = (Response)m_MapAddressToResponse[remoteMachineInfo.GetHashCode()];
+                        response = m_MapAddressToResponse[remoteMachineInfo.GetHashCode()];
                     }
 
                     // resize the response
