@@ -51,7 +51,7 @@ namespace OfflineHost
 				{
 					if (!Directory.Exists(remotePath))
 					{
-						MessageBoxShow(string.Format(Helper.GetString(5336), remotePath), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_DRIVENOTRESPONDING), remotePath), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						oContinue = false;
 					}
 				}
@@ -132,7 +132,7 @@ namespace OfflineHost
 					}
 					if (projectTotalSize >= storageFreeSpace)
 					{
-						MessageBoxShow(string.Format(Helper.GetString(5328), remoteProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_NOTENOUGHLOCALFREESPACE), remoteProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						// Returns directly, so the status text is never updated to the failure
 						// message.
 						return false;
@@ -161,7 +161,7 @@ namespace OfflineHost
 					// kb, and fails when FreeDiskSpace is 2000 or less.
 					if ((sysSize - freeSpace) >= machineInfo.FreeDiskSpace)
 					{
-						MessageBoxShow(string.Format(Helper.GetString(5324), remotePath, transferData.SystemFileName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_NOTENOUGHREMOTEFREESPACE), remotePath, transferData.SystemFileName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						return false;
 					}
 				}
@@ -180,7 +180,7 @@ namespace OfflineHost
 							// machine's flash.
 							if (File.Exists(Path.Combine(remotePath, "nk.bin")))
 							{
-								SetStatusText(string.Format(Helper.GetString(5139), localProjectName, remotePath));
+								SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGPROJECT), localProjectName, remotePath));
 
 								ExtractProjectFilesAsync(transferData.CompressedProjectPath, tempFolder);
 								// copy files to project directory
@@ -189,13 +189,13 @@ namespace OfflineHost
 							else
 							{
 								// firmware not exists
-								MessageBoxShow(Helper.GetString(5335), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+								MessageBoxShow(Helper.GetString(Define.STRINGID_NOVALIDFIRMWAREFILE), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 								oContinue = false;
 							}
 						}
 						else
 						{
-							SetStatusText(string.Format(Helper.GetString(5145), remoteProjectName, remotePath));
+							SetStatusText(string.Format(Helper.GetString(Define.STRINGID_GETTINGPROJECT), remoteProjectName, remotePath));
 							// copy project from flash to temp folder
 							CopyProjectFiles(remoteProjectPath, tempFolder, true);
 							try
@@ -221,7 +221,7 @@ namespace OfflineHost
 					}
 					catch (Exception e)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer project");
 						oContinue = false;
 					}
@@ -239,7 +239,7 @@ namespace OfflineHost
 					{
 						foreach (string driverFile in transferData.Drivers)
 						{
-							SetStatusText(string.Format(Helper.GetString(5140), Path.GetFileNameWithoutExtension(driverFile), remotePath));
+							SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGDRIVER), Path.GetFileNameWithoutExtension(driverFile), remotePath));
 							// Driver paths that no longer exist locally are skipped silently.
 							if (File.Exists(driverFile))
 							{								
@@ -253,7 +253,7 @@ namespace OfflineHost
 					}
 					catch (Exception e)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer driver");
 						oContinue = false;
 					}
@@ -266,13 +266,13 @@ namespace OfflineHost
 					string remoteSys = Path.Combine(remotePath, "nk.bin");
 					try 
 					{
-						SetStatusText(string.Format(Helper.GetString(5152), transferData.SystemFileName, remotePath));
+						SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGSYSTEM), transferData.SystemFileName, remotePath));
 
 						FileCopyWithProgress(localSys, remoteSys);
 					}
 					catch (Exception e)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						oContinue = false;
 					}
@@ -284,7 +284,7 @@ namespace OfflineHost
 
 					try 
 					{
-						SetStatusText(string.Format(Helper.GetString(5152), "system.dat", remotePath));
+						SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGSYSTEM), "system.dat", remotePath));
 
 						string sourceSysDat;
 						string destSysDat;
@@ -304,7 +304,7 @@ namespace OfflineHost
 					}
 					catch (Exception e)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(e, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						oContinue = false;
 					}
@@ -336,9 +336,9 @@ namespace OfflineHost
 				}
 				
 				if (oSucceeded)
-					SetStatusText(Helper.GetString(5142));
+					SetStatusText(Helper.GetString(Define.STRINGID_TRANSFERCOMPLETE));
 				else
-					SetStatusText(Helper.GetString(5143));
+					SetStatusText(Helper.GetString(Define.STRINGID_TRANSFERFAILED));
 				
 				m_DontResetStatusMessage = true;
 			} 
@@ -390,19 +390,19 @@ namespace OfflineHost
 			// validate system selection
 			if (listViewRemoteProjectList.SelectedItems.Count == 0)
 			{
-				MessageBoxShow(Helper.GetString(5307), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_SELECTPROJECT), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				return;
 			}
 			string systemFileFolder = Path.Combine(Application.StartupPath, Path.Combine("System Files", "Bin"));
 			if (!Directory.Exists(systemFileFolder))
 			{
-				MessageBoxShow(Helper.GetString(5334), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_NOAVAILABLEFIRMWAREFILES), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				return;
 			}
 			string[] files = Directory.GetFiles(systemFileFolder, "*.bin");
 			if (files.Length == 0)
 			{
-				MessageBoxShow(Helper.GetString(5334), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_NOAVAILABLEFIRMWAREFILES), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				return;
 			}
 			RemoteMachineInfo machineInfo = (RemoteMachineInfo)listViewRemoteProjectList.SelectedItems[0].Tag;
@@ -439,11 +439,11 @@ namespace OfflineHost
 
 			if (availSystFiles.Count == 0)
 			{
-				MessageBoxShow(string.Format(Helper.GetString(5325), machineInfo.MachineName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_MACHINEFULLYUPGRADED), machineInfo.MachineName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				return;
 			}
 
-			this.SetStatusText(Helper.GetString(5450));
+			this.SetStatusText(Helper.GetString(Define.STRINGID_INITIATINGUPDATESYSTEM));
 
 			formSendFirmware newFrmSendFirmware = new formSendFirmware();
 			// -1 means no machine was preselected. Only machines that are not offline are offered
@@ -466,7 +466,7 @@ namespace OfflineHost
 
 			if (newFrmSendFirmware.RemoteMachineList.Count == 0)
 			{
-				MessageBoxShow(Helper.GetString(5308), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_NOAVAILABLEMACHINES), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				return;
 			}
 
@@ -505,7 +505,7 @@ namespace OfflineHost
 							 Convert.ToInt32(selMachPlatformVersions[2]) != Convert.ToInt32(locFilePlatformVersions[2])))		// build version
 						{
 							if (MessageBox.Show(
-								string.Format(Helper.GetString(5491), 
+								string.Format(Helper.GetString(Define.STRINGID_PLATFORMCONFLICT), 
 											  newFrmSendFirmware.SelectedSystemFileName,
 											  locFileVersionInfo.platformVersion,
 											  selMachFileVersionInfo.platformVersion),
@@ -515,7 +515,7 @@ namespace OfflineHost
 								MessageBoxDefaultButton.Button2
 							   ) == DialogResult.No)
 							{
-								this.SetStatusText(Helper.GetString(5230));
+								this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 								return;
 							}
 						}
@@ -523,14 +523,14 @@ namespace OfflineHost
 						// If we are upgrading from 1.5.0, show the following message.
 						if (Helper.CompareVersions(selMachFileVersionInfo.firmwareVersion, "1.6.0") <= 0 &&
 							MessageBox.Show(
-								Helper.GetString(5494), 
+								Helper.GetString(Define.STRINGID_FIRMWARE_NET_WARNING), 
 								"Interact Xpress Manager", 
 								MessageBoxButtons.YesNo, 
 								MessageBoxIcon.Question, 
 								MessageBoxDefaultButton.Button2
 							   ) == DialogResult.No)
 						{
-							this.SetStatusText(Helper.GetString(5230));
+							this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 							return;
 						}
 					}
@@ -550,8 +550,8 @@ namespace OfflineHost
 								{
 									if (Helper.XpressWebLogin(machineInfo.ipAddress.ToString(), ref sess_Id, machineInfo.RemoteUsername, machineInfo.RemotePassword) != Helper.XpressWebStatus.Succeeded)
 									{
-										MessageBox.Show(Helper.GetString(5314));
-										this.SetStatusText(Helper.GetString(5230));
+										MessageBox.Show(Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD));
+										this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 										return;
 									}
 								}
@@ -560,14 +560,14 @@ namespace OfflineHost
 									Helper.XpressWebStatus retcode = Helper.XpressWebGetNetworkSettings(machineInfo.ipAddress.ToString(), ref sess_Id, ref sql);
 									if (retcode == Helper.XpressWebStatus.AccessDenied)
 									{
-										MessageBox.Show(Helper.GetString(5314));
-										this.SetStatusText(Helper.GetString(5230));
+										MessageBox.Show(Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD));
+										this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 										return;
 									}
 									else if (retcode != Helper.XpressWebStatus.Succeeded)
 									{
-										MessageBox.Show(Helper.GetString(5493));
-										this.SetStatusText(Helper.GetString(5230));
+										MessageBox.Show(Helper.GetString(Define.STRINGID_FIRMWARE_UPDATE_FAILED));
+										this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 										return;
 									}
 
@@ -575,14 +575,14 @@ namespace OfflineHost
 									retcode = Helper.XpressWebGetTimeDateSettings(machineInfo.ipAddress.ToString(), ref sess_Id, ref chk_sql);
 									if (retcode == Helper.XpressWebStatus.AccessDenied)
 									{
-										MessageBox.Show(Helper.GetString(5314));
-										this.SetStatusText(Helper.GetString(5230));
+										MessageBox.Show(Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD));
+										this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 										return;
 									}
 									else if (retcode != Helper.XpressWebStatus.Succeeded)
 									{
-										MessageBox.Show(Helper.GetString(5493));
-										this.SetStatusText(Helper.GetString(5230));
+										MessageBox.Show(Helper.GetString(Define.STRINGID_FIRMWARE_UPDATE_FAILED));
+										this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 										return;
 									}
 									// The time and date SQL is appended to the network SQL, and
@@ -591,15 +591,15 @@ namespace OfflineHost
 								}
 								else
 								{
-									MessageBox.Show(Helper.GetString(5493));
-									this.SetStatusText(Helper.GetString(5230));
+									MessageBox.Show(Helper.GetString(Define.STRINGID_FIRMWARE_UPDATE_FAILED));
+									this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 									return;
 								}
 							}
 							else
 							{
-								MessageBox.Show(Helper.GetString(5493));
-								this.SetStatusText(Helper.GetString(5230));
+								MessageBox.Show(Helper.GetString(Define.STRINGID_FIRMWARE_UPDATE_FAILED));
+								this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 								return;
 							}
 						}
@@ -609,14 +609,14 @@ namespace OfflineHost
 						else if (Helper.CompareVersions(machineInfo.FirmwareVersion1, machineInfo.FirmwareVersion2, 0, 1, 5, 0) == 0 && sentFileVersionInfo.IsValid && Helper.CompareVersions(sentFileVersionInfo.firmwareVersion, "1.6.0") == 0)
 						{
 							if (MessageBox.Show(
-								Helper.GetString(5494),
+								Helper.GetString(Define.STRINGID_FIRMWARE_NET_WARNING),
 								"Interact Xpress Manager", 
 								MessageBoxButtons.YesNo, 
 								MessageBoxIcon.Question, 
 								MessageBoxDefaultButton.Button2
 							   ) == DialogResult.No)
 							{
-								this.SetStatusText(Helper.GetString(5230));
+								this.SetStatusText(Helper.GetString(Define.STRINGID_READY));
 								return;
 							}
 						}
@@ -642,14 +642,14 @@ namespace OfflineHost
 			// validate system selection
 			if (listViewRemoteProjectList.SelectedItems.Count == 0)
 			{
-				MessageBoxShow(Helper.GetString(5307), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_SELECTPROJECT), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 				return;
 			}
 
 			ListViewItem item = listViewRemoteProjectList.SelectedItems[0];
 			RemoteMachineInfo machineInfo = (RemoteMachineInfo)item.Tag;
 
-			if (MessageBoxShow(string.Format(Helper.GetString(5237), machineInfo.MachineName), "Interact Xpress Manager", 
+			if (MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_CONFIRMRESTART), machineInfo.MachineName), "Interact Xpress Manager", 
 				MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.OK)
 			{
 				RestartMachineRequest(item);
@@ -687,22 +687,22 @@ namespace OfflineHost
 				// the entered login.
 				machineInfo.UseRemoteStartupUser = false;
 				mustGetLogin = true;
-				MessageBoxShow(Helper.GetString(5313), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_REMOTESTARTUPUSERNOEDITPERMISSIONS), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 			else if (ResponseString == "<error text=\"invalid login\" />") 
 			{
 				mustGetLogin = true;
-				MessageBoxShow(Helper.GetString(5314), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 			else if (ResponseString == "<error text=\"no edit\" />") 
 			{
 				mustGetLogin = true;
-				MessageBoxShow(Helper.GetString(5315), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_NOEDITPERMISSIONS), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 			else if (ResponseString == "<error text=\"no remote\" />") 
 			{
 				mustGetLogin = true;
-				MessageBoxShow(Helper.GetString(5153), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBoxShow(Helper.GetString(Define.STRINGID_NOREMOTEPERMISSIONS), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 
 			if (mustGetLogin)

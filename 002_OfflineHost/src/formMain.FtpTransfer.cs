@@ -79,7 +79,7 @@ namespace OfflineHost
 
 				if (transferData.Put == true)
 				{
-					SetStatusText(string.Format(Helper.GetString(5134), remoteProjectNameLRP));
+					SetStatusText(string.Format(Helper.GetString(Define.STRINGID_DETERMININGSTATUSOFCLIENTS), remoteProjectNameLRP));
 					m_KillOtherClients = Types.QuadState.qsUnknown;
 					KillOtherClients(transferData.RemoteItem);
 					// KillOtherClients finishes elsewhere by moving m_KillOtherClients off
@@ -94,9 +94,9 @@ namespace OfflineHost
 							// Bit 256 (firmware) gets its own warning text; every other upload
 							// uses the general connection warning.
 							if ((transferData.Items & TransferItems.SYSTEM) != 0)
-								MessageBoxShow(string.Format(Helper.GetString(5477), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+								MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_MACHINEUPDATEBYOTHERS), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 							else
-								MessageBoxShow(string.Format(Helper.GetString(5309), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+								MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_MACHINENOTRESPONDING), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 							retValue = false;
 							return retValue;
 						case Types.QuadState.qsFalse:
@@ -108,7 +108,7 @@ namespace OfflineHost
 					}
 				}
 
-				SetStatusText(string.Format(Helper.GetString(5136), remoteProjectNameLRP));
+				SetStatusText(string.Format(Helper.GetString(Define.STRINGID_CONNECTINGTOMACHINE), remoteProjectNameLRP));
 				// The last argument is a timeout of 120000 ms, i.e. 2 minutes.
 				ftpClient = new FTPClient(remoteMachineInfo.ipAddress.ToString(), -1, 120000);
 				// Wait until the connection attempt leaves CONNECTING before checking it for
@@ -117,7 +117,7 @@ namespace OfflineHost
 					System.Threading.Thread.Sleep(10);
 				if (ftpClient.IsConnected() == FTPConnectionState.ERROR)
 				{
-					MessageBoxShow(string.Format(Helper.GetString(5309), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_MACHINENOTRESPONDING), remoteProjectNameLRP), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					retValue = false;
 					return retValue;
 				}
@@ -128,7 +128,7 @@ namespace OfflineHost
 				ftpClient.BytesTransferred += new BytesTransferredHandler(ftpClient_BytesTransferred);
 
 				// login
-				SetStatusText(Helper.GetString(5137));
+				SetStatusText(Helper.GetString(Define.STRINGID_LOGIN));
 				// Login is tried in up to three stages. An upload uses exactly one account, chosen
 				// by UseRemoteStartupUser. A download tries the startup account first, then the
 				// stored username and password, then asks the user, stopping at the first success.
@@ -149,10 +149,10 @@ namespace OfflineHost
 							switch (ex.ReplyCode)
 							{
 								case 332:
-									messageBoxText = Helper.GetString(5312);
+									messageBoxText = Helper.GetString(Define.STRINGID_REMOTESTARTUPUSERREQUIREDLOGON);
 									break;
 								case 532:
-									messageBoxText = Helper.GetString(5313);
+									messageBoxText = Helper.GetString(Define.STRINGID_REMOTESTARTUPUSERNOEDITPERMISSIONS);
 									break;
 								default:
 									messageBoxText = ex.Message;
@@ -164,7 +164,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using runtime startup user");
 						retValue = false;
 						return retValue;
@@ -186,10 +186,10 @@ namespace OfflineHost
 							switch (ex.ReplyCode)
 							{
 								case 530:
-									messageBoxText = Helper.GetString(5314);
+									messageBoxText = Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD);
 									break;
 								case 532:
-									messageBoxText = Helper.GetString(5315);
+									messageBoxText = Helper.GetString(Define.STRINGID_NOEDITPERMISSIONS);
 									break;
 								default:
 									messageBoxText = ex.Message;
@@ -201,7 +201,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using username/password");
 						retValue = false;
 						return retValue;
@@ -230,10 +230,10 @@ namespace OfflineHost
 						switch (ex.ReplyCode)
 						{
 							case 530:
-								messageBoxText = Helper.GetString(5314);
+								messageBoxText = Helper.GetString(Define.STRINGID_INVALIDUSERNAMEPASSWORD);
 								break;
 							case 532:
-								messageBoxText = Helper.GetString(5315);
+								messageBoxText = Helper.GetString(Define.STRINGID_NOEDITPERMISSIONS);
 								break;
 							default:
 								messageBoxText = ex.Message;
@@ -244,7 +244,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to login using username/password");
 						retValue = false;
 						return retValue;
@@ -255,7 +255,7 @@ namespace OfflineHost
 				// find project folder
 				if ((loginSuccess == true) && (transferData.Items & TransferItems.PROJECT) != 0)
 				{
-					SetStatusText(Helper.GetString(5138));
+					SetStatusText(Helper.GetString(Define.STRINGID_CHANGEDIRECTORY));
 					try
 					{
 						// Change to the FTP root first so the folder name resolves from there and
@@ -279,7 +279,7 @@ namespace OfflineHost
 				// find system folder
 				if ((loginSuccess == true) && (transferData.Put == false) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
-					SetStatusText(Helper.GetString(5138));
+					SetStatusText(Helper.GetString(Define.STRINGID_CHANGEDIRECTORY));
 					try
 					{
 						ftpClient.ChDir("\\");
@@ -340,7 +340,7 @@ namespace OfflineHost
 					// the free space or bigger is refused.
 					if (spaceNeeded >= spaceRemaining)
 					{
-						MessageBoxShow(string.Format(Helper.GetString(5328), remoteProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_NOTENOUGHLOCALFREESPACE), remoteProjectName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						retValue = false;
 						return retValue;
 					}
@@ -408,7 +408,7 @@ namespace OfflineHost
 						ftpClient.ConnectMode = FTPConnectMode.PASV;
 						if (transferData.Put == true)
 						{
-							SetStatusText(string.Format(Helper.GetString(5139), localProjectName, remoteProjectNameLRP));
+							SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGPROJECT), localProjectName, remoteProjectNameLRP));
 							md5 = MD5.Create();
 							compressedProjectXCEStream = File.OpenRead(transferData.CompressedProjectPath);
 							md5Hash = EncodeHexString(md5.ComputeHash(compressedProjectXCEStream));
@@ -422,7 +422,7 @@ namespace OfflineHost
 						}
 						else
 						{
-							SetStatusText(string.Format(Helper.GetString(5145), remoteProjectName, remoteProjectNameLRP));
+							SetStatusText(string.Format(Helper.GetString(Define.STRINGID_GETTINGPROJECT), remoteProjectName, remoteProjectNameLRP));
 							ShowPanelButton(true);
 							ftpClient.Get(ftpWorkingFile, remoteProjectName + ".lrp");
 							File.Copy(ftpWorkingFile, downloadPath, true);
@@ -467,7 +467,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer project");
 						loginSuccess = false;
 					}
@@ -493,7 +493,7 @@ namespace OfflineHost
 					ftpClient.ConnectMode = FTPConnectMode.PASV;
 					try
 					{
-						SetStatusText(string.Format(Helper.GetString(5145), "system.dat", remoteProjectNameLRP));
+						SetStatusText(string.Format(Helper.GetString(Define.STRINGID_GETTINGPROJECT), "system.dat", remoteProjectNameLRP));
 						ShowPanelButton(true);
 						ftpClient.Get(ftpWorkingFile, "system.dat");
 						// system.dat always goes to the application startup folder and overwrites
@@ -509,7 +509,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer system.dat");
 						loginSuccess = false;
 					}
@@ -524,7 +524,7 @@ namespace OfflineHost
 				// find drivers folder
 				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.DRIVERS) != 0)
 				{
-					SetStatusText(Helper.GetString(5138));
+					SetStatusText(Helper.GetString(Define.STRINGID_CHANGEDIRECTORY));
 					try
 					{
 						ftpClient.ChDir("\\");
@@ -562,7 +562,7 @@ namespace OfflineHost
 							ShowPanelButton(true);
 							// The status text names only the first driver in the list, even when
 							// several are packed.
-							SetStatusText(string.Format(Helper.GetString(5140), Path.GetFileNameWithoutExtension(transferData.Drivers[0].ToString()), remoteProjectNameLRP));
+							SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGDRIVER), Path.GetFileNameWithoutExtension(transferData.Drivers[0].ToString()), remoteProjectNameLRP));
 							if (File.Exists(compressedDriverFile))
 							{
 								if (fileStreamCEDrivers != null)
@@ -584,7 +584,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer driver");
 						loginSuccess = false;
 					}
@@ -601,7 +601,7 @@ namespace OfflineHost
 				// find root folder
 				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM) != 0)
 				{
-					SetStatusText(Helper.GetString(5138));
+					SetStatusText(Helper.GetString(Define.STRINGID_CHANGEDIRECTORY));
 					try
 					{
 						ftpClient.ChDir("\\");
@@ -652,7 +652,7 @@ namespace OfflineHost
 					// whole image must fit.
 					if (spaceNeeded - kernelLength >= remoteMachineInfo.FreeDiskSpace)
 					{
-						MessageBoxShow(string.Format(Helper.GetString(5324), remoteProjectNameLRP, transferData.SystemFileName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_NOTENOUGHREMOTEFREESPACE), remoteProjectNameLRP, transferData.SystemFileName), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						retValue = false;
 						return retValue;
 					}
@@ -672,7 +672,7 @@ namespace OfflineHost
 						ftpClient.TransferType = FTPTransferType.BINARY;
 						ftpClient.ConnectMode = FTPConnectMode.PASV;
 
-						SetStatusText(string.Format(Helper.GetString(5152), transferData.SystemFileName, remoteProjectNameLRP));
+						SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGSYSTEM), transferData.SystemFileName, remoteProjectNameLRP));
 						ShowPanelButton(true);
 						md5ForSQL = MD5.Create();
 						md5HashForSQL = EncodeHexString(md5ForSQL.ComputeHash(asciiStream));
@@ -695,7 +695,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						System.Windows.Forms.MessageBox.Show(this, Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+						System.Windows.Forms.MessageBox.Show(this, Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
@@ -717,7 +717,7 @@ namespace OfflineHost
 						ftpClient.TransferType = FTPTransferType.BINARY;
 						ftpClient.ConnectMode = FTPConnectMode.PASV;
 
-						SetStatusText(string.Format(Helper.GetString(5152), transferData.SystemFileName, remoteProjectNameLRP));
+						SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGSYSTEM), transferData.SystemFileName, remoteProjectNameLRP));
 						ShowPanelButton(true);
 						md5XCE = MD5.Create();
 						xceFilePath = Path.Combine(DEPLOYABLESYSTEM_DIR, transferData.SystemFileName);
@@ -735,7 +735,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
@@ -750,7 +750,7 @@ namespace OfflineHost
 				// find system folder
 				if ((loginSuccess == true) && (transferData.Put == true) && (transferData.Items & TransferItems.SYSTEM_SETTINGS) != 0)
 				{
-					SetStatusText(Helper.GetString(5138));
+					SetStatusText(Helper.GetString(Define.STRINGID_CHANGEDIRECTORY));
 					try
 					{
 						ftpClient.ChDir("\\");
@@ -787,7 +787,7 @@ namespace OfflineHost
 						ftpClient.TransferType = FTPTransferType.BINARY;
 						ftpClient.ConnectMode = FTPConnectMode.PASV;
 
-						SetStatusText(string.Format(Helper.GetString(5152), "system.dat", remoteProjectNameLRP));
+						SetStatusText(string.Format(Helper.GetString(Define.STRINGID_SENDINGSYSTEM), "system.dat", remoteProjectNameLRP));
 						ShowPanelButton(true);
 						ftpWorkingFile = Path.Combine(tempPath, "system.dat");
 						ftpFilePath = Path.Combine(Application.StartupPath, "system.dat");
@@ -806,7 +806,7 @@ namespace OfflineHost
 					}
 					catch (System.Exception ex)
 					{
-						MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+						MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 						Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer firmware file");
 						loginSuccess = false;
 					}
@@ -824,7 +824,7 @@ namespace OfflineHost
 				m_DontResetStatusMessage = true;
 				try
 				{
-					SetStatusText(Helper.GetString(5141));
+					SetStatusText(Helper.GetString(Define.STRINGID_DISCONNECTING));
 					// No QUIT is sent after a firmware upload (bit 256).
 					if (loginSuccess == true && (transferData.Items & TransferItems.SYSTEM) == 0)
 						ftpClient.Quit();
@@ -846,15 +846,15 @@ namespace OfflineHost
 				}
 				catch (System.Exception ex)
 				{
-					MessageBoxShow(Helper.GetString(5316), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBoxShow(Helper.GetString(Define.STRINGID_ERRORDURINGPROJECTTRANSFER), "Interact Xpress Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					Helper.LogException(ex, Define.LOG_LEVEL.CRITICAL, "Unable to transfer");
 					loginSuccess = false;
 				}
 
 				if (retValue == true)
-					SetStatusText(Helper.GetString(5142));
+					SetStatusText(Helper.GetString(Define.STRINGID_TRANSFERCOMPLETE));
 				else
-					SetStatusText(Helper.GetString(5143));
+					SetStatusText(Helper.GetString(Define.STRINGID_TRANSFERFAILED));
 
 				m_DontResetStatusMessage = true;
 			}

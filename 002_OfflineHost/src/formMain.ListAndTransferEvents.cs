@@ -40,7 +40,7 @@ namespace OfflineHost
 			this.UpdateRemoteToolbarEnabled(true);
 
 			// update status message
-			string statusMesg = Helper.GetString(5230);
+			string statusMesg = Helper.GetString(Define.STRINGID_READY);
 			// Status text from the remote's Connected state applies to panels only; flash cards
 			// keep the default message 5230.
 			if (listViewRemoteProjectList.SelectedIndices.Count > 0)
@@ -52,13 +52,13 @@ namespace OfflineHost
 					switch (remoteInfo.Connected)
 					{
 						case Types.TriState.tsTrue:
-							statusMesg = Helper.GetString(5231);			
+							statusMesg = Helper.GetString(Define.STRINGID_CONNECTED);			
 							break;
 						case Types.TriState.tsFalse:
-							statusMesg = Helper.GetString(5232);			
+							statusMesg = Helper.GetString(Define.STRINGID_DISCONNECTED);			
 							break;
 						case Types.TriState.tsError:
-							statusMesg = Helper.GetString(5233);			
+							statusMesg = Helper.GetString(Define.STRINGID_DUPLICATEMACHINE);			
 							break;
 					}
 				}
@@ -82,13 +82,13 @@ namespace OfflineHost
 			// The comparer takes the sort direction by reference, so each click on a column can
 			// flip and store the direction for the next click.
 			listViewLocalProjectList.ListViewItemSorter = new ListViewItemComparer(e.Column,
-				ref m_LocalSortDirection, true, Helper.GetString(5229));
+				ref m_LocalSortDirection, true, Helper.GetString(Define.STRINGID_UNAVAILABLE));
 		}
 
 		private void listViewRemoteProjectList_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
 		{
 			listViewRemoteProjectList.ListViewItemSorter = new ListViewItemComparer(e.Column,
-				ref m_RemoteSortDirection, false, Helper.GetString(5229));
+				ref m_RemoteSortDirection, false, Helper.GetString(Define.STRINGID_UNAVAILABLE));
 		}
 
 		private void listViewLocalProjectList_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -223,7 +223,7 @@ namespace OfflineHost
 					}
 					catch
 					{
-						MessageBoxShow(Helper.GetString(5457), "Interact Xpress Manager", 
+						MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", 
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 					}
 				}
@@ -236,7 +236,7 @@ namespace OfflineHost
 					}
 					catch
 					{
-						MessageBoxShow(Helper.GetString(5457), "Interact Xpress Manager", 
+						MessageBoxShow(Helper.GetString(Define.STRINGID_HELPDNE), "Interact Xpress Manager", 
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 					}
 				}
@@ -294,7 +294,7 @@ namespace OfflineHost
 					// With no panels in the list, the dialog would have nothing to select.
 					if (dlg.RemoteMachineList.Count == 0) // no NS7s, so return
 					{
-						this.MessageBoxShow(Helper.GetString(5308), "Interact Xpress Manager", 
+						this.MessageBoxShow(Helper.GetString(Define.STRINGID_NOAVAILABLEMACHINES), "Interact Xpress Manager", 
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 						TransferringProject = false;
 						return;
@@ -321,7 +321,7 @@ namespace OfflineHost
 
 						if (!System.IO.Directory.Exists(workFolder))
 							System.IO.Directory.CreateDirectory(workFolder);
-						SetStatusText(Helper.GetString(5135));
+						SetStatusText(Helper.GetString(Define.STRINGID_INITIATINGSENDPROJECT));
 						// update all projects in work folder before compressing
 						bool allFilesBeingTransferred = true;
 						// Only the first five component flags are the project files; any later
@@ -337,7 +337,7 @@ namespace OfflineHost
 						}
 						if (!this.ExtractProjectFilesAsync(projectPath, workFolder))
 						{
-							this.MessageBoxShow(Helper.GetString(5310), "Interact Xpress Manager", 
+							this.MessageBoxShow(Helper.GetString(Define.STRINGID_UNABLETODECOMPRESSPROJECT), "Interact Xpress Manager", 
 								MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 							TransferringProject = false;
 							return;
@@ -383,7 +383,7 @@ namespace OfflineHost
 						{
 							if (!System.IO.File.Exists(path))
 							{
-								DialogResult dlgResult = this.MessageBoxShow(Helper.GetString(5311),
+								DialogResult dlgResult = this.MessageBoxShow(Helper.GetString(Define.STRINGID_DRIVERFILESDONOTEXIST),
 									"Interact Xpress Manager", 
 									MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 								if (dlgResult == DialogResult.OK)
@@ -413,7 +413,7 @@ namespace OfflineHost
 							if (Helper.CompareVersions(localItem.SubItems[LocalColumnIndex.FIRMWARE_VERSION].Text, remoteFirmwareVersion) > 0)
 							{
 								this.MessageBoxShow(
-									String.Format(Helper.GetString(5327),
+									String.Format(Helper.GetString(Define.STRINGID_LATESTSYSTEMREQUIRED),
 									project, remoteItem.Text, remoteItem.Text),
 									"Interact Xpress Manager", 
 									MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
@@ -443,7 +443,7 @@ namespace OfflineHost
 						totalKB /= 1024;
 						if (totalKB >= remoteInfo.FreeDiskSpace)
 						{
-							this.MessageBoxShow(String.Format(Helper.GetString(5324),
+							this.MessageBoxShow(String.Format(Helper.GetString(Define.STRINGID_NOTENOUGHREMOTEFREESPACE),
 								remoteItem.Text, project),
 								"Interact Xpress Manager", 
 								MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
@@ -551,7 +551,7 @@ namespace OfflineHost
 			}
 			if (dlg.RemoteMachineList.Count == 0) // no NS7s, so return
 			{
-				this.MessageBoxShow(Helper.GetString(5308), "Interact Xpress Manager", 
+				this.MessageBoxShow(Helper.GetString(Define.STRINGID_NOAVAILABLEMACHINES), "Interact Xpress Manager", 
 					MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 				return;
 			}
@@ -593,7 +593,7 @@ namespace OfflineHost
 				if (totalKB >= remoteInfo.FreeDiskSpace)
 				{
 					ListViewItem firstItem = dlg.driversListView.SelectedItems[0];
-					this.MessageBoxShow(String.Format(Helper.GetString(5324),
+					this.MessageBoxShow(String.Format(Helper.GetString(Define.STRINGID_NOTENOUGHREMOTEFREESPACE),
 						remoteItem.Text, firstItem.Text),
 						"Interact Xpress Manager", 
 						MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
@@ -627,7 +627,7 @@ namespace OfflineHost
 
 				if (!remoteInfo.Flash)
 				{
-					SetStatusText(Helper.GetString(5337));
+					SetStatusText(Helper.GetString(Define.STRINGID_RETRIEVINGPROJECTINFO));
 
 					// for ftp, handle getting of remote info info async in case it times out
 					// because it is possible to request project before remote info arrives
@@ -688,15 +688,15 @@ namespace OfflineHost
 					// column still shows the placeholder string 5229, which means remote info has
 					// not arrived yet. DoEvents lets the info update reach the list item during
 					// the wait.
-					for (int i = 0; i < 1000 && remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text == Helper.GetString(5229); ++i)
+					for (int i = 0; i < 1000 && remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text == Helper.GetString(Define.STRINGID_UNAVAILABLE); ++i)
 					{
 						Application.DoEvents();
 						Thread.Sleep(10);
 					}
 					// if didn't get info, display error
-					if (remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text == Helper.GetString(5229))
+					if (remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text == Helper.GetString(Define.STRINGID_UNAVAILABLE))
 					{
-						this.MessageBoxShow(string.Format(Helper.GetString(5309), remoteItem.Text),
+						this.MessageBoxShow(string.Format(Helper.GetString(Define.STRINGID_MACHINENOTRESPONDING), remoteItem.Text),
 							"Interact Xpress Manager", 
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 						this.TransferringProject = false;
@@ -709,7 +709,7 @@ namespace OfflineHost
 					HIGHEST_FIRMWARE_VERSION) > 0)
 				{
 					if (this.MessageBoxShow(
-							String.Format(Helper.GetString(5326), 
+							String.Format(Helper.GetString(Define.STRINGID_NOLOCALFIRMWAREFORREMOTEPROJECT), 
 							remoteItem.SubItems[RemoteColumnIndex.PROJECT].Text),
 							"Interact Xpress Manager", 
 							MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.OK)
@@ -720,7 +720,7 @@ namespace OfflineHost
 				}
 
 				// try transfer, disabling of the controls are handled here because of how they can be enabled in response to firmware dialog
-				SetStatusText(Helper.GetString(5144));
+				SetStatusText(Helper.GetString(Define.STRINGID_INITIATINGGETPROJECT));
 				TransferData transData = new TransferData();
 				transData.Put = false;
 				transData.Items |= TransferItems.PROJECT;
