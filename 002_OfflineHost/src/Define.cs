@@ -203,10 +203,6 @@ namespace OfflineHost
             public const int INFO = 3;
         }
 
-        /// <summary>
-        /// Resolve's request types; 3 asks the core for its status (its clients).
-        /// </summary>
-        public enum RESOLVE_TYPE { KillOtherClients = 3 }
         #endregion
 
         #region Panel Registry Definitions
